@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[AddComponentMenu("Level/Instancing/Instance Hook")]
+public class InstanceHook : MonoBehaviour {
+	
+	public GameObject instanceObject;
+	
+}

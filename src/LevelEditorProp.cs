@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[AddComponentMenu("Level/Generic Objects/Prop")]
+[ExecuteInEditMode]
+public class LevelEditorProp : LevelObjectModifier {
+	
+}
