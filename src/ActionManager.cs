@@ -121,6 +121,38 @@ public class ActionManager : UIBrick
     UIManager.PlaySoundWindowHide();
   }
 
+  /// <summary>
+  /// Hides the action screen only while it shows the given window (e.g. the Draw of a mark that
+  /// is left), so another mark's screen stays open.
+  /// </summary>
+  public static void Hide(UIWindow wnd)
+  {
+    if (Active != null && Active == wnd)
+    {
+      Hide();
+    }
+  }
+
+  private void Awake()
+  {
+    Instance = this;
+  }
+
+  /// <summary>
+  /// Draws the window shown (an action screen or a mark's screen); nothing while none is shown.
+  /// </summary>
+  private void OnGUI()
+  {
+    if (!gameObject.active || !isReady || Active == null) return;
+
+    uiColor.a = alpha;
+    GUI.skin = mainSkin;
+    GUI.depth = uiLayer;
+    GUI.color = uiColor;
+
+    Active();
+  }
+
   private void Start()
   {
     // Must exist before Initialize, because each screen registers itself in it.

@@ -91,10 +91,10 @@ public class ActionMark_ActorSwitch : ActionMark
 			TargetGameMode	=	ActionMark.ActiveMark == null || ActionMark.ActiveMark == this ? GameMode.Ego : GameMode.none;
 		else if ( Actor.ControlCollector == true )
 			TargetGameMode	=	(ActorCollector.CarriesGarbageItem == false && ( ActionMark.ActiveMark == null || ActionMark.ActiveMark == this ) ) ?
-								GameMode.Collector : GameMode.none;
+								GameMode.Truck : GameMode.none;
 		else
 			TargetGameMode	=	(ActorPlayer.Truck.Engine_ManualBrake == false || VehicleParkinglot.PlayerParkinglot != null ) ?
-								GameMode.none : (ActionMark.ActiveMark == null || ActionMark.ActiveMark == this ) ? GameMode.Collector : GameMode.none ;
+								GameMode.none : (ActionMark.ActiveMark == null || ActionMark.ActiveMark == this ) ? GameMode.Truck : GameMode.none ;
 	}
 	
 	public override void Draw ()

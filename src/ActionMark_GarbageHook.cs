@@ -115,7 +115,7 @@ public class ActionMark_GarbageHook : ActionMark
       if (useForCans) {    // When able
 
         // Types below ContainerBag are bags, so the can hook is removed for them.
-        if (GameplaySettings_Garbage.CanForGood(Mission.PrimaryEntry.Good) < GarbageCanType.ContainerBag) {  // When not suitable
+        if (GameplaySettings_Garbage.CanForGood(Mission.PrimaryEntry.Good) < GarbageCanType.SmallCan) {  // When not suitable
 
           Remove();       // Delete gameObjects
 
@@ -126,7 +126,7 @@ public class ActionMark_GarbageHook : ActionMark
 
       } else {
 
-        if (GameplaySettings_Garbage.CanForGood(Mission.PrimaryEntry.Good) >= GarbageCanType.ContainerBag) {  // When not suitable
+        if (GameplaySettings_Garbage.CanForGood(Mission.PrimaryEntry.Good) >= GarbageCanType.SmallCan) {  // When not suitable
 
           Remove();       // Delete gameObjects
 
@@ -193,7 +193,7 @@ public class ActionMark_GarbageHook : ActionMark
         if (ActorCollector.CarriesGarbageItem) {                                    // When carrying any item...
 
             // A bag can only be loaded by the bag hook, and only when it is not empty.
-            if (ActorCollector.GarbageItemCarried.CanType < GarbageCanType.ContainerBag) {      // Item cannot be loaded up
+            if (ActorCollector.GarbageItemCarried.CanType < GarbageCanType.SmallCan) {      // Item cannot be loaded up
 
                 TargetGameMode = !ActorCollector.GarbageItemCarried.isEmpty && !useForCans ? GameMode.Ego : GameMode.none;     // Set visibility
 
@@ -285,7 +285,7 @@ public class ActionMark_GarbageHook : ActionMark
   /// </summary>
   public override void Draw() {                                                 // Draw the content of the menu
 
-    if (ActorCollector.CarriesGarbageItem && ActorCollector.GarbageItemCarried.CanType < GarbageCanType.ContainerBag) {   // When allowed on this item...
+    if (ActorCollector.CarriesGarbageItem && ActorCollector.GarbageItemCarried.CanType < GarbageCanType.SmallCan) {   // When allowed on this item...
 
       result = DrawScreenSimple(LocManager.loc["action.hook.title"], buttonBag);
 

@@ -59,7 +59,7 @@ public class ActionMark_GarbageItem : ActionMark   {
    item.ActionMark = actionmark;                                                              // Tell item about the action mark
 
       // Types below ContainerBag get bag texts, all others can texts.
-      if (item.CanType < GarbageCanType.ContainerBag) {
+      if (item.CanType < GarbageCanType.SmallCan) {
 
               actionmark.title = LocManager.loc["action.item.bag.title"];
               actionmark.buttonUp = LocManager.loc["action.item.bag.pickup"];
@@ -119,7 +119,7 @@ public class ActionMark_GarbageItem : ActionMark   {
     TargetGameMode = GameMode.Ego;													// Set visibility flag
     
     // Bags use the near projected check, other cans the regular projected check.
-    Check = (int)item.CanType < (int)GarbageCanType.ContainerBag ? (EventCondition)CheckCollector_ItemProjected_Near : CheckCollector_ItemProjected;                                                             // Check for proper radius
+    Check = (int)item.CanType < (int)GarbageCanType.SmallCan ? (EventCondition)CheckCollector_ItemProjected_Near : CheckCollector_ItemProjected;                                                             // Check for proper radius
 
     Range = 0.35f;                                       							// Set range
 

@@ -263,7 +263,7 @@ public class Actor : MonoBehaviour
 	/// Returns the length of the transition clip so callers can wait for it. An empty transit name
 	/// means no clip and returns 0.
 	/// </summary>
-	public float SetCarryMode(Carrying mode, string transit, int transitDir)
+	public float SetCarryMode(Carrying mode, string transit = "", int transitDir = 1)
 	{
 		Debug.Log("Actor.Driver.SetCarryMode() "+mode.ToString());
 		

@@ -4,14 +4,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-public enum PassantAnimationState
-{
-    Stand,
-    Walk,
-    Sit,
-    Hold,
-    Nothing,
-}
 
 /*
  * ActorPassant

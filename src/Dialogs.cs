@@ -1709,6 +1709,7 @@ public static class Dialogs
 	{
 		// The shared style is changed on every call, and it must be assigned before the first
 		// label is drawn.
+		if (UI_Label_Style == null) UI_Label_Style = new GUIStyle(GUI.skin.label);
 		UI_Label_Style.font = UIStyles.Fonts[font];
 		UI_Label_Style.normal.textColor = color;
 		GUILayout.Label(text, UI_Label_Style);

@@ -90,9 +90,12 @@ public enum WaitingPointType
 
 #region MissionItemType enum
 /// <summary>
-/// Order sets the underlying numbers from 0 to 4, so inserting a member shifts every later value.
+/// Order sets the underlying numbers, so inserting a member shifts every later value. Mission treats
+/// values above 0 as work on the tow and above 2 as tow stops; MissionItem counts TowTruck and above
+/// as pickups. So the cargo items Service and OptionalCargo lie below MainCargo (0), and TowPickup
+/// follows the towed vehicles.
 /// </summary>
-public enum MissionItemType { MainCargo,TowCargo, SemiCargo, TowDropoff, TowPickup};
+public enum MissionItemType { Service = -2, OptionalCargo = -1, MainCargo,TowCargo, SemiCargo, TowDropoff, TowTruck, TowTrailer, TowPickup};
 
 
 #endregion

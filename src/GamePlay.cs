@@ -63,6 +63,14 @@ public static class Gameplay
         StartInfo_Collector = false;
     }
 
+    /// <summary>
+    /// Logs the start info the level is being started with.
+    /// </summary>
+    public static void GetStartInfo()
+    {
+        Debug.Log(string.Format("GamePlay.GetStartInfo() area: {0}, vehicle: {1}, tow: {2} ({3}), semitow: {4}, collector: {5}", StartInfo_Area, StartInfo_Vehicle, StartInfo_Tow, StartInfo_TowDock, StartInfo_SemiTow, StartInfo_Collector));
+    }
+
     public static bool LockControls
     {
         get

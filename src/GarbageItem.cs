@@ -106,7 +106,7 @@ public class GarbageItem : CargoItem {
 		
 		Capacity = GameplaySettings_Garbage.ContainerCapacities[(int)CanType];
 		// Types below Small (the bags) always start full.
-		if (CanType < GarbageCanType.Small) {
+		if (CanType < GarbageCanType.SmallCan) {
 			Filled = Capacity;
 		} else {
 			// Types from Small up start between 75% and 100% full. With capacity 200, that is 150
@@ -114,7 +114,7 @@ public class GarbageItem : CargoItem {
 			Filled = (0.75f + Random.value * 0.25f) * Capacity;
 		}
 		
-		emptySpeed = (CanType < GarbageCanType.Medium) ? 0.5f : 2.0f;
+		emptySpeed = (CanType < GarbageCanType.LargeCan) ? 0.5f : 2.0f;
 		
 		if (hasTrashLevel) {
 			_TrashLevel = TrashLevel.gameObject;
@@ -125,7 +125,7 @@ public class GarbageItem : CargoItem {
 			trashLevelMin.y = GameplaySettings_Garbage.ContainerTrashLevelMinimum[(int)CanType];
 			
 			TrashLevel.localPosition = MathS.Vector3Lerp(trashLevelMin, trashLevelMax, FillPercentage);
-			TrashLevel.renderer.sharedMaterial = GameplaySettings_Garbage.GetTrashLevel(Mission.Active ? Mission.PrimaryEntry.Good : null, CanType < GarbageCanType.Medium);
+			TrashLevel.renderer.sharedMaterial = GameplaySettings_Garbage.GetTrashLevel(Mission.Active ? Mission.PrimaryEntry.Good : null, CanType < GarbageCanType.LargeCan);
 		}
 		if (Lid) {
 			_Lid = Lid.gameObject;
@@ -257,7 +257,7 @@ public class GarbageItem : CargoItem {
 		Vector3 lp = Vector3.forward * carryOffset;
 		
 		// Heavy
-		if (CanType < GarbageCanType.Small) {
+		if (CanType < GarbageCanType.SmallCan) {
 			SoundManager.Player_Outside(SND_Pickup_Bag, 0.5f);
 			lp.y = 0.55f;
 			yield return StartCoroutine(AnimationUtil.TweenPosition(t, lp, 10.0f));
@@ -279,7 +279,7 @@ public class GarbageItem : CargoItem {
 		
 		// Heavy items need no ground following while carried. Only light ones keep snapping to the
 		// surface.
-		if (CanType < GarbageCanType.Small) {
+		if (CanType < GarbageCanType.SmallCan) {
 			yield break;
 		}
 		

@@ -7,7 +7,7 @@ public static class LayerManager
     /// </summary>
     /// <param name="layers">The layers to include.</param>
     /// <returns>The LayerMask to use for the given layers.</returns>
-    public static LayerMask CreateInclusiveMask(int[] layers)
+    public static LayerMask CreateInclusiveMask(params int[] layers)
     {
         int layerMask = 0;
 
@@ -43,7 +43,7 @@ public static class LayerManager
     /// </summary>
     /// <param name="layers">The layers to exclude.</param>
     /// <returns>The LayerMask to use for the given layers.</returns>
-    public static LayerMask CreateExclusiveMask(int[] layers)
+    public static LayerMask CreateExclusiveMask(params int[] layers)
     {
         int layerMask = 0;
 

@@ -128,6 +128,34 @@ public class LevelArea : MonoBehaviour {
 		// player position.
 		currentWaterLevel = !waterBounds.Contains(Actor.Position_2D) ? -40f : waterLevel;
 	}
+	/// <summary>
+	/// Sets the area up after it was loaded: the water zone, the street segment objects in the
+	/// order of streetSegments, and the update loops of its street segments and traffic lights,
+	/// which run on this area until it is unregistered.
+	/// </summary>
+	public void Initialize() {
+		t = transform;
+		currentWaterLevel = waterLevel;
+		if(waterMarker) {
+			waterBounds = waterMarker.bounds;
+		}
+		streetSegmentObjectList = streetSegmentObjects != null ? new List<Transform>(streetSegmentObjects) : new List<Transform>();
+		if(streetSegments != null) {
+			foreach (StreetSegmentRuntime segment in streetSegments) {
+				if(segment != null) {
+					StartCoroutine(segment.DoUpdate());
+				}
+			}
+		}
+		if(trafficLights != null) {
+			foreach (TrafficLight trafficLight in trafficLights) {
+				if(trafficLight != null) {
+					StartCoroutine(trafficLight.DoUpdate());
+				}
+			}
+		}
+		isInitialized = true;
+	}
 	public void Register() {
 	}
 	public void Unregister() {

@@ -32,7 +32,7 @@ public class LocationLogisticsInfo : LocationInfo {
 			if(cont.name == "_new")continue;
 			LocationLogisticsInfo lli = ((GameObject)cont).GetComponent<LocationLogisticsInfo>();
 			// Undefined BaseProduct means the location appears for every product.
-			if (lli.BaseProduct != Product.Undefined && lli.BaseProduct != GameplaySettings.Current.BaseProduct ) continue;
+			if (lli.BaseProduct != Product.shared && lli.BaseProduct != GameplaySettings.Current.BaseProduct ) continue;
 			
 			// areaID is zero-based; areas at or beyond LevelsIncluded are skipped.
 			if (lli.areaID > GameplaySettings.Current.LevelsIncluded-1) continue;

@@ -1007,7 +1007,7 @@ public static class MenuWindows
 			// belong to the same context, or this lookup can fail.
 			InputManagerControl control = InputManager.ControlsByContext[Controls_CurrentContext][current];//mapping
 			Controls_keyCode = control.LocalisedMapping;
-			string currentlyActiveAxis = InputManager.GetActiveAxis();
+			string currentlyActiveAxis = InputManager.GetActiveAxis() ? InputManager.lastAxis : "";
 			
 			if (Controls_RemappingTarget != null)
 			{

@@ -337,7 +337,7 @@ public static class Mission
 			Gameplay.StartInfo_Collector = false;
 		}
 		
-		CompatibleVehicles = new List<VehicleHangarEntry>(Profile.Current.GetCompatibleVehiclesFromHangar(PrimaryEntry.Good, PrimaryEntry.GoodItems, PrimaryEntry.GoodVolume, PrimaryEntry.type));
+		CompatibleVehicles = new List<VehicleHangarEntry>(Profile.Current.GetCompatibleVehiclesFromHangar(PrimaryEntry.Good, PrimaryEntry.GoodItems, PrimaryEntry.GoodVolume, PrimaryEntry.type) ?? new List<VehicleHangarEntry>());
 		
 		Items = new List<MissionItem>();
 		ItemsByPathID = new Dictionary<string, MissionItem>();
@@ -398,7 +398,7 @@ public static class Mission
 		Gameplay.StartInfo_Tow = true;
 		Gameplay.StartInfo_SemiTow = false;
 		
-		CompatibleVehicles = new List<VehicleHangarEntry>(Profile.Current.GetCompatibleVehiclesFromHangar(PrimaryEntry.Good, PrimaryEntry.GoodItems, PrimaryEntry.GoodVolume, PrimaryEntry.type));
+		CompatibleVehicles = new List<VehicleHangarEntry>(Profile.Current.GetCompatibleVehiclesFromHangar(PrimaryEntry.Good, PrimaryEntry.GoodItems, PrimaryEntry.GoodVolume, PrimaryEntry.type) ?? new List<VehicleHangarEntry>());
 	
 		ItemsByPathID = new Dictionary<string, MissionItem>();
 		
@@ -411,6 +411,7 @@ public static class Mission
 		foreach (MissionItem item in Items)
 		{
 			item.ID = index;
+			index++;
 			
 			// In a double route the source and target docks each appear more than once. The
 			// dictionary keeps only the first item per dock path, so a lookup by path returns that
@@ -421,7 +422,6 @@ public static class Mission
 			}
 			
 			ItemsByPathID.Add(item.dockPathID, item);
-			index++;
 		}
 		
 		// Items[1] is always the tow-pickup stop in the list built by GetItemsForDoubleEntry.

@@ -139,7 +139,7 @@ public class Pedestrian : MonoBehaviour
 		// Brake and Reverse hold for one step only and must be called again in the next check.
 		this.isBraking = false;
 		this.isReversing = false;
-		this.control.Animation_InState = (this.speed > 0f ? PassantAnimationState.Walk : PassantAnimationState.Idle);
+		this.control.Animation_InState = (this.speed > 0f ? PassantAnimationState.Walk : PassantAnimationState.Stand);
 	}
 
 	public virtual void Brake()

@@ -58,6 +58,7 @@ public class Settings
     public bool useAutomaticEngineAlways;
     public bool useAutoEngineStart = true;
     public bool useRealismMode = true;
+    public bool showMinimap = true;
 
     //Methods
     public void AdjustToHardware()

@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections;
 using System.Diagnostics;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// game state and session management: <br/>

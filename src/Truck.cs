@@ -209,6 +209,71 @@ public class Truck : Vehicle
     #region Initializing
 
     /// <summary>
+    /// Sets the truck up with the given detail level and the tow it pulls (null for none). A truck
+    /// with less than the player's details is set up as in Intialize_LowDetail. The player's truck
+    /// gets its physics, chassis, lights, sounds and cargo hold, and the skid marks its wheels
+    /// draw are created when there are none yet.
+    /// </summary>
+    public void Initialize(VehicleDetails details, TruckTow tow)
+    {
+        Debug.Log("Truck.Initialize() " + details);
+
+        this.detailLevel = details;
+        if (details != VehicleDetails.AllDetails_Player)
+        {
+            Intialize_LowDetail();
+            return;
+        }
+
+        this.physics = (VehiclePhysics)GetComponent(typeof(VehiclePhysics));
+        this.chassis = (TruckChassis)GetComponent(typeof(TruckChassis));
+        this.lights = (VehicleLights)GetComponent(typeof(VehicleLights));
+        this.sounds = (VehicleSoundSet)GetComponent(typeof(VehicleSoundSet));
+        this.LockDriving = new ArrayList();
+
+        // A tow built before the truck was connected to it already; one passed here is kept too.
+        if (tow != null)
+        {
+            this.attachedTow = tow;
+        }
+
+        // Chassis as for a tow: ads by the hangar entry, colour, and the player's layer.
+        if (hangarVehicle != null && hangarVehicle.adsActive)
+        {
+            this.chassis.AdsChange();
+        }
+        else
+        {
+            this.chassis.AdsRemove();
+        }
+        this.chassis.Initialize(this, ref hangarVehicle);
+        this.chassis.SetChassisLayer(true);
+
+        this.lights.SetParent(this, false);
+        this.sounds.Initialize(this);
+
+        if (hold != null)
+        {
+            // Fluid, gas and silo holds are volume holds, as in TruckTow.Initialize.
+            if (hold.goodClass == CargoGoodClass.Fluid || hold.goodClass == CargoGoodClass.Gas || hold.goodClass == CargoGoodClass.Silo)
+            {
+                ((VolumeCargoHold)hold).Initialize(definition.storageVolume);
+            }
+            else
+            {
+                hold.Initialize();
+            }
+        }
+
+        if (VehicleSkidmarks.Active == null)
+        {
+            VehicleSkidmarks.Create();
+        }
+
+        this.isInitialized = true;
+    }
+
+    /// <summary>
     /// This is method can be used to setup the truck for hangar display or
     /// any traffic scene (AI controlled) without human driver.
     /// </summary>

@@ -10,6 +10,10 @@ public class UIDialog : UIBrick {
     private static string message = "Message Message Message Message Message Message Message Message Message Message Message Message Message Message Message";
     public static int Result = -1;			// stores the buttons pressed
     public static bool Visible { get { return Dialogs.Count > 0; } }
+    /// <summary>
+    /// True while the given draw callback is the dialog on screen, the head of the queue.
+    /// </summary>
+    public static bool IsVisible(UIManager.UIElement dialog) { return Visible && Dialogs.Peek() == dialog; }
 	
     /// <summary>
     /// Rects are computed once from the screen size at class load, so they do not follow later

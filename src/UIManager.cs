@@ -394,7 +394,7 @@ public class UIManager : MonoBehaviour
        
         tooltip = tip;
         tooltipLines = lines;
-        UIStyles.Styles["Tooltip"].normal.background = UIStyles.Icons["tooltip"];
+        UIStyles.Styles["Tooltip"].normal.background = (Texture2D)UIStyles.Icons["tooltip"];
     }
    
     public static void SetTooltip(string tip, int lines, Texture2D bg)

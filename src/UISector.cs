@@ -65,6 +65,15 @@ public class UISector : UIBrick {
   // we need late bound position because the resolution is set on the second frame.
   private Rect _position;
 
+  /// <summary>
+  /// ScreenSector is laid out on a 1024x768 screen: the factor from its x and width to pixels.
+  /// </summary>
+  public static float SectorWidth { get { return Screen.width / 1024f; } }
+  /// <summary>
+  /// The factor from ScreenSector's y and height (of 768) to pixels.
+  /// </summary>
+  public static float SectorHeight { get { return Screen.height / 768f; } }
+
   void Start() {
     childs = GetComponentsInChildren<UIBrick>(true);
   }

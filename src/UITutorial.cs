@@ -13,6 +13,14 @@ public class UITutorial : UIBrick {
   public static int currentScreen = -1;
   public static List<string> tutorials;
 
+  /// <summary>
+  /// Called by UIManager.Initialize: starts with no screens.
+  /// </summary>
+  public static void Initialize(){
+    tutorials = new List<string>(32);
+    currentScreen = -1;
+  }
+
   private static bool _visible = false;
   public static bool Visible{
     get {

@@ -47,4 +47,105 @@ public class VehicleSkidmarks : MonoBehaviour
       GetComponent<MeshFilter>().mesh = new Mesh();
     }
   }
+
+  /// <summary>
+  /// Adds a mark section at pos on ground with the given normal, joined to the section lastIndex
+  /// (-1 starts a new mark). Returns the index of the new section, which the caller passes as
+  /// lastIndex the next time; a point nearer than minDistance to the last section adds nothing and
+  /// returns lastIndex, and an intensity of 0 or less ends the mark (-1). Once maxMarks sections
+  /// exist, the oldest are reused.
+  /// </summary>
+  public int AddSkidMark(Vector3 pos, Vector3 normal, float intensity, int lastIndex) {
+    if (intensity > 1) {
+      intensity = 1.0F;
+    }
+    if (intensity <= 0) {
+      return -1;
+    }
+
+    Vector3 markPos = pos + normal * groundOffset;
+    if (lastIndex >= 0 && Vector3.Distance(markPos, skidmarks[lastIndex].pos) < minDistance) {
+      return lastIndex;
+    }
+
+    int index = numMarks % maxMarks;
+    markSection curr = skidmarks[index];
+    curr.pos = markPos;
+    curr.normal = normal;
+    curr.intensity = intensity;
+    curr.lastIndex = lastIndex;
+
+    if (lastIndex >= 0) {
+      // The mark's sides lie half the mark width to the left and right of its direction.
+      markSection last = skidmarks[lastIndex];
+      Vector3 side = Vector3.Cross(curr.pos - last.pos, normal).normalized;
+      curr.posl = curr.pos + side * markWidth * 0.5F;
+      curr.posr = curr.pos - side * markWidth * 0.5F;
+      curr.tangent = new Vector4(side.x, side.y, side.z, 1);
+
+      // The first section of a mark has no direction of its own and takes the second's.
+      if (last.lastIndex < 0) {
+        last.tangent = curr.tangent;
+        last.posl = last.pos + side * markWidth * 0.5F;
+        last.posr = last.pos - side * markWidth * 0.5F;
+      }
+    }
+
+    numMarks++;
+    updated = true;
+    return index;
+  }
+
+  /// <summary>
+  /// Rebuilds the mark mesh after sections were added: one quad from each section to the one
+  /// before it.
+  /// </summary>
+  void LateUpdate() {
+    if (!updated) {
+      return;
+    }
+    updated = false;
+
+    int count = Mathf.Min(numMarks, maxMarks);
+    int segments = 0;
+    for (int i = 0; i < count; i++) {
+      if (skidmarks[i].lastIndex >= 0) {
+        segments++;
+      }
+    }
+
+    Vector3[] vertices = new Vector3[segments * 4];
+    Vector2[] uvs = new Vector2[segments * 4];
+    int[] triangles = new int[segments * 6];
+    int s = 0;
+    for (int i = 0; i < count; i++) {
+      markSection curr = skidmarks[i];
+      if (curr.lastIndex < 0) {
+        continue;
+      }
+      markSection last = skidmarks[curr.lastIndex];
+      vertices[s * 4 + 0] = last.posl;
+      vertices[s * 4 + 1] = last.posr;
+      vertices[s * 4 + 2] = curr.posl;
+      vertices[s * 4 + 3] = curr.posr;
+      uvs[s * 4 + 0] = new Vector2(0, 0);
+      uvs[s * 4 + 1] = new Vector2(1, 0);
+      uvs[s * 4 + 2] = new Vector2(0, 1);
+      uvs[s * 4 + 3] = new Vector2(1, 1);
+      triangles[s * 6 + 0] = s * 4 + 0;
+      triangles[s * 6 + 1] = s * 4 + 2;
+      triangles[s * 6 + 2] = s * 4 + 1;
+      triangles[s * 6 + 3] = s * 4 + 2;
+      triangles[s * 6 + 4] = s * 4 + 3;
+      triangles[s * 6 + 5] = s * 4 + 1;
+      s++;
+    }
+
+    Mesh mesh = GetComponent<MeshFilter>().mesh;
+    mesh.Clear();
+    mesh.vertices = vertices;
+    mesh.uv = uvs;
+    mesh.triangles = triangles;
+    mesh.RecalculateBounds();
+  }
 }

@@ -34,6 +34,8 @@ namespace AdminWindows
 		
 		public static void Initialize()
 		{
+			Details_Width = UIManager.fixedWidth360;
+			Details_Draw_Vehicle_Width = GUILayout.Width(340);
 			Initialize_List_Options();
 			if ( BuildManager.IsBetaMode ) MissionWizard.Initialize();
 		}

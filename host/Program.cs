@@ -1,0 +1,103 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Does Unity's part for the game: registers the scenes, runs the frames and hands the player's
+/// commands (one a line on standard input) to the engine stand-in.
+/// </summary>
+public static class Program
+{
+	/// <summary>
+	/// Registers the scene builders: the boot scene, "main" (menu) and "game".
+	/// </summary>
+	public static void RegisterScenes()
+	{
+		EngineHost.RegisterScene("boot", delegate
+		{
+			GameObject boot = new GameObject("StateMachine");
+			boot.SetActiveRecursively(false);
+			StateMachine machine = boot.AddComponent<StateMachine>();
+			machine.intro = boot.AddComponent<IntroHandler>();
+			machine.demo = boot.AddComponent<DemoHandler>();
+			boot.SetActiveRecursively(true);
+		});
+		EngineHost.RegisterScene("main", delegate
+		{
+			GameObject menu = new GameObject("MenuScene");
+			menu.SetActiveRecursively(false);
+			MenuSceneManager manager = menu.AddComponent<MenuSceneManager>();
+			GameObject cam = new GameObject("Main Camera");
+			cam.tag = "MainCamera";
+			manager.cam = cam.AddComponent<Camera>();
+			manager.camBefore = Anchor("camBefore");
+			manager.camCenter = Anchor("camCenter");
+			manager.camAfter = Anchor("camAfter");
+			manager.camAdminStart = Anchor("camAdminStart");
+			manager.camAdminDriver = Anchor("camAdminDriver");
+			manager.menuScene = new GameObject("menuScene");
+			manager.adminScene = new GameObject("adminScene");
+			menu.SetActiveRecursively(true);
+		});
+		EngineHost.RegisterScene("game", delegate
+		{
+			GameObject level = new GameObject("LevelManager");
+			level.AddComponent<LevelManager>();
+			GameObject cam = new GameObject("Main Camera");
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+		});
+	}
+
+	static Transform Anchor(string name)
+	{
+		return new GameObject(name).transform;
+	}
+
+	/// <summary>
+	/// Runs one command line; returns false on quit.
+	/// </summary>
+	public static bool Run(string line, TextWriter output)
+	{
+		string[] parts = line.Trim().Split(new char[] { ' ' }, 2);
+		string arg = parts.Length > 1 ? parts[1] : "";
+		switch (parts[0])
+		{
+			case "frames": EngineHost.Frames(int.Parse(arg)); break;
+			case "screen":
+				foreach (string l in EngineHost.Screen)
+				{ output.WriteLine(l); }
+				break;
+			case "click": EngineHost.Click(arg); EngineHost.Frames(2); break;
+			case "type": EngineHost.Type(arg); EngineHost.Frame(); break;
+			case "key": EngineHost.Key(arg); EngineHost.Frames(2); break;
+			case "hold":
+				string[] hold = arg.Split(' ');
+				EngineHost.Hold(hold[0], int.Parse(hold[1]));
+				EngineHost.Frames(int.Parse(hold[1]) + 1);
+				break;
+			case "axis":
+				string[] axis = arg.Split(' ');
+				EngineHost.Axis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
+				break;
+			case "quit": return false;
+			case "": break;
+			default: output.WriteLine("unknown command: " + line); break;
+		}
+		return !EngineHost.QuitRequested;
+	}
+
+	public static void Main(string[] args)
+	{
+		EngineHost.DataFolder = args.Length > 0 ? args[0] : (System.Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "gamedata"));
+		Directory.CreateDirectory(EngineHost.DataFolder);
+		RegisterScenes();
+		EngineHost.LoadScene("boot");
+		string line;
+		while ((line = Console.ReadLine()) != null && Run(line, Console.Out))
+		{ }
+		if (!EngineHost.QuitRequested)
+		{ Application.Quit(); }
+	}
+}

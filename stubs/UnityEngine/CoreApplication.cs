@@ -1,0 +1,211 @@
+// Stand-in for the Unity engine: Application (levels, paths, quitting, log callback) and RuntimePlatform.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// The platforms the player can run on.
+    /// </summary>
+    public enum RuntimePlatform
+    {
+        /// <summary>The editor on Mac OS X.</summary>
+        OSXEditor = 0,
+        /// <summary>The player on Mac OS X.</summary>
+        OSXPlayer = 1,
+        /// <summary>The player on Windows.</summary>
+        WindowsPlayer = 2,
+        /// <summary>The editor on Windows.</summary>
+        WindowsEditor = 7,
+        /// <summary>The player on Linux (this stand-in).</summary>
+        LinuxPlayer = 13
+    }
+
+    /// <summary>
+    /// Access to the running application: levels, paths, quitting and log messages.
+    /// </summary>
+    public static class Application
+    {
+        /// <summary>
+        /// Receives every log message: its text, the stack trace and its type.
+        /// </summary>
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        internal static LogCallback s_LogCallback;
+        internal static string s_LoadedLevelName = "";
+        internal static int s_LoadedLevel = -1;
+        static bool s_RunInBackground;
+        static int s_TargetFrameRate = -1;
+
+        /// <summary>True in the editor (EngineHost.IsEditor; false by default).</summary>
+        public static bool isEditor
+        {
+            get { return EngineHost.IsEditor; }
+        }
+
+        /// <summary>Always true: the game is running.</summary>
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        /// <summary>The platform: the Linux player.</summary>
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.LinuxPlayer; }
+        }
+
+        /// <summary>The engine version this stand-in copies.</summary>
+        public static string unityVersion
+        {
+            get { return "4.6.0f3"; }
+        }
+
+        /// <summary>The game's data folder: EngineHost.DataFolder.</summary>
+        public static string dataPath
+        {
+            get { return EngineHost.DataFolder; }
+        }
+
+        /// <summary>A folder for files that persist: "persistent" inside EngineHost.DataFolder.</summary>
+        public static string persistentDataPath
+        {
+            get { return Folder("persistent"); }
+        }
+
+        /// <summary>A folder for temporary files: "cache" inside EngineHost.DataFolder.</summary>
+        public static string temporaryCachePath
+        {
+            get { return Folder("cache"); }
+        }
+
+        static string Folder(string name)
+        {
+            string path = Path.Combine(EngineHost.DataFolder, name);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        /// <summary>Whether the game runs while in the background (kept as a flag).</summary>
+        public static bool runInBackground
+        {
+            get { return s_RunInBackground; }
+            set { s_RunInBackground = value; }
+        }
+
+        /// <summary>The frame rate asked for (kept as a value; frames are run by the host).</summary>
+        public static int targetFrameRate
+        {
+            get { return s_TargetFrameRate; }
+            set { s_TargetFrameRate = value; }
+        }
+
+        /// <summary>The name of the last level loaded.</summary>
+        public static string loadedLevelName
+        {
+            get { return s_LoadedLevelName; }
+        }
+
+        /// <summary>The index of the last level loaded (the order the host registered them in).</summary>
+        public static int loadedLevel
+        {
+            get { return s_LoadedLevel; }
+        }
+
+        /// <summary>
+        /// Loads the named level at the end of the frame: every object not kept by DontDestroyOnLoad
+        /// is destroyed, the level is built and OnLevelWasLoaded is sent.
+        /// </summary>
+        public static void LoadLevel(string name)
+        {
+            EngineHost.RequestLoad(name, null);
+        }
+
+        /// <summary>
+        /// Loads the level with the index at the end of the frame.
+        /// </summary>
+        public static void LoadLevel(int index)
+        {
+            EngineHost.RequestLoad(EngineHost.SceneName(index), null);
+        }
+
+        /// <summary>
+        /// Loads the named level at the end of the frame; the operation is done once it has loaded.
+        /// </summary>
+        public static AsyncOperation LoadLevelAsync(string levelName)
+        {
+            AsyncOperation operation = new AsyncOperation();
+            EngineHost.RequestLoad(levelName, operation);
+            return operation;
+        }
+
+        /// <summary>
+        /// Loads the level with the index at the end of the frame; the operation is done once it has loaded.
+        /// </summary>
+        public static AsyncOperation LoadLevelAsync(int index)
+        {
+            return LoadLevelAsync(EngineHost.SceneName(index));
+        }
+
+        /// <summary>
+        /// Sends OnApplicationQuit to every script and sets EngineHost.QuitRequested.
+        /// </summary>
+        public static void Quit()
+        {
+            if (EngineHost.QuitRequested)
+            {
+                return;
+            }
+            EngineHost.QuitRequested = true;
+            EngineHost.SendToAll(Messages.OnApplicationQuit, null);
+        }
+
+        /// <summary>
+        /// Sets the one handler that receives every log message (null removes it).
+        /// </summary>
+        public static void RegisterLogCallback(LogCallback handler)
+        {
+            s_LogCallback = handler;
+        }
+
+        /// <summary>
+        /// Writes a blank PNG of the screen's size to the file.
+        /// </summary>
+        public static void CaptureScreenshot(string filename)
+        {
+            File.WriteAllBytes(filename, new Texture2D(Screen.width, Screen.height).EncodeToPNG());
+        }
+
+        /// <summary>
+        /// Writes a blank PNG of the screen's size to the file; the size factor is ignored.
+        /// </summary>
+        public static void CaptureScreenshot(string filename, int superSize)
+        {
+            CaptureScreenshot(filename);
+        }
+
+        /// <summary>
+        /// Opens nothing: the address is recorded in EngineHost.OpenedURLs.
+        /// </summary>
+        public static void OpenURL(string url)
+        {
+            EngineHost.OpenedURLs.Add(url);
+        }
+
+        /// <summary>
+        /// Does nothing: levels are not streamed here.
+        /// </summary>
+        public static void SetStreamedLevelPriority(int priority)
+        {
+        }
+
+        internal static void Reset()
+        {
+            s_LogCallback = null;
+            s_LoadedLevelName = "";
+            s_LoadedLevel = -1;
+            s_RunInBackground = false;
+            s_TargetFrameRate = -1;
+        }
+    }
+}

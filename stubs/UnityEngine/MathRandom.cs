@@ -1,0 +1,105 @@
+// Stand-in for the Unity engine: Random (one seedable generator, seed 0 by default, so runs repeat).
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Random numbers from one generator; setting seed restarts it.
+    /// </summary>
+    public static class Random
+    {
+        private static int s_Seed;
+        private static System.Random s_Generator = new System.Random(0);
+
+        /// <summary>
+        /// The seed the generator was last started with; setting it restarts the sequence.
+        /// </summary>
+        public static int seed
+        {
+            get { return s_Seed; }
+            set
+            {
+                s_Seed = value;
+                s_Generator = new System.Random(value);
+            }
+        }
+
+        /// <summary>A random number in [0, 1].</summary>
+        public static float value
+        {
+            get { return s_Generator.Next(0x1000001) / (float)0x1000000; }
+        }
+
+        /// <summary>
+        /// A random int from min (included) to max (excluded); min when they are equal.
+        /// When max is below min the result is in (max, min].
+        /// </summary>
+        public static int Range(int min, int max)
+        {
+            if (min < max)
+            {
+                return min + s_Generator.Next(max - min);
+            }
+            if (min > max)
+            {
+                return min - s_Generator.Next(min - max);
+            }
+            return min;
+        }
+
+        /// <summary>A random float from min to max, both included.</summary>
+        public static float Range(float min, float max)
+        {
+            return min + (max - min) * value;
+        }
+
+        /// <summary>A random point inside the sphere of radius 1.</summary>
+        public static Vector3 insideUnitSphere
+        {
+            get
+            {
+                while (true)
+                {
+                    Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+                    if (v.sqrMagnitude <= 1f)
+                    {
+                        return v;
+                    }
+                }
+            }
+        }
+
+        /// <summary>A random point on the sphere of radius 1.</summary>
+        public static Vector3 onUnitSphere
+        {
+            get
+            {
+                while (true)
+                {
+                    Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+                    float sqr = v.sqrMagnitude;
+                    if (sqr <= 1f && sqr > 1E-06f)
+                    {
+                        return v / (float)Math.Sqrt(sqr);
+                    }
+                }
+            }
+        }
+
+        /// <summary>A random point inside the circle of radius 1.</summary>
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                while (true)
+                {
+                    Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
+                    if (v.sqrMagnitude <= 1f)
+                    {
+                        return v;
+                    }
+                }
+            }
+        }
+    }
+}

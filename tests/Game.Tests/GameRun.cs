@@ -1,0 +1,45 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the game as a player does: the host program with its own data folder, commands on standard
+/// input. The game must run in a process of its own name (StateMachine.EnsureSingleInstance).
+/// </summary>
+public sealed class GameRun : IDisposable
+{
+	public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "gametest_" + Guid.NewGuid().ToString("N"));
+
+	public GameRun()
+	{
+		Directory.CreateDirectory(DataFolder);
+	}
+
+	/// <summary>Runs the host with these commands (then quit) and returns what it printed.</summary>
+	public string Play(params string[] commands)
+	{
+		ProcessStartInfo start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "GameHost"), "\"" + DataFolder + "\"");
+		start.RedirectStandardInput = true;
+		start.RedirectStandardOutput = true;
+		start.RedirectStandardError = true;
+		using (Process host = Process.Start(start))
+		{
+			var error = host.StandardError.ReadToEndAsync();
+			var output = host.StandardOutput.ReadToEndAsync();
+			foreach (string command in commands)
+			{ host.StandardInput.WriteLine(command); }
+			host.StandardInput.WriteLine("quit");
+			host.StandardInput.Close();
+			Assert.True(host.WaitForExit(120000), "the host did not end");
+			return output.Result + error.Result;
+		}
+	}
+
+	public void Dispose()
+	{
+		try { Directory.Delete(DataFolder, true); } catch (IOException) { }
+	}
+}
