@@ -90,7 +90,8 @@ public static class Program
 
 	public static void Main(string[] args)
 	{
-		EngineHost.DataFolder = args.Length > 0 ? args[0] : (System.Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "gamedata"));
+		// The first argument is the data folder; the game itself reads the others (e.g. "-build Demo").
+		EngineHost.DataFolder = args.Length > 0 && !args[0].StartsWith("-") ? args[0] : (System.Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "gamedata"));
 		Directory.CreateDirectory(EngineHost.DataFolder);
 		RegisterScenes();
 		EngineHost.LoadScene("boot");

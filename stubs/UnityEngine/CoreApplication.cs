@@ -61,29 +61,16 @@ namespace UnityEngine
             get { return "4.6.0f3"; }
         }
 
-        /// <summary>The game's data folder: EngineHost.DataFolder.</summary>
+        /// <summary>The game's shipped data (read only): EngineHost.ResourcesFolder.</summary>
         public static string dataPath
         {
-            get { return EngineHost.DataFolder; }
+            get { return EngineHost.ResourcesFolder; }
         }
 
-        /// <summary>A folder for files that persist: "persistent" inside EngineHost.DataFolder.</summary>
+        /// <summary>The folder for the files the game writes: EngineHost.DataFolder.</summary>
         public static string persistentDataPath
         {
-            get { return Folder("persistent"); }
-        }
-
-        /// <summary>A folder for temporary files: "cache" inside EngineHost.DataFolder.</summary>
-        public static string temporaryCachePath
-        {
-            get { return Folder("cache"); }
-        }
-
-        static string Folder(string name)
-        {
-            string path = Path.Combine(EngineHost.DataFolder, name);
-            Directory.CreateDirectory(path);
-            return path;
+            get { return EngineHost.DataFolder; }
         }
 
         /// <summary>Whether the game runs while in the background (kept as a flag).</summary>

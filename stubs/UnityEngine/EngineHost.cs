@@ -16,7 +16,7 @@ namespace UnityEngine
         public static float FrameStep = 1f / 30f;
 
         /// <summary>
-        /// The folder the game's files go to (Application.dataPath and the like); by default the
+        /// The folder the game writes its files to (Application.persistentDataPath); by default the
         /// GAME_DATA environment variable or the current directory.
         /// </summary>
         public static string DataFolder = Environment.GetEnvironmentVariable("GAME_DATA") ?? Directory.GetCurrentDirectory();
