@@ -16,12 +16,10 @@ public static class Program
 	{
 		EngineHost.RegisterScene("boot", delegate
 		{
-			GameObject boot = new GameObject("StateMachine");
-			boot.SetActiveRecursively(false);
-			StateMachine machine = boot.AddComponent<StateMachine>();
-			machine.intro = boot.AddComponent<IntroHandler>();
-			machine.demo = boot.AddComponent<DemoHandler>();
-			boot.SetActiveRecursively(true);
+			// The intro and demo handlers destroy their own objects, so each has one of its own.
+			StateMachine machine = new GameObject("StateMachine").AddComponent<StateMachine>();
+			machine.intro = new GameObject("IntroHandler").AddComponent<IntroHandler>();
+			machine.demo = new GameObject("DemoHandler").AddComponent<DemoHandler>();
 		});
 		EngineHost.RegisterScene("main", delegate
 		{
@@ -31,6 +29,7 @@ public static class Program
 			GameObject cam = new GameObject("Main Camera");
 			cam.tag = "MainCamera";
 			manager.cam = cam.AddComponent<Camera>();
+			cam.AddComponent<GlowThresholdEffect>();
 			manager.camBefore = Anchor("camBefore");
 			manager.camCenter = Anchor("camCenter");
 			manager.camAfter = Anchor("camAfter");
@@ -80,6 +79,11 @@ public static class Program
 			case "axis":
 				string[] axis = arg.Split(' ');
 				EngineHost.Axis(axis[0], float.Parse(axis[1], CultureInfo.InvariantCulture));
+				break;
+			case "slide":
+				int split = arg.LastIndexOf(' ');
+				EngineHost.Slide(arg.Substring(0, split), float.Parse(arg.Substring(split + 1), CultureInfo.InvariantCulture));
+				EngineHost.Frames(2);
 				break;
 			case "quit": return false;
 			case "": break;

@@ -93,17 +93,17 @@ public static class BuildManager
     public static string BugreportLog = string.Empty;
 
     /// <summary>
-    /// Takes over the build (null: the first build prefab under Resources/Builds, by name), sets
-    /// the paths, creates the settings folder and applies the build's gameplay settings.
+    /// Takes over the build (null: the one under Resources/Builds named by the "-build NAME"
+    /// argument, else "Full"), sets the paths, creates the settings folder and applies the
+    /// build's gameplay settings.
     /// </summary>
     public static void Initialize(Build build)
     {
         if (build == null)
         {
-            Object[] builds = Resources.LoadAll("Builds", typeof(GameObject));
-            System.Array.Sort(builds, (a, b) => string.CompareOrdinal(a.name, b.name));
-            for (int i = 0; i < builds.Length && build == null; i++)
-                build = ((GameObject)builds[i]).GetComponent<Build>();
+            string[] args = System.Environment.GetCommandLineArgs();
+            int at = System.Array.IndexOf(args, "-build");
+            build = (Build)Resources.Load("Builds/" + (at >= 0 && at + 1 < args.Length ? args[at + 1] : "Full"), typeof(Build));
         }
         if (build == null)
         {

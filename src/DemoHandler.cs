@@ -31,7 +31,7 @@ public class DemoHandler : MonoBehaviour
 			timer--;
 			yield return new WaitForSeconds(1);
 		}
-		StateMachine.EngineExit();
+		StateTransitions.EngineExit();
 	}
 
 	IEnumerator GetLoc()

@@ -62,4 +62,36 @@ public class MenuLogo : UIBrick
 
     private float simpleW;
     private float simpleH;
+
+    /// <summary>
+    /// Lays out the footer along the bottom of the screen (stretched to the screen width when
+    /// fitFooterToScreen is set) and publishes its height as FooterHeight.
+    /// </summary>
+    void Update()
+    {
+        FooterTexScale = (fitFooterToScreen && FooterSize.x > 0) ? Screen.width / FooterSize.x : 1f;
+        FooterHeight = FooterSize.y * FooterTexScale;
+
+        _FooterPosition = new Rect((Screen.width - FooterSize.x * FooterTexScale) / 2f, Screen.height - FooterHeight, FooterSize.x * FooterTexScale, FooterHeight);
+        _BGPosition = new Rect(0, _FooterPosition.y, Screen.width, FooterHeight);
+        position_version = new Rect(_BGPosition.x + 8, _BGPosition.y + (FooterHeight - 20) / 2f, 256, 20);
+    }
+
+    /// <summary>
+    /// Draws the footer and, unless noFooterContent is set, the version in it.
+    /// </summary>
+    void OnGUI()
+    {
+        if (!gameObject.active || !isReady) return;
+
+        GUI.skin = mainSkin;
+        uiColor.a = alpha;
+        GUI.color = uiColor;
+        GUI.depth = uiLayer;
+
+        GUI.DrawTexture(_FooterPosition, Footer, ScaleMode.StretchToFill);
+
+        if (!noFooterContent)
+            GUI.Label(position_version, string.Format(LocManager.loc["menu.version"], BuildManager.VersionNumber));
+    }
 } 

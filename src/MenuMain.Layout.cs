@@ -11,6 +11,14 @@ public partial class MenuMain
     }
 
     /// <summary>
+    /// Hands the menu's skin to the menu windows (their settings boxes copy its box style).
+    /// </summary>
+    public override void Initalize()
+    {
+        MenuWindows.Initialize(mainSkin);
+    }
+
+    /// <summary>
     /// The large window for settings and controls: 640 by 560, centred in ParentRect and never
     /// larger than it.
     /// </summary>

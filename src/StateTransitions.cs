@@ -113,7 +113,7 @@ public static class StateTransitions
             UIManager.HideBrick("fader");
             MenuSceneManager.SetCamPosition(MenuSceneManager.camPosition.CenterOnScene);
 
-            while(UIManager.GetBrickAlpha("fader"))
+            while(UIManager.GetBrickState("fader"))
                 yield return null;
             
             Screen.showCursor = true;

@@ -34,10 +34,33 @@ public class UIDialog : UIBrick {
     /// </summary>
     private static Queue<UIManager.UIElement> Dialogs;
     public static bool SuppressBG;
+    /// <summary>
+    /// Drawn over the whole screen behind the dialog unless SuppressBG is set.
+    /// </summary>
+    public Texture2D background;
 	
 	public override void Initalize()
     {
         Dialogs = new Queue<UIManager.UIElement>(16);
+    }
+
+    /// <summary>
+    /// Draws the head of the queue (its callback draws the title, text and buttons; a pressed
+    /// button sets Result and calls Clear).
+    /// </summary>
+    private void OnGUI()
+    {
+        if (!gameObject.active || !isReady || !Visible) return;
+
+        GUI.skin = mainSkin;
+        uiColor.a = alpha;
+        GUI.color = uiColor;
+        GUI.depth = uiLayer;
+
+        if (!SuppressBG)
+            GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), background, ScaleMode.StretchToFill);
+
+        Dialogs.Peek()();
     }
 
 	public static string DefaultYes { get { return Locman.loc["menu.btn.yes"]; } }

@@ -19,4 +19,25 @@ public class UIFader : UIBrick
             autoFadeIn = false;
         }
     }
+
+    /// <summary>
+    /// Covers the screen with the texture at the brick's alpha (UIBrick fades it in on show and
+    /// out on hide) and writes DisplayText over it.
+    /// </summary>
+    private void OnGUI()
+    {
+        if (!gameObject.active || !isReady) return;
+
+        GUI.skin = mainSkin;
+        uiColor.a = alpha;
+        GUI.color = uiColor;
+        GUI.depth = uiLayer;
+
+        rect.width = Screen.width;
+        rect.height = Screen.height;
+        GUI.DrawTexture(rect, texture, ScaleMode.StretchToFill);
+
+        if (DisplayText != "")
+            GUI.Label(rect, DisplayText, Skin.Styles["loadingTitle"]);
+    }
 }

@@ -85,6 +85,37 @@ public class UILoading : UIBrick
         tutorialIndex = Random.Range(0, displayScreens.Length);
     }
     
+    /// <summary>
+    /// Takes the texts from the language file and sizes the 1024x768 picture frame.
+    /// </summary>
+    public override void Initalize()
+    {
+        stringLoading = LocManager.loc["loading.text"];
+        stringHitKey = LocManager.loc["loading.hitkey"];
+        stringLoadingOverlay = LocManager.loc["loading.overlay"];
+        usedText = style == loadingScreens.Overlay ? stringLoadingOverlay : stringLoading;
+
+        posBGTutorial.width = 1024;
+        posBGTutorial.height = 768;
+    }
+
+    /// <summary>
+    /// Moves the bar toward the loading progress (never back; all of it once isCompleted is set)
+    /// at up to one bar length a second, and lays out the bar and its label at the foot of the
+    /// picture frame.
+    /// </summary>
+    void Update()
+    {
+        currentWidthFactor = isCompleted ? 1f : Mathf.Clamp01(valueCurrent / valueMax);
+        minimumWidthFactor = Mathf.Max(minimumWidthFactor, currentWidthFactor);
+        currentBarPixels = Mathf.MoveTowards(currentBarPixels, 496f * minimumWidthFactor, 496f * Time.deltaTime);
+
+        posBarBG = new Rect((Screen.width - 496) / 2, (Screen.height - 768) / 2 + 768 - offsetY, 496, 12);
+        posBar = posBarBG;
+        posBar.width = currentBarPixels;
+        posLabel = new Rect(posBarBG.x, posBarBG.y - 24, 496, 20);
+    }
+
     private void OnGUI()
     {
         // Skips drawing while the object is inactive or the brick is not ready yet.

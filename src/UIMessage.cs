@@ -21,8 +21,7 @@ public class UIMessage : UIBrick {
     /// </summary>
     public float time;
     /// <summary>
-    /// Nothing shown here sets height, so it stays 0 unless set elsewhere, and the box and spacing
-    /// then use 0.
+    /// Set to k_Warning_Height when the slots are allocated.
     /// </summary>
     public int height;
     public Texture2D icon;
@@ -75,8 +74,7 @@ public class UIMessage : UIBrick {
 
 
   /// <summary>
-  /// Nothing shown here allocates this array; Warning, HideWarning and OnGUI need it first, while
-  /// ClearWarnings tolerates null.
+  /// Allocated by Initalize; ClearWarnings tolerates null.
   /// </summary>
   static private WarningItem[] warningItems;
   public static GUIContent warningContent = new GUIContent();
@@ -213,10 +211,41 @@ public class UIMessage : UIBrick {
     }
   }
 
+  /// <summary>
+  /// Allocates the warning slots (hidden, full height) when the brick is registered.
+  /// </summary>
+  public override void Initalize()
+  {
+    warningItems = new WarningItem[k_WarningItemCount];
+    for (int i = 0; i < k_WarningItemCount; i++)
+    {
+      warningItems[i].height = k_Warning_Height;
+    }
+    started = true;
+  }
+
+  /// <summary>
+  /// Ages the messages: each fades out over its last second of lifetime and is then removed.
+  /// </summary>
+  void Update()
+  {
+    for (int i = Messages.Count - 1; i >= 0; i--)
+    {
+      UIMsg m = Messages[i];
+      if (m != null)
+      {
+        m.lifetime -= Time.deltaTime;
+        m.fading = Mathf.Clamp01(m.lifetime);
+      }
+      if (m == null || m.lifetime <= 0)
+      {
+        Messages.RemoveAt(i);
+      }
+    }
+  }
+
   void OnGUI(){
 
-    // started is only read in the shown code, so this check depends on it being set to true
-    // elsewhere.
     if (this.gameObject.active == false || started == false) return;
     uiColor.a = alpha;
     GUI.depth = uiLayer;

@@ -24,7 +24,8 @@ public class UINagscreen: UIBrick{
 
     GUI.depth = -255;
 
-    // posNag is never sized here, so it stays 0x0 unless set elsewhere.
+    posNag.width = Screen.width;
+    posNag.height = Screen.height;
     GUI.DrawTexture(posNag, nagscreen, ScaleMode.ScaleToFit);
   }
 }

@@ -256,7 +256,11 @@ namespace UnityEngine
                 if (mb != null)
                 {
                     mb.Deactivate();
-                    mb.StopAllCoroutines();
+                    // OnDisable may switch the object back on (and start a coroutine there).
+                    if (!activeInHierarchy)
+                    {
+                        mb.StopAllCoroutines();
+                    }
                 }
             }
         }

@@ -207,24 +207,31 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Draws a texture stretched over the rectangle (not recorded).
+        /// Draws a texture stretched over the rectangle; a picture over the whole screen is recorded.
         /// </summary>
         public static void DrawTexture(Rect position, Texture image)
         {
+            DrawTexture(position, image, ScaleMode.StretchToFill, true);
         }
 
         /// <summary>
-        /// Draws a texture fitted into the rectangle (not recorded).
+        /// Draws a texture fitted into the rectangle; a picture over the whole screen is recorded.
         /// </summary>
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
         {
+            DrawTexture(position, image, scaleMode, true);
         }
 
         /// <summary>
-        /// Draws a texture fitted into the rectangle, blended or not (not recorded).
+        /// Draws a texture fitted into the rectangle, blended or not; a picture over the whole
+        /// screen (a splash, nag or loading screen) is recorded as "picture: name".
         /// </summary>
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
         {
+            if (image != null && position.width >= Screen.width && position.height >= Screen.height)
+            {
+                Record("picture", image.name);
+            }
         }
 
         /// <summary>

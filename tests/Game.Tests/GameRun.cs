@@ -12,16 +12,19 @@ using Xunit;
 public sealed class GameRun : IDisposable
 {
 	public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "gametest_" + Guid.NewGuid().ToString("N"));
+	readonly string arguments;
 
-	public GameRun()
+	/// <summary>A fresh data folder; the arguments go to the game (e.g. "-build", "Demo").</summary>
+	public GameRun(params string[] gameArguments)
 	{
 		Directory.CreateDirectory(DataFolder);
+		arguments = string.Join(" ", gameArguments);
 	}
 
 	/// <summary>Runs the host with these commands (then quit) and returns what it printed.</summary>
 	public string Play(params string[] commands)
 	{
-		ProcessStartInfo start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "GameHost"), "\"" + DataFolder + "\"");
+		ProcessStartInfo start = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "GameHost"), "\"" + DataFolder + "\" " + arguments);
 		start.RedirectStandardInput = true;
 		start.RedirectStandardOutput = true;
 		start.RedirectStandardError = true;
