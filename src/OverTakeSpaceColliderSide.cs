@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A trigger box beside an AI car (children "OverTakeSpaceLeft" and "OverTakeSpaceRight"), used on
-/// motorways: while another vehicle is inside it, the lane on that side is not free.
+/// motorways: while another vehicle (tagged "Car", not a trigger, not one of the parent's own colliders)
+/// is inside it, the lane on that side is not free.
 /// </summary>
 [AddComponentMenu("Traffic System/Overtake Space Collider Side")]
 public class OverTakeSpaceColliderSide : MonoBehaviour
