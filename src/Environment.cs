@@ -233,6 +233,13 @@ public class Environment : MonoBehaviour
 			weather_NightColor	= weather_RainNightColor;
 		}
 		
+		// The emitter's own emission is the one at full strength; a dry spell lasts about ten
+		// minutes, a wet one a fifth of that. The weather setting switches it off.
+		weather_RainStrengthLow	= (int)weather_Emitter.minEmission;
+		weather_RainStrengthUp	= (int)weather_Emitter.maxEmission;
+		weather_TimerBase		= 600;
+		allowWeather			= SettingsManager.Settings.useWeather;
+		
 	    skyOverlay		= null;
 	    skyBase			= null;
 	    
@@ -257,7 +264,7 @@ public class Environment : MonoBehaviour
 		
 		// About a 5 percent chance the level opens with weather already running at a random
 		// strength.
-		if (UnityEngine.Random.value > 0.95) {
+		if (allowWeather && UnityEngine.Random.value > 0.95) {
 			weather_Active			= true;
 			// Range with int arguments excludes the upper bound, so modes are 1 to
 			// MAX_WEATHER_MODE inclusive.
@@ -384,13 +391,13 @@ public class Environment : MonoBehaviour
         // The base sky is swapped only when the day/night state changes, and the overlay swap
         // waits until it is invisible.
         if (! SkyIsNight && skyBaseType == SkyType.Night) { // to day
-			if (log)	Debug.Log("Environment.Sky_DoUpdate() change baseSky to day");
 			SetBaseSky(SkyType.Day);
+			Debug.Log("Environment.Sky_DoUpdate() change baseSky to day " + StateText());
             currentFadeDawnSwitch	= true;
         }
         if (SkyIsNight && skyBaseType == SkyType.Day) { // to night
-			if (log)	Debug.Log("Environment.Sky_DoUpdate() change baseSky to day");
 			SetBaseSky(SkyType.Night);
+			Debug.Log("Environment.Sky_DoUpdate() change baseSky to night " + StateText());
             currentFadeDawnSwitch	= true;
         }
         // Overlay swap waits for alpha near zero so the texture change is not seen.
@@ -417,13 +424,23 @@ public class Environment : MonoBehaviour
 		
 		fogColor				= sceneColor;
 		fogColor.a				= 0.5f;		
-        // ambient light
+        // ambient light, fading to the night colour while the base sky is a night sky
+        ambientFade                 = MathS.Lerp(ambientFade , SkyIsNight ? 0 : 1 , Time.deltaTime);
         ambientColor                = MathS.ColorLerp(ambientNight , ambientDay , ambientFade);
 
 		RenderSettings.ambientLight	= ambientColor;
     }
     #endregion
     
+    /// <summary>
+    /// The time, the base sky, the sun colour and the ambient light with the colour it fades to,
+    /// for the log.
+    /// </summary>
+    string StateText ()
+    {
+    	return "time: " + time.ToString("0.00") + ", sky: " + skyBase.name + ", sun: " + Sun.sunColor + ", ambient: " + ambientColor + " to " + (SkyIsNight ? ambientNight : ambientDay);
+    }
+
     #region Weather methods
     public void WeatherUpdate ()
     {
@@ -437,7 +454,7 @@ public class Environment : MonoBehaviour
 		if (weather_Timer < 0) {
 			// When a timer runs out and weather is not allowed or already active, it turns off for
 			// a full base-length period.
-			if (! weather_Active && weather_AllowedBySky) {
+			if (! weather_Active && weather_AllowedBySky && allowWeather) {
 				weather_Timer				= GetWeatherTime(true);
 				weather_CurrentMode			= UnityEngine.Random.Range(1, MAX_WEATHER_MODE + 1);
 				weather_EditorForceMode		= weather_CurrentMode;

@@ -64,10 +64,11 @@ public static class Gameplay
     }
 
     /// <summary>
-    /// Logs the start info the level is being started with.
+    /// Takes the start info the level is being started with: the player starts in the start area.
     /// </summary>
     public static void GetStartInfo()
     {
+        ActorPlayer.AreaID = StartInfo_Area;
         Debug.Log(string.Format("GamePlay.GetStartInfo() area: {0}, vehicle: {1}, tow: {2} ({3}), semitow: {4}, collector: {5}", StartInfo_Area, StartInfo_Vehicle, StartInfo_Tow, StartInfo_TowDock, StartInfo_SemiTow, StartInfo_Collector));
     }
 

@@ -31,11 +31,22 @@ public static partial class HUDElements
     /// <summary>
     /// The large map, shown as a dialog by Map_Switch. It switches the map camera to the large
     /// view and the game camera off (Map_Switch turns it back on); the map takes the mouse from
-    /// the frame after it opened.
+    /// the frame after it opened. From then on its key or the menu key closes it through
+    /// Map_Switch.
     /// </summary>
     public static void Map()
     {
         Rect pos = UIDialog.SizeLarge;
+
+        if (Map_firstFrame)
+        {
+            Map_openedFrame = Time.frameCount;
+        }
+        else if (Time.frameCount != Map_openedFrame && (InputManager.GetExistingControlDown("base.hud.maplarge") || InputManager.GetControlDown("base.menu")))
+        {
+            Map_Switch();
+            return;
+        }
 
         if (Event.current.type == EventType.Layout)
         {
@@ -48,8 +59,13 @@ public static partial class HUDElements
             Map_firstFrame = false;
         }
 
-        GUI.Box(pos, UIStyles.Icons["map_mini"], UIStyles.Styles["Ingame_Map_Mini"]);
+        GUI.Box(pos, UIStyles.Icons["map_large"], UIStyles.Styles["Ingame_Map_Mini"]);
     }
+
+    /// <summary>
+    /// The frame the large map opened in, whose key press must not close it again.
+    /// </summary>
+    static int Map_openedFrame;
 
     #endregion Map
 

@@ -61,6 +61,7 @@ public static partial class HUDElements
     {
         Elements.Clear();
         UIManager.HideBrick("hud");
+        ModeOfHUD = GameMode.none;
     }
 
     public static void ShowDefaultForGameMode(GameMode mode)

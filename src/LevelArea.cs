@@ -129,9 +129,11 @@ public class LevelArea : MonoBehaviour {
 		currentWaterLevel = !waterBounds.Contains(Actor.Position_2D) ? -40f : waterLevel;
 	}
 	/// <summary>
-	/// Sets the area up after it was loaded: the water zone, the street segment objects in the
-	/// order of streetSegments, and the update loops of its street segments and traffic lights,
-	/// which run on this area until it is unregistered.
+	/// Sets the area up after it was loaded: the water zone, its traffic data read from
+	/// BuildManager.LevelPath + "traffic/area" + three-digit areaID + ".trf" (when the file is
+	/// there), the street segment objects in the order of streetSegments (the object of a segment
+	/// is streetSegmentObjects[segmentID]), and the update loops of its street segments and traffic
+	/// lights, which run on this area until it is unregistered.
 	/// </summary>
 	public void Initialize() {
 		t = transform;
@@ -139,12 +141,16 @@ public class LevelArea : MonoBehaviour {
 		if(waterMarker) {
 			waterBounds = waterMarker.bounds;
 		}
-		streetSegmentObjectList = streetSegmentObjects != null ? new List<Transform>(streetSegmentObjects) : new List<Transform>();
+		string trafficPath = BuildManager.LevelPath + "traffic/area" + areaID.ToString("d3") + ".trf";
+		if(System.IO.File.Exists(trafficPath)) {
+			TrafficSerializer.ReadDataForArea(this, trafficPath);
+			hasTrafficData = true;
+		}
+		streetSegmentObjectList = new List<Transform>();
 		if(streetSegments != null) {
 			foreach (StreetSegmentRuntime segment in streetSegments) {
-				if(segment != null) {
-					StartCoroutine(segment.DoUpdate());
-				}
+				streetSegmentObjectList.Add(streetSegmentObjects != null && segment.segmentID >= 0 && segment.segmentID < streetSegmentObjects.Length ? streetSegmentObjects[segment.segmentID] : null);
+				StartCoroutine(segment.DoUpdate());
 			}
 		}
 		if(trafficLights != null) {

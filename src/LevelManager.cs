@@ -188,37 +188,18 @@ public partial class LevelManager : MonoBehaviour
 		///////////////////////////////////////////
 		// load start areas, promptly!
 
-		string levelPath = areaBasePath + g.twoDigitString(processList_Areas[0]) + ".unity3d"; // two digits (0,1, ... 23)
+		string levelPath = areaBasePath + processList_Areas[0].ToString("D3"); // three digits (000, 001, ... 022), as LevelSystem.CreateArea
 		
 		
-		AssetBundle bundle = null;
-		
-		// Keeps retrying until the bundle yields an asset bundle; a path that never loads keeps
-		// this coroutine waiting forever.
-		while (bundle == null)
-		{
-            var a = AssetManager.LoadAssetBundleFromFile(levelPath);
-			yield return a;
-			bundle = a.assetBundle;
-
-		}
-		
-		
-		// Only the first loaded object is used, so the bundle's first asset must be the area's
-		// root GameObject.
-		GameObject go = bundle.LoadAll()[0] as GameObject;
+		GameObject go = (GameObject)Resources.Load(levelPath, typeof(GameObject));
 		go = Instantiate(go) as GameObject;
 		
 
 
-		// The instance is destroyed right away, before the bundle is unloaded with its loaded
-		// objects.
+		// The instance is destroyed right away.
 		go.BetterDestroy();		
 		Application.SetStreamedLevelPriority(1);		
 		Resources.UnloadUnusedAssets();
-		// Passing true unloads every object loaded from the bundle, so nothing from it may be
-		// referenced past this point.
-		bundle.Unload(true);
 
 
 		///////////////////////////////////////////
@@ -247,6 +228,7 @@ public partial class LevelManager : MonoBehaviour
 		
 		// Set only after every area in processList_Areas reports its population loaded.
 		loadingDone = true;	
+		yield return StartCoroutine(create_Gameplay());
 	}
 
 

@@ -283,6 +283,7 @@ public class SoundManager : MonoBehaviour
         MusicSource.clip = RadioTracks[RadioStation];
         MusicSource.Play();
         RadioOn = true;
+        UnityEngine.Debug.Log("SoundManager.Radio_Start() track: " + MusicSource.clip.name);
     }
     public static void Radio_Stop(bool asAction)
     {
@@ -296,6 +297,7 @@ public class SoundManager : MonoBehaviour
         RadioOn = false;
         MusicSource.Stop();
         MusicSource.clip = null;
+        UnityEngine.Debug.Log("SoundManager.Radio_Stop()");
     }
     public static void Radio_Next(bool asAction)
     {
@@ -310,6 +312,7 @@ public class SoundManager : MonoBehaviour
         MusicSource.Stop();
         MusicSource.clip = RadioTracks[RadioStation];
         MusicSource.Play();
+        UnityEngine.Debug.Log("SoundManager.Radio_Next() track: " + MusicSource.clip.name);
     }
 
     public static void Interface(string clip)

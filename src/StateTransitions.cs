@@ -254,9 +254,9 @@ public static class StateTransitions
 
     static private IEnumerator _AdminTimer()
     {
-        // The loop ends on its own once the engine leaves Admin, so no explicit stop is needed
-        // when exiting.
-        while(StateMachine.EngineState == EngineState.Admin)
+        // The loop ends on its own once the engine leaves Admin or the profile is let go on the
+        // way back to the menu, so no explicit stop is needed when exiting.
+        while(StateMachine.EngineState == EngineState.Admin && Profile.CurrentID >= 0)
         {
             Gameplay.UpdateSession(false);
 
@@ -379,9 +379,9 @@ public static class StateTransitions
         if(log) Debug.Log("StateTransitions.GameExit()");
 
 		// Unpausing first restores time scale, otherwise the WaitForSeconds calls below would
-		// never finish under a zero time scale.
+		// never finish under a zero time scale; the pause menu is hidden with it.
 		if(StateMachine.GamePaused) 
-			StateTransitions.SetPaused(false, false, false);
+			StateTransitions.SetPaused(false, true, false);
 		
 		// Hide Game View
 		StateMachine.GameViewIsVisible = false;

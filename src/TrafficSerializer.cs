@@ -4,7 +4,7 @@ using System.IO;
 using System.Collections.Generic;
 
 /// <summary>
-/// Writes one level area's traffic data to a binary file and reads the cross-area match table.
+/// Writes and reads one level area's traffic data (a binary file) and the cross-area match table.
 /// Object links are stored as indices into the static buffers, so the buffers must be filled before
 /// any Write or Read method runs.
 /// </summary>
@@ -255,6 +255,104 @@ public class TrafficSerializer
         return rule;
     }
 
+
+    /// <summary>
+    /// Reads a segment as WriteSegment wrote it; the links are looked up in the buffers.
+    /// </summary>
+    public static void ReadSegment(BinaryReader reader, StreetSegmentRuntime seg)
+    {
+        seg.areaID = reader.ReadInt32();
+        seg.segmentID = reader.ReadInt32();
+        seg.isMotorWay = reader.ReadBoolean();
+        seg.isOneWay = reader.ReadBoolean();
+        seg.speedLimit = reader.ReadSingle();
+        seg.allowSpawning = reader.ReadBoolean();
+        seg.allowOvertaking = reader.ReadBoolean();
+        seg.center = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
+
+        seg.adjacentSegments = new StreetSegmentRuntime[reader.ReadInt32()];
+        for (int i = 0; i < seg.adjacentSegments.Length; i++)
+        {
+            int index = reader.ReadInt32();
+            seg.adjacentSegments[i] = index > -1 ? segmentBuffer[index] : null;
+        }
+        seg.wayPoints = ReadWaypointLinks(reader);
+        seg.entryPoints = ReadWaypointLinks(reader);
+        seg.waypointRules = new RuleRuntime[reader.ReadInt32()];
+        for (int i = 0; i < seg.waypointRules.Length; i++)
+        {
+            int index = reader.ReadInt32();
+            seg.waypointRules[i] = index > -1 ? ruleBuffer[index] : null;
+        }
+    }
+
+    /// <summary>
+    /// Reads a waypoint as WriteWaypoint wrote it; the links are looked up in the buffers.
+    /// </summary>
+    public static void ReadWaypoint(BinaryReader reader, WaypointRuntime wp)
+    {
+        wp.areaID = reader.ReadInt32();
+        wp.streetSegmentID = reader.ReadInt32();
+        wp.isEntryPoint = reader.ReadBoolean();
+        wp.isExitPoint = reader.ReadBoolean();
+        wp.special1 = reader.ReadBoolean();
+        wp.special2 = reader.ReadBoolean();
+        wp.lane = (laneType)reader.ReadByte();
+        wp.position = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
+        wp.direction = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
+
+        int index = reader.ReadInt32();
+        wp.previousWayPoint = index > -1 ? wpBuffer[index] : null;
+        index = reader.ReadInt32();
+        wp.overTakeCheck = index > -1 ? wpBuffer[index] : null;
+        wp.wayPoints = ReadWaypointLinks(reader);
+
+        wp.ruleReverse = reader.ReadBoolean();
+        wp.ruleStopNode = reader.ReadInt32();
+        wp.ruleTrafficLight = reader.ReadInt32();
+        wp.ruleParkingSlot = reader.ReadInt32();
+
+        index = reader.ReadInt32();
+        wp.ruleBusStop = index > -1 ? (RuleRuntime_UtilityStop)ruleBuffer[index] : null;
+        index = reader.ReadInt32();
+        wp.ruleLeftTurning = index > -1 ? (RuleRuntime_LeftTurning)ruleBuffer[index] : null;
+        index = reader.ReadInt32();
+        wp.ruleYieldRightOfWay = index > -1 ? (RuleRuntime_YieldRightOfWay)ruleBuffer[index] : null;
+    }
+
+    /// <summary>
+    /// Reads a count and as many waypoint indices; -1 gives a null entry.
+    /// </summary>
+    static WaypointRuntime[] ReadWaypointLinks(BinaryReader reader)
+    {
+        WaypointRuntime[] links = new WaypointRuntime[reader.ReadInt32()];
+        for (int i = 0; i < links.Length; i++)
+        {
+            int index = reader.ReadInt32();
+            links[i] = index > -1 ? wpBuffer[index] : null;
+        }
+        return links;
+    }
+
+    /// <summary>
+    /// The rule object for a rule-type byte of the file header, with its ruleType set.
+    /// </summary>
+    static RuleRuntime CreateRule(ruleType type)
+    {
+        RuleRuntime rule;
+        switch (type)
+        {
+            case ruleType.YieldRightOfWay: rule = new RuleRuntime_YieldRightOfWay(); break;
+            case ruleType.LeftTurning: rule = new RuleRuntime_LeftTurning(); break;
+            case ruleType.TrafficLight: rule = new RuleRuntime_TrafficLight(); break;
+            case ruleType.Reverse: rule = new RuleRuntime_Reverse(); break;
+            case ruleType.BusStop: rule = new RuleRuntime_UtilityStop(); break;
+            case ruleType.StopNode: rule = new RuleRuntime_StopNode(); break;
+            default: rule = new RuleRuntime(); break;
+        }
+        rule.ruleType = type;
+        return rule;
+    }
 	
 	/// <summary>
 	/// Writes the light's own state, position and rotation, then one record per light.
@@ -285,6 +383,27 @@ public class TrafficSerializer
 			writer.Write(tl.lightsRotation[i].x);
 			writer.Write(tl.lightsRotation[i].y);
 			writer.Write(tl.lightsRotation[i].z);
+		}
+	}
+	
+	/// <summary>
+	/// Reads a light as WriteTrafficlight wrote it.
+	/// </summary>
+	public static void ReadTrafficlight (BinaryReader reader, TrafficLight tl)
+	{
+		tl.state = (TrafficLightState)reader.ReadByte();
+		tl.position = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
+		tl.rotation = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
+
+		int count = reader.ReadInt32();
+		tl.lightsType = new TrafficLightLightType[count];
+		tl.lightsPosition = new Vector3[count];
+		tl.lightsRotation = new Vector3[count];
+		for (int i = 0; i < count; i++)
+		{
+			tl.lightsType[i] = (TrafficLightLightType)reader.ReadByte();
+			tl.lightsPosition[i] = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
+			tl.lightsRotation[i] = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
 		}
 	}
 	
@@ -380,6 +499,79 @@ public class TrafficSerializer
 	    stream.Close();
 	}
 
+	/// <summary>
+	/// Reads an area's traffic data as WriteDataForArea wrote it into the area's arrays: the rule
+	/// objects are made from the header's rule types first, then every record is read in the
+	/// writer's order. A traffic-light rule gets the light its waypoint names.
+	/// </summary>
+	public static void ReadDataForArea(LevelArea data, string path)
+	{
+		Stream stream = File.Open(path, FileMode.Open);
+		BinaryReader reader = new BinaryReader(stream);
+
+		int segmentCount = reader.ReadInt32();
+		int wpCount = reader.ReadInt32();
+		int ruleCount = reader.ReadInt32();
+		int trafficlightCount = reader.ReadInt32();
+
+		segmentBuffer = new List<StreetSegmentRuntime>(segmentCount);
+		for (int i = 0; i < segmentCount; i++)
+			segmentBuffer.Add(new StreetSegmentRuntime());
+		wpBuffer = new List<WaypointRuntime>(wpCount);
+		for (int i = 0; i < wpCount; i++)
+			wpBuffer.Add(new WaypointRuntime());
+		ruleBuffer = new List<RuleRuntime>(ruleCount);
+		for (int i = 0; i < ruleCount; i++)
+			ruleBuffer.Add(CreateRule((ruleType)(sbyte)reader.ReadByte()));
+		trafficlightBuffer = new List<TrafficLight>(trafficlightCount);
+		for (int i = 0; i < trafficlightCount; i++)
+			trafficlightBuffer.Add(new TrafficLight());
+
+		for (int i = 0; i < trafficlightCount; i++)
+			ReadTrafficlight(reader, trafficlightBuffer[i]);
+
+		for (int i = 0; i < segmentCount; i++)
+			ReadSegment(reader, segmentBuffer[i]);
+
+		for (int i = 0; i < wpCount; i++)
+			ReadWaypoint(reader, wpBuffer[i]);
+
+		for (int i = 0; i < ruleCount; i++)
+		{
+			ReadRule(reader, ruleBuffer[i]);
+			if (ruleBuffer[i].ruleType == ruleType.TrafficLight && ruleBuffer[i].wayPoint != null && ruleBuffer[i].wayPoint.ruleTrafficLight > -1)
+				((RuleRuntime_TrafficLight)ruleBuffer[i]).trafficLight = trafficlightBuffer[ruleBuffer[i].wayPoint.ruleTrafficLight];
+		}
+
+		data.parkingLots = new ParkingSlot[reader.ReadInt32()];
+		for (int i = 0; i < data.parkingLots.Length; i++)
+		{
+			data.parkingLots[i] = new ParkingSlot();
+			data.parkingLots[i].forLongVehicle = reader.ReadBoolean();
+			data.parkingLots[i].position = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
+			data.parkingLots[i].rotation = reader.ReadSingle();
+		}
+
+		data.spawningSegments = new StreetSegmentRuntime[reader.ReadInt32()];
+		for (int i = 0; i < data.spawningSegments.Length; i++)
+		{
+			int index = reader.ReadInt32();
+			data.spawningSegments[i] = index > -1 ? segmentBuffer[index] : null;
+		}
+
+		data.carEntrys = ReadWaypointLinks(reader);
+		data.carExits = ReadWaypointLinks(reader);
+		data.passantEntrys = ReadWaypointLinks(reader);
+		data.passantExits = ReadWaypointLinks(reader);
+
+		stream.Close();
+
+		data.streetSegments = segmentBuffer.ToArray();
+		data.waypointsRuntime = wpBuffer.ToArray();
+		data.ruleObjects = ruleBuffer.ToArray();
+		data.trafficLights = trafficlightBuffer.ToArray();
+	}
+
     /// <summary>
     /// For each area and each of its neighbours, matches that area's exits with the neighbour's
     /// entries and writes every non-empty pair to one shared file.
@@ -418,8 +610,7 @@ public class TrafficSerializer
         }
         Debug.Log("TrafficSerializer.WriteMatches() found match sets: " + sets.Count);
 
-        // Relative to the working directory, while ReadMatches uses BuildManager.LevelPath.
-        string path = "Level/traffic/matches.trf";
+        string path = BuildManager.LevelPath + "traffic/matches.trf";
 
 
         Stream stream = File.Open(path, FileMode.Create);

@@ -222,7 +222,8 @@ namespace AdminWindows
 			GUILayout.Label(v.uiImage, UIStyles.Styles["AdminUI_VehicleList_Image"]);
 			GUILayout.Label(v.definition.ToString(), UIStyles.Styles["AdminUI_VehicleList_Title"]);
 			GUILayout.Space(8);
-			MarketplaceDetails_Overall(v.definition);
+			GUILayout.Label(v.definition.displayType, UIStyles.Styles["AdminUI_VehicleList_Text"]);
+			GUILayout.Label(v.definition.displayStorage, UIStyles.Styles["AdminUI_VehicleList_Text"]);
 			GUILayout.FlexibleSpace();
 			GUILayout.EndVertical();
 

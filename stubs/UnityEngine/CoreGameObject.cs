@@ -137,20 +137,14 @@ namespace UnityEngine
             get { return m_ActiveSelf; }
         }
 
-        /// <summary>True when this object and all its parents are active.</summary>
+        /// <summary>
+        /// Whether the object takes part in the scene (messages, coroutines, physics, sound): as in
+        /// Unity 3, which the game is written for, its own active flag alone decides; a parent's flag
+        /// does not reach its children (the game switches a subtree with SetActiveRecursively).
+        /// </summary>
         public bool activeInHierarchy
         {
-            get
-            {
-                for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                {
-                    if (!t.m_GameObject.m_ActiveSelf)
-                    {
-                        return false;
-                    }
-                }
-                return true;
-            }
+            get { return m_ActiveSelf; }
         }
 
         /// <summary>
@@ -427,11 +421,7 @@ namespace UnityEngine
         /// </summary>
         public Component GetComponentInChildren(Type type)
         {
-            if (!activeInHierarchy)
-            {
-                return null;
-            }
-            Component c = GetComponent(type);
+            Component c = activeInHierarchy ? GetComponent(type) : null;
             if (c != null)
             {
                 return c;
