@@ -41,11 +41,13 @@ public static class Program
 		});
 		EngineHost.RegisterScene("game", delegate
 		{
-			GameObject level = new GameObject("LevelManager");
-			level.AddComponent<LevelManager>();
+			// The level manager, environment, sun, instance and plant managers are prefabs in Scenes/Game.
+			foreach (UnityEngine.Object prefab in Resources.LoadAll("Scenes/Game"))
+			{ UnityEngine.Object.Instantiate(prefab).name = prefab.name; }
 			GameObject cam = new GameObject("Main Camera");
 			cam.tag = "MainCamera";
 			cam.AddComponent<Camera>();
+			cam.AddComponent<CameraControl>();
 		});
 	}
 
@@ -97,6 +99,8 @@ public static class Program
 		// The first argument is the data folder; the game itself reads the others (e.g. "-build Demo").
 		EngineHost.DataFolder = args.Length > 0 && !args[0].StartsWith("-") ? args[0] : (System.Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "gamedata"));
 		Directory.CreateDirectory(EngineHost.DataFolder);
+		if (Tools.Run(args))
+		{ return; }
 		RegisterScenes();
 		EngineHost.LoadScene("boot");
 		string line;

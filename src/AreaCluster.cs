@@ -104,13 +104,12 @@ public class AreaCluster : MonoBehaviour {
 	public void AdjustHeight(int i) {
 		RaycastHit hit;
 		
-		var pos = positions[i];
+		var pos = box.TransformPoint(positions[i]);
 		// Casts from y 100 down 200 units, so ground between +100 and -100 is found; on a miss the
 		// sample keeps y 0.
 		pos.y = 100f;
 		if(Physics.Raycast(pos, Vector3.down, out hit, 200f, ground)) {
-			pos.y = hit.point.y;
-			positions[i] = pos;
+			positions[i].y = box.InverseTransformPoint(hit.point).y;
 		}
 	}
 	

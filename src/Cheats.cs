@@ -70,4 +70,57 @@ public class Cheats : MonoBehaviour
 			yield return null;
 		}
 	}
+
+	/// <summary>
+	/// Draws the open console: the input line at rect, given the focus on the frame it opened.
+	/// Return runs the typed command and closes the console; Escape closes it.
+	/// </summary>
+	void OnGUI()
+	{
+		if (!Visible)
+		{
+			return;
+		}
+		if (Event.current.type == EventType.KeyDown && (Event.current.keyCode == KeyCode.Return || Event.current.keyCode == KeyCode.Escape))
+		{
+			if (Event.current.keyCode == KeyCode.Return)
+			{
+				Run(input);
+			}
+			Event.current.Use();
+			Visible = false;
+			return;
+		}
+		rect = new Rect(0, 0, Screen.width, 24);
+		GUILayout.BeginArea(rect);
+		GUI.SetNextControlName("input");
+		input = GUILayout.TextField(input);
+		GUILayout.EndArea();
+		if (firstFrame)
+		{
+			GUI.FocusControl("input");
+			firstFrame = false;
+		}
+	}
+
+	/// <summary>
+	/// Runs a console command on the current profile: "NextUnlockLevel" reaches the next unlock
+	/// stage, "LastUnlockLevel" the last one.
+	/// </summary>
+	static void Run(string command)
+	{
+		switch (command.Trim().ToLower())
+		{
+			case "nextunlocklevel":
+				Profile.Current.NextUnlockLevel();
+				break;
+			case "lastunlocklevel":
+				Profile.Current.LastUnlockLevel();
+				break;
+			default:
+				Debug.Log("Cheats: unknown command " + command);
+				return;
+		}
+		Debug.Log("Cheats: " + command.Trim() + ", unlock stage " + Profile.Current.lastUnlockStage + ", missions " + Profile.Current.missionsSuccessful);
+	}
 }

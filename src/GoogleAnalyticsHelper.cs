@@ -122,10 +122,10 @@ public static void LogEvent (string page, string category, string action,string 
 
 
 static long GetEpochTime(){
-        DateTime date1 = System.DateTime.Now;
+        DateTime date1 = System.DateTime.UtcNow;
         DateTime date2 = System.Convert.ToDateTime("1/1/1970 0:00:00 AM");
         TimeSpan ts = date1.Subtract(date2);
-        // Measured from local time, e.g. 1 day 2 h 3 min 4 s gives 93784.
+        // Seconds since 1970 in UTC, e.g. 1 day 2 h 3 min 4 s gives 93784.
         long ret = ((ts.Days*24 + ts.Hours)*60 + ts.Minutes)*60 + ts.Seconds;
         return ret;
     }

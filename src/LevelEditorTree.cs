@@ -15,6 +15,7 @@ public class LevelEditorTree : LevelObjectModifier {
 		if(!Application.isEditor) {
 			// Editor-only helper: outside the editor it removes itself.
 			DestroyImmediate(this);
+			return;
 		}
 		
 		if(!gameObject.active)

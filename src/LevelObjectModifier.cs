@@ -89,7 +89,7 @@ public class LevelObjectModifier : MonoBehaviour
 			base.transform.position = position;
 			if (normal_adjustment)
 			{
-				base.transform.rotation = Quaternion.Euler(hitInfo.normal);
+				base.transform.rotation = Quaternion.FromToRotation(base.transform.up, hitInfo.normal) * base.transform.rotation;
 			}
 		}
 		if (!doUpdate)

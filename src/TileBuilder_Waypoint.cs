@@ -7,13 +7,9 @@ using UnityEngine;
 [AddComponentMenu("Traffic System/Tools/Tile Builder Waypoint")]
 public class TileBuilder_Waypoint : MonoBehaviour
 {
-	/// <summary>
-	/// Color takes channels in the 0 to 1 range, so values such as 255 and 102 are above 1 rather
-	/// than fractions of 255.
-	/// </summary>
-	static Color orange = new Color(255.0f,102.0f,0f);
-	static Color lane_left = new Color(0f, 255.0f, 255.0f);
-	static Color lane_right = new Color(255.0f, 0f, 255.0f);		
+	static Color orange = new Color(1f,0.4f,0f);
+	static Color lane_left = new Color(0f, 1f, 1f);
+	static Color lane_right = new Color(1f, 0f, 1f);		
 
 	WayPoint waypoint;
 	Rule_YieldRightOfWay yieldRightOfWay;
@@ -25,11 +21,11 @@ public class TileBuilder_Waypoint : MonoBehaviour
 
 	void Update()
 	{
-		// Outside the editor the component removes itself; Update still finishes its remaining
-		// lines this frame.
+		// Outside the editor the component removes itself.
 		if(Application.isEditor == false) 
 		{
 			DestroyImmediate(this);
+			return;
 		}
 
 		// Looked up by name every frame, so a TileBuilder root created or deleted later is picked

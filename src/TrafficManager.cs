@@ -466,7 +466,7 @@ public static class TrafficManager
 	{
 		AreaMatches = null;
 		
-		Object.DestroyImmediate(container);
+		Object.DestroyImmediate(container.gameObject);
 		Reset();
 		
 		System.GC.Collect(4);

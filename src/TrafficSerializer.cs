@@ -150,8 +150,9 @@ public class TrafficSerializer
             writer.Write(yield.waitTime);
             writer.Write(yield.usePreviousWaypoint);
 
-            writer.Write(yield.watchPoints.Length);
-            for (int i = 0; i < yield.watchPoints.Length; i++)
+            // A null watch array (as ReadRule gives for a count of 0) is written as a count of 0.
+            writer.Write(yield.watchPoints != null ? yield.watchPoints.Length : 0);
+            for (int i = 0; yield.watchPoints != null && i < yield.watchPoints.Length; i++)
             {
                 if (yield.watchPoints[i] == null)
                     writer.Write(-1);

@@ -43,10 +43,10 @@ namespace UnityEngine
             get { return EngineHost.IsEditor; }
         }
 
-        /// <summary>Always true: the game is running.</summary>
+        /// <summary>True while the game runs; false in the host's editor mode (EngineHost.IsEditor).</summary>
         public static bool isPlaying
         {
-            get { return true; }
+            get { return !EngineHost.IsEditor; }
         }
 
         /// <summary>The platform: the Linux player.</summary>

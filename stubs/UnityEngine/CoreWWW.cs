@@ -1,9 +1,16 @@
-// Stand-in for the Unity engine: WWW (no connection is made), AssetBundle and SystemInfo.
+// Stand-in for the Unity engine: WWW (no connection is made; the addresses are recorded), AssetBundle and SystemInfo.
 using System;
+using System.Collections.Generic;
 using System.Web;
 
 namespace UnityEngine
 {
+    public static partial class EngineHost
+    {
+        /// <summary>The addresses of the WWW requests made, in order (nothing is fetched).</summary>
+        public static readonly List<string> WWWRequests = new List<string>();
+    }
+
     /// <summary>
     /// A web request. No connection is made here: the address is recorded and the request is done
     /// at once with the error "no network" and no content.
@@ -13,11 +20,12 @@ namespace UnityEngine
         readonly string m_Url;
 
         /// <summary>
-        /// Records the address; nothing is fetched.
+        /// Records the address (EngineHost.WWWRequests); nothing is fetched.
         /// </summary>
         public WWW(string url)
         {
             m_Url = url;
+            EngineHost.WWWRequests.Add(url);
         }
 
         /// <summary>The address asked for.</summary>

@@ -32,10 +32,17 @@ public sealed class GameRun : IDisposable
 		{
 			var error = host.StandardError.ReadToEndAsync();
 			var output = host.StandardOutput.ReadToEndAsync();
-			foreach (string command in commands)
-			{ host.StandardInput.WriteLine(command); }
-			host.StandardInput.WriteLine("quit");
-			host.StandardInput.Close();
+			try
+			{
+				foreach (string command in commands)
+				{ host.StandardInput.WriteLine(command); }
+				host.StandardInput.WriteLine("quit");
+				host.StandardInput.Close();
+			}
+			catch (IOException)
+			{
+				// A tool switch ends the host without reading its input.
+			}
 			Assert.True(host.WaitForExit(120000), "the host did not end");
 			return output.Result + error.Result;
 		}

@@ -1,0 +1,73 @@
+using System.IO;
+using Xunit;
+
+/// <summary>
+/// Jobs G1, G11, G12 and G14: a free drive from the office, its HUD, pause menu and the day turning to night.
+/// </summary>
+public class WorldTests
+{
+	static readonly string[] FreeDrive = { "frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create", "click Hans", "click Continue", "frames 100",
+		"click Depots", "click >", "click Free drive", "frames 600", "screen", "hold Space 5", "frames 100" };
+
+	static string[] Then(params string[] commands)
+	{
+		string[] all = new string[FreeDrive.Length + commands.Length];
+		FreeDrive.CopyTo(all, 0);
+		commands.CopyTo(all, FreeDrive.Length);
+		return all;
+	}
+
+	[Fact]
+	public void FreeDriveLoadsTheLevelAndStartsPlayOnSpace()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string output = run.Play(Then("screen"));
+			Assert.Contains("LevelSystem.CreateArea() area loaded: area000", output);
+			Assert.Contains("VehicleSpawning.CreatePlayerInLevel() Area 000", output);
+			Assert.Contains("label: Press Space to start", output);
+			Assert.Contains("box: map_mini\nlabel: No mission\nlabel: 07:", output);
+		}
+	}
+
+	[Fact]
+	public void HudShowsMapsAndTakesAScreenshot()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string output = run.Play(Then("screen", "key F4", "screen", "key F4", "key M", "frames 5", "screen", "key M", "key F12", "frames 5"));
+			string[] screens = output.Split("label: Press Space to start")[1].Split("label: No mission");
+			Assert.Contains("box: map_mini", screens[0]);
+			Assert.DoesNotContain("box: map_mini", screens[1]);
+			Assert.Contains("box: map_large", screens[2]);
+			Assert.Single(Directory.GetFiles(run.DataFolder, "*.png"));
+		}
+	}
+
+	[Fact]
+	public void PauseMenuShowsControlsAndExitsTheMissionAndTheGame()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string output = run.Play(Then("key Escape", "screen", "click Controls", "screen", "click Done", "click Back to game",
+				"key Escape", "click Exit mission", "click Yes", "frames 300", "screen", "click Depots", "click >", "click Free drive", "frames 600",
+				"hold Space 5", "frames 100", "key Escape", "click Exit game", "click Yes", "frames 100", "screen"));
+			Assert.Contains("label: Game menu\nlabel: The game is paused.\nbutton: Controls\nbutton: Exit mission\nbutton: Exit game\nbutton: Back to game", output);
+			Assert.Contains("label: Pause menu", output);
+			Assert.Contains("label: Hans Refuse Ltd", output);
+			Assert.EndsWith("ProfileManager.SaveProfiles()\n", output.Replace("\r", ""));
+		}
+	}
+
+	[Fact]
+	public void DayTurnsToNight()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string output = run.Play(Then("frames 50000", "screen"));
+			Assert.Contains("Environment.Sky_DoUpdate() change baseSky to night", output);
+			Assert.Contains("ambient: RGBA(0.500, 0.500, 0.500, 1.000) to RGBA(0.100, 0.100, 0.200, 1.000)", output);
+			Assert.Contains("label: 18:", output);
+		}
+	}
+}
