@@ -492,6 +492,34 @@ public class Actor : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// One walking step of the actor in control: runs its Movement, then keeps it inside the
+	/// radius limit while that is on (back to the last point inside, and the limit mark shown).
+	/// Returns the actor's position after the step.
+	/// </summary>
+	protected Vector3 UpdateMovement()
+	{
+		Movement();
+
+		if (_RadiusLimit)
+		{
+			Vector3 offset = myTransform.position - _RadiusLimitOrigin;
+			offset.y = 0.0f;
+			if (offset.magnitude > RadiusLimitValue)
+			{
+				_RadiusLimitMarker.active = true;
+				Vector3 inside = _RadiusLimitOrigin + offset.normalized * RadiusLimitValue;
+				inside.y = myTransform.position.y;
+				myTransform.position = RadiusResetToLast ? _RadiusLimitLast : inside;
+			}
+			else
+			{
+				_RadiusLimitLast = myTransform.position;
+			}
+		}
+		return myTransform.position;
+	}
+
 	[HideInInspector]
 	public bool			_MeshVisible=true;
 	public static bool	ActorsVisible=true;

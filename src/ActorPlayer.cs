@@ -173,6 +173,9 @@ public class ActorPlayer : Actor
 		AnimationSteerRight.speed = 0.5f;
 		AnimationSteerLeft.speed = 0.5f;
 		
+		// Maps the steering value (0 to 105) to the share of full lock for the pose and the wheel.
+		Animation_SteeringCurve = new AnimationCurve(new Keyframe(0.0f, 0.0f), new Keyframe(105.0f, 1.0f));
+		
 		// Every name in actionAnims must exist on the Animation component; a missing clip makes
 		// the indexer return null and the setup fails at the first property write.
 		foreach(string action in actionAnims)
@@ -779,6 +782,15 @@ public class ActorPlayer : Actor
         
 	    if ((!debug && (!StateMachine.GameRunning || StateMachine.GamePaused)) || !isReady)
             return;
+
+        // On foot (or with the pallet jack) the driver walks while he has control; his position
+        // is kept for the marks, the map and the vehicles.
+        if (!ControlCollector && !IsInAnimation && !Gameplay.LockControls && (StateMachine.GameMode == GameMode.Ego || StateMachine.GameMode == GameMode.Forklift))
+        {
+            UpdateMovement();
+        }
+        _Position = myTransform.position;
+        _Position_2D = new Vector3(_Position.x, 1.0f, _Position.z);
 
         if (StateMachine.GameMode != GameMode.Ego)
             return;

@@ -211,8 +211,9 @@ public class Truck : Vehicle
     /// <summary>
     /// Sets the truck up with the given detail level and the tow it pulls (null for none). A truck
     /// with less than the player's details is set up as in Intialize_LowDetail. The player's truck
-    /// gets its physics, chassis, lights, sounds and cargo hold, and the skid marks its wheels
-    /// draw are created when there are none yet.
+    /// gets its physics, chassis, lights, sounds, the cockpit and cargo hold of its definition, its
+    /// map marker and entry mark, and the skid marks its wheels draw are created when there are
+    /// none yet. A driver set before the call is seated in the cockpit.
     /// </summary>
     public void Initialize(VehicleDetails details, TruckTow tow)
     {
@@ -252,6 +253,18 @@ public class Truck : Vehicle
         this.lights.SetParent(this, false);
         this.sounds.Initialize(this);
 
+        // The cockpit sits at cockpitPosition and shows only while the driver is inside; the
+        // property acts on a change only, so it is switched from shown to hidden.
+        this.cockpit = (TruckCockpit)RuntimeUtil.InstantiateGameObject(definition.cockpitPrefab, cockpitPosition).GetComponent(typeof(TruckCockpit));
+        StartCoroutine(this.cockpit.Initialize(this));
+        this._cockpitVisible = true;
+        this.CockpitVisible = false;
+
+        if (hold == null && definition.cargoHoldPrefab != null)
+        {
+            hold = (VehicleCargoHold)RuntimeUtil.InstantiateGameObject(definition.cargoHoldPrefab, t).GetComponent(typeof(VehicleCargoHold));
+        }
+
         if (hold != null)
         {
             // Fluid, gas and silo holds are volume holds, as in TruckTow.Initialize.
@@ -270,7 +283,15 @@ public class Truck : Vehicle
             VehicleSkidmarks.Create();
         }
 
+        this._UIMarker = (UIMapMarker)GetComponentInChildren(typeof(UIMapMarker));
+        this.EntryMarker = (ActionMark_VehicleEntry)GetComponentInChildren(typeof(ActionMark_VehicleEntry));
+
         this.isInitialized = true;
+
+        if (HasDriver)
+        {
+            driver.StartCoroutine(driver.EnterTruck(this, true));
+        }
     }
 
     /// <summary>

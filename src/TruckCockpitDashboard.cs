@@ -54,7 +54,7 @@ public class TruckCockpitDashboard : MonoBehaviour
         transform.parent = cockpit.transform;
         transform.localPosition = cockpit.dashboardPosition.transform.localPosition;
         transform.localRotation = cockpit.dashboardPosition.transform.localRotation;
-        DestroyImmediate(cockpit.dashboardPosition);
+        DestroyImmediate(cockpit.dashboardPosition.gameObject);
         cockpit.dashboardPosition = transform;
 
         lights = parentCockpit.parentTruck.lights;

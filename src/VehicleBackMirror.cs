@@ -5,9 +5,9 @@ public class VehicleBackMirror : MonoBehaviour
 {
     static Color kGizmoColor;
 
-    static LayerMask maskLevel;
+    static LayerMask maskLevel = CameraControl.culling;
 
-    static float[] cullDistances;
+    static float[] cullDistances = new float[32];
 
     public static RenderTexture[] RenderTargets;
 
@@ -115,8 +115,7 @@ public class VehicleBackMirror : MonoBehaviour
         levelCam.farClipPlane = CameraControl.cullingDistance;
         for (int i = 0; i < 32; ++i)
         {
-            // Assumes cullDistances is allocated with 32 entries; selected layers then use shorter
-            // distances, e.g. layer 9 at half the culling distance.
+            // Selected layers use shorter distances, e.g. layer 9 at half the culling distance.
             cullDistances[i] = CameraControl.cullingDistance;
         }
         cullDistances[9] = CameraControl.cullingDistance/2;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 [AddComponentMenu("Vehicle/Physics")]
-public class VehiclePhysics : MonoBehaviour
+public partial class VehiclePhysics : MonoBehaviour
 {
     private const float k_AllowTowAngle = 75.0f;
 

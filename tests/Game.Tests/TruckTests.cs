@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// Jobs G2 to G5: the truck's controls, driving, offences and failure, and the driver on foot.
+/// </summary>
+public class TruckTests
+{
+	static readonly string[] Office = { "frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create", "click Hans", "click Continue", "frames 100",
+		"click Marketplace", "click Rear loader RL 20", "click Buy", "click Confirm purchase" };
+	static readonly string[] FreeDrive = { "click Depots", "click >", "click Free drive", "frames 600", "key Space", "frames 60" };
+	static readonly string[] WalkToTruck = { "hold W 260", "hold A 612" };
+	/// <summary>Gets in with the automatic gearbox and closes the action menu.</summary>
+	static readonly string[] GetIn = { "click Get in", "frames 150", "click No", "frames 200", "click Close menu" };
+
+	static string[] Join(params string[][] parts)
+	{
+		List<string> all = new List<string>();
+		foreach (string[] part in parts)
+		{ all.AddRange(part); }
+		return all.ToArray();
+	}
+
+	[Fact]
+	public void TruckControlsSwitchEngineLightsWipersCruiseAndGears()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string output = run.Play(Join(Office, FreeDrive, WalkToTruck, GetIn, new string[] { "key F", "frames 90", "key F", "frames 150", "key Space", "frames 40",
+				"key Space", "frames 40", "key L", "frames 30", "key Q", "frames 30", "key X", "frames 30", "key H", "frames 30", "hold W 150", "key C", "frames 40",
+				"key C", "frames 150", "screen", "key PageUp", "frames 40", "screen" }));
+			Assert.Contains("ActionManager.ExecuteAction() truck.drive.ignition", output);
+			Assert.Contains("ActionManager.ExecuteAction() truck.drive.manualbrake", output);
+			Assert.Contains("ActionManager.ExecuteAction() truck.lights.main", output);
+			Assert.Contains("ActionManager.ExecuteAction() truck.lights.leftblinker", output);
+			Assert.Contains("ActionManager.ExecuteAction() truck.cockpit.wipers", output);
+			Assert.Contains("ActionManager.ExecuteAction() truck.cockpit.honk", output);
+			Assert.Contains("label: Cruise control on", output);
+			Assert.Contains("label: Gear up", output);
+		}
+	}
+
+	[Fact]
+	public void TruckAcceleratesSteersBrakesAndRecovers()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string[] realismOff = { "frames 300", "click OK", "click Settings", "click Advanced", "click Realism mode", "click Back", "click Save" };
+			string[] office = new string[Office.Length - 2];
+			Array.Copy(Office, 2, office, 0, office.Length);
+			string output = run.Play(Join(realismOff, office, FreeDrive, WalkToTruck, GetIn, new string[] { "hold W 150", "screen", "hold D 40", "hold W 60", "screen",
+				"hold S 160", "screen", "key Backspace", "frames 5" }));
+			MatchCollection speeds = Regex.Matches(output, @"label: (\d+)\nlabel: km/h");
+			Assert.True(speeds.Count >= 3, "no speed shown");
+			int fast = int.Parse(speeds[speeds.Count - 2].Groups[1].Value);
+			int slow = int.Parse(speeds[speeds.Count - 1].Groups[1].Value);
+			Assert.True(fast > 20 && slow < fast, "speed " + fast + " then " + slow);
+			Assert.Contains("Recover()", output.Substring(output.LastIndexOf("km/h")));
+		}
+	}
+
+	[Fact]
+	public void OffencesAreFinedAndCrashesDamageTheTruck()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string[] script = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "offences.txt"));
+			string output = run.Play(script);
+			Assert.Contains("addMissionStats() Redlight: fines +50", output);
+			Assert.Contains("addMissionStats() Speeding: fines", output);
+			Assert.Contains("addMissionStats() Damage: damages +", output);
+			Assert.Contains("label: Damage: 12%", output);
+			Assert.Contains("label: Value: €16,038", output);
+		}
+	}
+
+	[Fact]
+	public void RunningOutOfFuelFailsAndContinueRefills()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Play(Join(Office, FreeDrive));
+			string profiles = File.ReadAllText(Path.Combine(run.DataFolder, "profiles.xml"), Encoding.Unicode);
+			File.WriteAllText(Path.Combine(run.DataFolder, "profiles.xml"), Regex.Replace(profiles, "<fuel>[^<]*</fuel>", "<fuel>0.01</fuel>"), Encoding.Unicode);
+			string output = run.Play(Join(new string[] { "frames 300", "click Start", "click Hans", "click Continue", "frames 100" }, FreeDrive, WalkToTruck, GetIn,
+				new string[] { "hold W 90", "frames 30", "screen", "click >", "frames 200", "screen" }));
+			Assert.Contains("Fail() mode=Fuel", output);
+			Assert.Contains("label: Out of fuel", output);
+			Assert.Contains("label: Costs: €180", output);
+			Assert.Contains("GamePlay.ContinueFail()", output);
+		}
+	}
+
+	[Fact]
+	public void DriverWalksGetsInParksOutAndSwitchesCameras()
+	{
+		using (GameRun run = new GameRun())
+		{
+			string output = run.Play(Join(Office, FreeDrive, WalkToTruck, new string[] { "screen", "click Get in", "frames 150", "screen", "click Yes", "frames 200",
+				"click Park", "frames 200", "hold S 60", "key Alpha1", "frames 10", "hold S 30", "key Alpha2", "frames 10" }));
+			Assert.Contains("button: Get in", output);
+			Assert.Contains("label: You got into Vehicle 01.", output);
+			Assert.Contains("ActorPlayer.ExitTruck()", output);
+			Assert.Contains("CameraControl.SetState() set state to Walking1st", output);
+		}
+	}
+}
