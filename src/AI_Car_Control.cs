@@ -108,7 +108,7 @@ public class AI_Car_Control : AI_Control
 	
 	public override void Deactivate ()
 	{
-		
+		Debug.Log("AI_Car_Control.Deactivate() " + name + " at " + myTransform.position);
 		
 		if (isParking){
 			// The parking slot index is read from two waypoints back. The spot is freed before the

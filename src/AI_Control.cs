@@ -512,7 +512,7 @@ public class AI_Control : MonoBehaviour
 		for(int i = 0; i < overtakepointOffsets.Length; i++)
 			overtakepoints[i].position = myTransform.TransformPoint(overtakepointOffsets[i]);	
 		
-		if(nextWaypointValid)
+		if(curWaypointValid && nextWaypointValid)
 			overtakeSpaceCollider.gameObject.active = curWaypoint.StreetSegment.allowOvertaking && nextWaypoint.StreetSegment.allowOvertaking;
 		else
 			overtakeSpaceCollider.gameObject.active = false;
@@ -568,6 +568,7 @@ public class AI_Control : MonoBehaviour
 			if(curWaypoint.StreetSegment != null)
 			{
 				curStreetSegment = curWaypoint.StreetSegment;
+				Debug.Log("AI_Control.DoUpdate() " + name + " enters segment " + curStreetSegment.segmentID + " at " + myTransform.position);
 				
 				if(curStreetSegment.isMotorWay != isOnMotorway)
 					SetMotorway(curStreetSegment.isMotorWay);
@@ -645,10 +646,14 @@ public class AI_Control : MonoBehaviour
 		// that the timer resets. Standing beyond 270 s retires the car unless it is parking.
 		if(speed == 0)
 		{
+			if(elapsedStopTime == 0)
+				Debug.Log("AI_Control.DoUpdate() " + name + " stops at " + myTransform.position + ": " + debug);
 			elapsedStopTime += Time.fixedDeltaTime;
 		}
 		else if(speed > 0 && (elapsedStopTime <= 60 || elapsedStopTime > 63))
 		{
+			if(elapsedStopTime > 0)
+				Debug.Log("AI_Control.DoUpdate() " + name + " drives on after " + elapsedStopTime.ToString("0.0") + " s");
 			elapsedStopTime = 0;
 		}
 		else if(speed > 0 && elapsedStopTime > 60)
@@ -822,6 +827,7 @@ public class AI_Control : MonoBehaviour
 				if(speed == 0 || (Vector3.Distance (frontPos.position, curWaypoint.position) < 0.01f))
 				{
 					isParking = true;
+					Debug.Log("AI_Control.CheckForCurTriggerObjects() " + name + " parks at " + myTransform.position);
 				}
 			}
 			else if(curWaypoint.previousWayPoint.ruleParkingSlot > -1)
@@ -890,6 +896,7 @@ public class AI_Control : MonoBehaviour
 		{
 			if(curWaypoint.ruleYieldRightOfWay.hasToWait)
 			{
+				debug = "yield right of way";
 				// DoBrake keeps whichever of these three points is nearest the front marker.
 				if(lastWaypoint != null)
 					DoBrake(lastWaypoint.position, -1, false, 1.0f);

@@ -75,6 +75,7 @@ public class AI_ParkedCarControl : MonoBehaviour
 
 	private void Deactivate()
 	{
+		Debug.Log("AI_ParkedCarControl.Deactivate() " + name + " at " + myTransform.position);
 		if (parkingSlot != null)
 		{
 			parkingSlot.isOccupied = false;

@@ -1017,6 +1017,8 @@ public class ActorPassant : MonoBehaviour {
 
     void Start()
     {
+        myTransform = transform;
+        myAnimation = animation;
 
         // FindChild throws if PassantColliderBox is missing, before the bool check that follows
         // ever runs. Layer 21 is set on the collider box.

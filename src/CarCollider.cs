@@ -9,7 +9,7 @@ using UnityEngine;
 public class CarCollider : MonoBehaviour
 {
 	/// <summary>
-	/// Whether a car or a pedestrian is inside the box.
+	/// Whether a vehicle or a pedestrian is inside the box.
 	/// </summary>
 	public bool isColliding;
 
@@ -28,7 +28,7 @@ public class CarCollider : MonoBehaviour
 		{
 			return false;
 		}
-		return other.tag == "Car" || other.tag == "Passant";
+		return other.tag == "Car" || other.tag == "Player" || other.tag == "Passant";
 	}
 
 	private void OnTriggerEnter(Collider other)
@@ -76,6 +76,7 @@ public class CarCollider : MonoBehaviour
 
 		// A yield brake, so it still holds in the car's next update, which clears other brakes.
 		control.DoBrake(collisionPos, -1, true, 1.0f);
+		control.debug = other.name + " ahead";
 	}
 
 	private void OnDisable()

@@ -23,7 +23,7 @@ public class OverTakeSpaceCollider : MonoBehaviour
 		{
 			return false;
 		}
-		return other.tag == "Car";
+		return other.tag == "Car" || other.tag == "Player";
 	}
 
 	private void OnTriggerEnter(Collider other)
@@ -55,6 +55,13 @@ public class OverTakeSpaceCollider : MonoBehaviour
 			control = (AI_Control)transform.parent.GetComponent(typeof(AI_Control));
 		}
 		if (control == null || control.isOvertaking || control.isBeingOvertaken || !control.overtakingPossible)
+		{
+			return;
+		}
+		// Only on a motorway or a street that allows overtaking; the motorway space can still be
+		// active on another street right after the car was placed.
+		StreetSegmentRuntime segment = control.curWaypoint.StreetSegment;
+		if (segment == null || !(segment.isMotorWay || segment.allowOvertaking))
 		{
 			return;
 		}

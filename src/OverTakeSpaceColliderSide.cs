@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// A trigger box beside an AI car (children "OverTakeSpaceLeft" and "OverTakeSpaceRight"), used on
-/// motorways: while another vehicle (tagged "Car", not a trigger, not one of the parent's own colliders)
-/// is inside it, the lane on that side is not free.
+/// motorways: while another vehicle (an AI car tagged "Car" or the player's vehicle tagged "Player",
+/// not a trigger, not one of the parent's own colliders) is inside it, the lane on that side is not
+/// free.
 /// </summary>
 [AddComponentMenu("Traffic System/Overtake Space Collider Side")]
 public class OverTakeSpaceColliderSide : MonoBehaviour
@@ -22,7 +23,7 @@ public class OverTakeSpaceColliderSide : MonoBehaviour
 		{
 			return false;
 		}
-		return other.tag == "Car";
+		return other.tag == "Car" || other.tag == "Player";
 	}
 
 	private void OnTriggerEnter(Collider other)

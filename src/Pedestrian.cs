@@ -139,6 +139,10 @@ public class Pedestrian : MonoBehaviour
 		// Brake and Reverse hold for one step only and must be called again in the next check.
 		this.isBraking = false;
 		this.isReversing = false;
+		if ((this.speed > 0f) != (this.control.Animation_InState == PassantAnimationState.Walk))
+		{
+			Debug.Log("Pedestrian.FixedUpdate() " + this.name + (this.speed > 0f ? " walks on at " : " waits at ") + this.myTransform.position);
+		}
 		this.control.Animation_InState = (this.speed > 0f ? PassantAnimationState.Walk : PassantAnimationState.Stand);
 	}
 
@@ -269,6 +273,7 @@ public class Pedestrian : MonoBehaviour
 	/// </summary>
 	public void Deactivate()
 	{
+		Debug.Log("Pedestrian.Deactivate() " + this.name + " at " + this.myTransform.position);
 		base.gameObject.SetActiveRecursively(false);
 		this.myTransform.position = Vector3.zero;
 		TrafficManager.curPassants--;

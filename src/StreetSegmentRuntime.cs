@@ -23,11 +23,11 @@ public class StreetSegmentRuntime
 	public Vector3 center;
 
 	/// <summary>
-	/// Coroutine: waits for the traffic manager, starts every rule once, and then updates one rule
-	/// per frame while near the player.
+	/// Coroutine: waits for the traffic manager and the running game, starts every rule once, and
+	/// then updates one rule per frame while near the player.
 	/// </summary>
 	public IEnumerator DoUpdate(){
-		while(!TrafficManager.isInitialized){yield return 0;}
+		while(!TrafficManager.isInitialized || !StateMachine.GameRunning){yield return 0;}
 
 		// Segments without rules end the coroutine at once.
 		if(this.waypointRules.Length>0){

@@ -124,6 +124,7 @@ public class TrafficLight
 						this.state = TrafficLightState.Green;
 						break;
 				}
+				Debug.Log("TrafficLight.DoUpdate() light at " + position + ": " + state);
 			}
 
 			distance = Vector3.Distance(position, CameraControl.position);

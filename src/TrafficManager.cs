@@ -704,10 +704,8 @@ public static class TrafficManager
 				else
 				for (int j = 0; j < activeSpawningSegments[i].entryPoints.Length; j++)
 				{
-					// entryPoints and wayPoints are indexed together here, so both arrays must
-					// have the same length.
 					if (activeSpawningSegments[i].entryPoints[j].lane == laneType.LaneRight 
-						&& activeSpawningSegments[i].wayPoints[j].wayPoints.Length > 0)
+						&& activeSpawningSegments[i].entryPoints[j].wayPoints.Length > 0)
 					{
 						tmpDistance_B = Vector3.Distance(Actor.Position_2D, activeSpawningSegments[i].entryPoints[j].position);
 						
@@ -728,7 +726,7 @@ public static class TrafficManager
 					if (activeSpawningSegments[i].entryPoints[j].lane == laneType.LanePedestrian
 					|| activeSpawningSegments[i].entryPoints[j].lane == laneType.LanePublicPlace)
 					{
-						if (activeSpawningSegments[i].wayPoints[j].wayPoints.Length > 0) 
+						if (activeSpawningSegments[i].entryPoints[j].wayPoints.Length > 0) 
 						{
 							// Pedestrian and public-place entry points are all kept, not just the
 							// farthest.
@@ -895,6 +893,7 @@ public static class TrafficManager
 		
 		carsOnRetainer[retainingID].myGameObject.SetActiveRecursively(true);
 		AddDrivingCar(carsOnRetainer[retainingID]);
+		Debug.Log("TrafficManager.ActivateCar() segment " + pWayPoint.streetSegmentID + " " + pWayPoint.lane + " at " + pWayPoint.position);
 	}
 	
 	public static void ActivateParkingCar()
@@ -921,6 +920,7 @@ public static class TrafficManager
 
 		curParkingCars++;
 		parkingCarsOnRetainer[retainingID].myGameObject.SetActiveRecursively(true);
+		Debug.Log("TrafficManager.ActivateParkingCar() slot at " + pWayPoint.position);
 	}	
 	public static void ActivateParkingTruck()
 	{
@@ -946,6 +946,7 @@ public static class TrafficManager
 
 		curParkingTrucks++;
 		parkingTrucksOnRetainer[retainingID].myGameObject.SetActiveRecursively(true);
+		Debug.Log("TrafficManager.ActivateParkingTruck() slot at " + pWayPoint.position);
 	}
 	
 	
@@ -973,6 +974,7 @@ public static class TrafficManager
 		curPassants++;
 		
 		passantsOnRetainer[retainingID].myGameObject.SetActiveRecursively(true);
+		Debug.Log("TrafficManager.ActivatePedestrian() segment " + pWayPoint.streetSegmentID + " " + pWayPoint.lane + " at " + pWayPoint.position);
 	}
 	
 	public static void ActivateTruck(WaypointRuntime pWayPoint)	// pooling
@@ -1000,6 +1002,7 @@ public static class TrafficManager
 		curTrucks++;
 		
 		trucksOnRetainer[retainingID].myGameObject.SetActiveRecursively(true);
+		Debug.Log("TrafficManager.ActivateTruck() segment " + pWayPoint.streetSegmentID + " " + pWayPoint.lane + " at " + pWayPoint.position);
 		// move as last entry in the retainer
 		AI_Car_Control truck = trucksOnRetainer[retainingID];
 		// The activated truck is moved to the end of the retainer, so the first-inactive scan in

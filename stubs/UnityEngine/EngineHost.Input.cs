@@ -21,7 +21,7 @@ namespace UnityEngine
         /// <summary>
         /// Clicks the control with this text (or image name) in the next frame: the first button,
         /// toggle or toolbar/grid cell drawn with it returns as clicked. Unused clicks are dropped with
-        /// a warning. Several clicks are taken one a frame.
+        /// a warning. Several clicks are taken one a frame. "TEXT#N" clicks the N-th control with that text.
         /// </summary>
         public static void Click(string text)
         {

@@ -24,6 +24,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<string, float>> s_Slides = new List<KeyValuePair<string, float>>();
         static readonly List<KeyValuePair<string, float>> s_FrameSlides = new List<KeyValuePair<string, float>>();
         static string s_Click;
+        static int s_ClickSkip;
         static string s_Type;
         static string s_LastLabel = "";
         static int s_SliderCount;
@@ -377,6 +378,12 @@ namespace UnityEngine
             {
                 return false;
             }
+            // "TEXT#N" clicks the N-th control drawn with that text.
+            if (s_ClickSkip > 0)
+            {
+                s_ClickSkip--;
+                return false;
+            }
             s_Click = null;
             changed = true;
             return true;
@@ -543,6 +550,13 @@ namespace UnityEngine
         {
             s_Lines.Clear();
             s_Click = s_Clicks.Count > 0 ? s_Clicks.Dequeue() : null;
+            s_ClickSkip = 0;
+            int hash = s_Click != null ? s_Click.LastIndexOf('#') : -1;
+            if (hash > 0 && int.TryParse(s_Click.Substring(hash + 1), out s_ClickSkip))
+            {
+                s_Click = s_Click.Substring(0, hash);
+                s_ClickSkip--;
+            }
             s_Type = s_Typing.Count > 0 ? s_Typing.Dequeue() : null;
             s_FrameSlides.Clear();
             s_FrameSlides.AddRange(s_Slides);

@@ -13,9 +13,9 @@ public class ToolsTests
 		using (GameRun run = new GameRun("-traffic", "0"))
 		{
 			string output = run.Play();
-			Assert.Contains("traffic/area000.trf (2465 bytes), same as shipped: True", output);
+			Assert.Contains("traffic/area000.trf (3404 bytes), same as shipped: True", output);
 			Assert.Contains("traffic/matches.trf (28 bytes), same as shipped: True", output);
-			Assert.Contains("read back area 0: 5 segments, 23 waypoints, 2 rules, 1 lights, 2 parking slots", output);
+			Assert.Contains("read back area 0: 6 segments, 33 waypoints, 3 rules, 1 lights, 3 parking slots", output);
 			Assert.Contains("rule 1: YieldRightOfWay (RuleRuntime_YieldRightOfWay)", output);
 		}
 	}

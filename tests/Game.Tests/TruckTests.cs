@@ -78,20 +78,29 @@ public class TruckTests
 		}
 	}
 
+	static void EmptyTank(GameRun run)
+	{
+		string path = Path.Combine(run.DataFolder, "profiles.xml");
+		File.WriteAllText(path, Regex.Replace(File.ReadAllText(path, Encoding.Unicode), "<fuel>[^<]*</fuel>", "<fuel>0.01</fuel>"), Encoding.Unicode);
+	}
+
 	[Fact]
-	public void RunningOutOfFuelFailsAndContinueRefills()
+	public void RunningOutOfFuelFailsAndContinuesOrResets()
 	{
 		using (GameRun run = new GameRun())
 		{
 			run.Play(Join(Office, FreeDrive));
-			string profiles = File.ReadAllText(Path.Combine(run.DataFolder, "profiles.xml"), Encoding.Unicode);
-			File.WriteAllText(Path.Combine(run.DataFolder, "profiles.xml"), Regex.Replace(profiles, "<fuel>[^<]*</fuel>", "<fuel>0.01</fuel>"), Encoding.Unicode);
-			string output = run.Play(Join(new string[] { "frames 300", "click Start", "click Hans", "click Continue", "frames 100" }, FreeDrive, WalkToTruck, GetIn,
-				new string[] { "hold W 90", "frames 30", "screen", "click >", "frames 200", "screen" }));
+			string[] driveDry = Join(new string[] { "frames 300", "click Start", "click Hans", "click Continue", "frames 100" }, FreeDrive, WalkToTruck, GetIn,
+				new string[] { "hold W 90", "frames 30", "screen" });
+			EmptyTank(run);
+			string output = run.Play(Join(driveDry, new string[] { "click >", "frames 200" }));
 			Assert.Contains("Fail() mode=Fuel", output);
 			Assert.Contains("label: Out of fuel", output);
 			Assert.Contains("label: Costs: €180", output);
 			Assert.Contains("GamePlay.ContinueFail()", output);
+			EmptyTank(run);
+			output = run.Play(Join(driveDry, new string[] { "click >#2", "frames 200" }));
+			Assert.Contains("GamePlay.ResetFail()", output);
 		}
 	}
 

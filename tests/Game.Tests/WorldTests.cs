@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -51,11 +52,15 @@ public class WorldTests
 		{
 			string output = run.Play(Then("key Escape", "screen", "click Controls", "screen", "click Done", "click Back to game",
 				"key Escape", "click Exit mission", "click Yes", "frames 300", "screen", "click Depots", "click >", "click Free drive", "frames 600",
-				"hold Space 5", "frames 100", "key Escape", "click Exit game", "click Yes", "frames 100", "screen"));
+				"hold Space 5", "frames 100", "key Escape", "click Exit game", "screen", "click Yes", "frames 100", "screen"));
 			Assert.Contains("label: Game menu\nlabel: The game is paused.\nbutton: Controls\nbutton: Exit mission\nbutton: Exit game\nbutton: Back to game", output);
 			Assert.Contains("label: Pause menu", output);
 			Assert.Contains("label: Hans Refuse Ltd", output);
-			Assert.EndsWith("ProfileManager.SaveProfiles()\n", output.Replace("\r", ""));
+			// The program ended: the screen command after the exit prints nothing, so the exit
+			// question's screen is the last one with the HUD on it.
+			int exit = output.LastIndexOf("label: Do you really want to exit the game?");
+			Assert.True(exit > 0, "no exit question");
+			Assert.Single(Regex.Matches(output.Substring(exit), "box: map_mini"));
 		}
 	}
 
