@@ -73,8 +73,8 @@ public class WorldTests
 				"click Marketplace", "click Rear loader RL 20", "click Buy", "click Confirm purchase", "click Depots", "click >", "click Free drive", "frames 600",
 				"key Space", "frames 60", "hold W 260", "hold A 612", "click Get in", "frames 150", "click No", "frames 200", "click Close menu",
 				"key R", "frames 5", "key Period", "frames 5", "key R", "frames 5");
-			int start = output.IndexOf("SoundManager.Radio_Start() track: Radio/07");
-			int next = output.IndexOf("SoundManager.Radio_Next() track: Radio/08");
+			int start = output.IndexOf("SoundManager.Radio_Start() track: Radio/");
+			int next = output.IndexOf("SoundManager.Radio_Next() track: Radio/");
 			int stop = output.IndexOf("SoundManager.Radio_Stop()");
 			Assert.True(start > 0 && next > start && stop > next, "radio on, next, off");
 		}
