@@ -139,6 +139,14 @@ public class ActionManager : UIBrick
   }
 
   /// <summary>
+  /// The suppression lasts for the frame it was set in only.
+  /// </summary>
+  private void LateUpdate()
+  {
+    SuppressForOneFrame = false;
+  }
+
+  /// <summary>
   /// Draws the window shown (an action screen or a mark's screen); nothing while none is shown.
   /// </summary>
   private void OnGUI()

@@ -207,6 +207,12 @@ public class ActorCollector : Actor {
             }
         }
         else idleTime = 0;
+
+        // On foot the collector walks while he has control; his position is kept for the marks.
+        if (ActorCollector.ControlCollector && isReady && !isOnVehicle && !IsInAnimation && !Gameplay.LockControls && StateMachine.GameMode == GameMode.Ego)
+            UpdateMovement();
+        _Position = myTransform.position;
+        _Position_2D = new Vector3(_Position.x, 1.0f, _Position.z);
 				
 	}
 	
@@ -509,6 +515,8 @@ public class ActorCollector : Actor {
 
         isOnVehicle = true;
         Actor.SetRadiusLimit(false);
+        // Riding, the collector is in the truck's mode (the driver's seat); on foot in Ego.
+        StateMachine.GameMode = GameMode.Truck;
         
         ActionMark_ActorSwitch.Active = true;
 
@@ -539,6 +547,7 @@ public class ActorCollector : Actor {
 
         isOnVehicle = false;
         myTransform.parent = null;
+        StateMachine.GameMode = GameMode.Ego;
 
         // play platform stand off animation
         StartCoroutine(Animation_SetAction(ANM_plat_getoff, 1, ANM_plat_Ground));

@@ -381,7 +381,9 @@ public partial class Dock_Cargo : Dock {
 	public void CreateCargo (CargoGood good, int count)
 	{
 		for (int i=0; i < count; i++) {
-			AddCargoItem (RuntimeUtil.InstantiateGameObject(good.RandomItemObject).GetComponent<CargoItem>());
+			CargoItem item = RuntimeUtil.InstantiateGameObject(good.RandomItemObject).GetComponent<CargoItem>();
+			item.content = good;
+			AddCargoItem (item);
 		}
 	}
 	

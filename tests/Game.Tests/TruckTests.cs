@@ -110,7 +110,7 @@ public class TruckTests
 		using (GameRun run = new GameRun())
 		{
 			string output = run.Play(Join(Office, FreeDrive, WalkToTruck, new string[] { "screen", "click Get in", "frames 150", "screen", "click Yes", "frames 200",
-				"click Park", "frames 200", "hold S 60", "key Alpha1", "frames 10", "hold S 30", "key Alpha2", "frames 10" }));
+				"click Park", "frames 100", "click Close menu", "hold S 60", "key Alpha1", "frames 10", "hold S 30", "key Alpha2", "frames 10" }));
 			Assert.Contains("button: Get in", output);
 			Assert.Contains("label: You got into Vehicle 01.", output);
 			Assert.Contains("ActorPlayer.ExitTruck()", output);

@@ -1,0 +1,89 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// Jobs G6 to G9: action marks, a mission run with pallets, gas and repair (parking: TruckTests).
+/// </summary>
+public class MissionTests
+{
+	static readonly string[] Office = { "frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create", "click Hans", "click Continue", "frames 100",
+		"click Marketplace", "click Cargo CT 12", "click Buy", "click Confirm purchase" };
+	static readonly string[] Reenter = { "frames 300", "click Start", "click Hans", "click Continue", "frames 100" };
+	static readonly string[] IntoTheTruck = { "frames 600", "key Space", "frames 60", "hold W 260", "hold A 612", "click Get in", "frames 200", "click Yes", "frames 10",
+		"key F", "frames 200", "key Space", "frames 10", "hold W 60" };
+
+	/// <summary>Short pushes on the throttle down the line of docks; a mark's menu stops the truck on it.</summary>
+	static string[] Pulses()
+	{
+		List<string> pulses = new List<string>();
+		for (int i = 0; i < 40; i++)
+		{ pulses.Add("hold W 12"); pulses.Add("frames 20"); }
+		return pulses.ToArray();
+	}
+
+	static string[] Join(params string[][] parts)
+	{
+		List<string> all = new List<string>();
+		foreach (string[] part in parts)
+		{ all.AddRange(part); }
+		return all.ToArray();
+	}
+
+	/// <summary>Points the cheapest mission of the good's class at the given docks (as the office would offer it).</summary>
+	static void SetMission(GameRun run, string good, string source, string target)
+	{
+		string path = Path.Combine(run.DataFolder, "profiles.xml");
+		string profiles = File.ReadAllText(path, Encoding.Unicode);
+		Match cheapest = null;
+		float costs = float.MaxValue;
+		foreach (Match entry in Regex.Matches(profiles, "<MissionListEntry>(.*?)</MissionListEntry>", RegexOptions.Singleline))
+		{
+			string goodID = Regex.Match(entry.Value, "<GoodID>(.*?)</GoodID>").Groups[1].Value;
+			float entryCosts = float.Parse(Regex.Match(entry.Value, "<Costs>(.*?)</Costs>").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+			if (goodID.Split('_')[0] == good.Split('_')[0] && entryCosts < costs)
+			{ cheapest = entry; costs = entryCosts; }
+		}
+		string mission = Regex.Replace(cheapest.Value, "<SourceDockPathID>.*?</SourceDockPathID>", "<SourceDockPathID>" + source + "</SourceDockPathID>");
+		mission = Regex.Replace(mission, "<TargetDockPathID>.*?</TargetDockPathID>", "<TargetDockPathID>" + target + "</TargetDockPathID>");
+		mission = Regex.Replace(mission, "<GoodID>.*?</GoodID>", "<GoodID>" + good + "</GoodID>");
+		mission = Regex.Replace(mission, "<DeadlineHour>.*?</DeadlineHour>", "<DeadlineHour>1000</DeadlineHour>");
+		File.WriteAllText(path, profiles.Substring(0, cheapest.Index) + mission + profiles.Substring(cheapest.Index + cheapest.Length), Encoding.Unicode);
+	}
+
+	[Fact]
+	public void PalletMissionIsLoadedDeliveredAndPaid()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Play(Office);
+			SetMission(run, "pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
+			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
+				new string[] { "screen", "click Do it automatically", "frames 300" }, Pulses(), new string[] { "click Do it automatically", "frames 300", "screen",
+				"click Back to office", "frames 300", "click Company", "screen" }));
+			Assert.Contains("button: Do it automatically", output);
+			Assert.Contains("Mission.DoTask_Auto()", output);
+			Assert.Contains("label: Mission complete", output);
+			Assert.Contains("label: Money earned:\nlabel: €35", output);
+		}
+	}
+
+	[Fact]
+	public void TruckIsRefuelledAndRepairedAtTheDepot()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Play(Join(Office, new string[] { "click Depots", "click >", "click +#2", "click Yes", "click +#2", "click Yes" }));
+			string path = Path.Combine(run.DataFolder, "profiles.xml");
+			string profiles = File.ReadAllText(path, Encoding.Unicode);
+			profiles = Regex.Replace(profiles, "<fuel>[^<]*</fuel>", "<fuel>50</fuel>");
+			File.WriteAllText(path, Regex.Replace(profiles, "<damage>[^<]*</damage>", "<damage>30</damage>"), Encoding.Unicode);
+			string output = run.Play(Join(Reenter, new string[] { "click Depots", "click >", "click Free drive" }, IntoTheTruck, Pulses(),
+				new string[] { "click Refuel", "click Fill up", "screen", "click Close" }, Pulses(), new string[] { "click Repair", "click Repair now", "frames 900" }));
+			Assert.Contains("label: The tank is full.", output);
+			Assert.Contains("<damage>0</damage>", File.ReadAllText(path, Encoding.Unicode));
+		}
+	}
+}
