@@ -16,19 +16,9 @@ public class OverTakeSpaceCollider : MonoBehaviour
 
 	private AI_Control control;
 
-	private bool IsVehicle(Collider other)
-	{
-		// Other trigger boxes and the car's own colliders do not count.
-		if (other.isTrigger || other.transform.IsChildOf(transform.parent))
-		{
-			return false;
-		}
-		return other.tag == "Car" || other.tag == "Player";
-	}
-
 	private void OnTriggerEnter(Collider other)
 	{
-		if (IsVehicle(other))
+		if (OverTakeSpaceColliderSide.IsVehicle(transform, other))
 		{
 			collidingObjectsCount++;
 		}
@@ -36,7 +26,7 @@ public class OverTakeSpaceCollider : MonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
-		if (IsVehicle(other))
+		if (OverTakeSpaceColliderSide.IsVehicle(transform, other))
 		{
 			collidingObjectsCount = Mathf.Max(0, collidingObjectsCount - 1);
 		}
@@ -45,7 +35,7 @@ public class OverTakeSpaceCollider : MonoBehaviour
 	private void OnTriggerStay(Collider other)
 	{
 		// Only the car to overtake may be in the space.
-		if (collidingObjectsCount != 1 || !IsVehicle(other))
+		if (collidingObjectsCount != 1 || !OverTakeSpaceColliderSide.IsVehicle(transform, other))
 		{
 			return;
 		}

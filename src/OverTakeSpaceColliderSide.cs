@@ -16,10 +16,13 @@ public class OverTakeSpaceColliderSide : MonoBehaviour
 
 	private int count;
 
-	private bool IsVehicle(Collider other)
+	/// <summary>
+	/// Whether the collider is a vehicle for a trigger box: other trigger boxes and the colliders of
+	/// the box's own car (its parent) do not count.
+	/// </summary>
+	internal static bool IsVehicle(Transform box, Collider other)
 	{
-		// Other trigger boxes and the car's own colliders do not count.
-		if (other.isTrigger || other.transform.IsChildOf(transform.parent))
+		if (other.isTrigger || other.transform.IsChildOf(box.parent))
 		{
 			return false;
 		}
@@ -28,7 +31,7 @@ public class OverTakeSpaceColliderSide : MonoBehaviour
 
 	private void OnTriggerEnter(Collider other)
 	{
-		if (IsVehicle(other))
+		if (IsVehicle(transform, other))
 		{
 			count++;
 			isColliding = true;
@@ -37,7 +40,7 @@ public class OverTakeSpaceColliderSide : MonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
-		if (IsVehicle(other))
+		if (IsVehicle(transform, other))
 		{
 			count--;
 			if (count <= 0)
