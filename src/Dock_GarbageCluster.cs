@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 [AddComponentMenu("Game World/Dock Garbage Cluster")]
@@ -51,6 +52,17 @@ public class Dock_GarbageCluster : Dock {
 		// One pickup per instance; Next completes the dock once current reaches count.
 		count = instances.Length;
 		current = 0;
+		// The items carry map markers, and docks start before the level's map exists.
+		StartCoroutine(CreateGarbageItemsWhenMapReady());
+	}
+	
+	/// <summary>
+	/// Creates the items once the level's map has been created.
+	/// </summary>
+	IEnumerator CreateGarbageItemsWhenMapReady(){
+		while(UIMap.uiMapContainer == null){
+			yield return null;
+		}
 		CreateGarbageItems();
 	}
 	

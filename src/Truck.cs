@@ -1049,14 +1049,13 @@ public class Truck : Vehicle
 
         float damageDiff = Mathf.Abs(this.physics.collisionProps);
 
-        if (Mission.FailOnCollision) { Mission.ProcessDamageForFailCondition(damageDiff); }
-
         // Update damage for vehicle in hangar
         hangarVehicle.damage = Mathf.Min(hangarVehicle.damage + damageDiff, 100);
         hangarVehicle.currentValue = Mathf.Max(hangarVehicle.currentValue * 0.99f, hangarVehicle.originalValue * 0.5f);
 
         // Generate fine displayed to user
         this.damageFine = MissionStatistics.addStats_Damage((int)this.physics.collisionProps);
+        if (Mission.FailOnCollision) { Mission.ProcessDamageForFailCondition(damageDiff); }
 
         // Display Message and Warning
         UIMessage.Display(LocManager.loc["msg.traffic.crash.prop"] + " " + LocManager.GetCurrency(this.damageFine));
@@ -1073,14 +1072,13 @@ public class Truck : Vehicle
 
         float damageDiff = Mathf.Abs(this.physics.collisionBuildings);
 
-        if (Mission.FailOnCollision) { Mission.ProcessDamageForFailCondition(damageDiff); }
-
         // Update damage for vehicle in hangar
         hangarVehicle.damage = Mathf.Min(hangarVehicle.damage + damageDiff, 100);
         hangarVehicle.currentValue = Mathf.Max(hangarVehicle.currentValue * 0.99f, hangarVehicle.originalValue * 0.5f);
 
         // Generate fine displayed to user
         this.damageFine = MissionStatistics.addStats_Damage((int)this.physics.collisionBuildings);
+        if (Mission.FailOnCollision) { Mission.ProcessDamageForFailCondition(damageDiff); }
 
         // Display Message and Warning
         UIMessage.Display(LocManager.loc["msg.traffic.crash.prop"] + " " + LocManager.GetCurrency(this.damageFine));

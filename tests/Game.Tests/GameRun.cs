@@ -48,6 +48,19 @@ public sealed class GameRun : IDisposable
 		}
 	}
 
+	/// <summary>
+	/// Creates the profile "Hans" and sets the day it was founded, so that its clock does not follow the
+	/// real time of the test run (a new profile starts at the time it was created).
+	/// </summary>
+	public void CreateProfileWithFixedClock()
+	{
+		Play("frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create");
+		string path = Path.Combine(DataFolder, "profiles.xml");
+		string profiles = File.ReadAllText(path, System.Text.Encoding.Unicode);
+		profiles = System.Text.RegularExpressions.Regex.Replace(profiles, "<timeFounded>[^<]*</timeFounded>", "<timeFounded>2026-01-01T20:00:00+00:00</timeFounded>");
+		File.WriteAllText(path, profiles, System.Text.Encoding.Unicode);
+	}
+
 	public void Dispose()
 	{
 		try { Directory.Delete(DataFolder, true); } catch (IOException) { }

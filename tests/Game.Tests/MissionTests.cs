@@ -71,6 +71,30 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void DangerousCargoFailsOnACrashAndAnAbandonedMissionKeepsItsFines()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Play(Office);
+			SetMission(run, "pallet_cleaners", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
+			string[] start = Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" });
+			string[] intoTheTruck = new string[IntoTheTruck.Length - 1];
+			System.Array.Copy(IntoTheTruck, intoTheTruck, intoTheTruck.Length);
+			List<string> crash = new List<string> { "hold W 20", "hold A 10" };
+			for (int i = 0; i < 40; i++)
+			{ crash.Add("click Close menu"); crash.Add("hold W 10"); crash.Add("frames 5"); }
+			string output = run.Play(Join(start, intoTheTruck, crash.ToArray(), new string[] { "screen" }));
+			Assert.Contains("Fail() mode=MissionCargoCondition", output);
+			Assert.Contains("label: Mission failed", output);
+			Assert.Contains("label: The cargo was damaged too much.", output);
+			output = run.Play(Join(start, IntoTheTruck, new string[] { "hold W 150", "frames 60", "key Escape", "frames 10", "click Exit mission", "frames 10",
+				"click Yes", "frames 300", "click Company", "screen" }));
+			Assert.Contains("addMissionStats() Speeding: fines +25", output);
+			Assert.Contains("label: Missions failed:\nlabel: 1", output);
+		}
+	}
+
+	[Fact]
 	public void TruckIsRefuelledAndRepairedAtTheDepot()
 	{
 		using (GameRun run = new GameRun())

@@ -11,7 +11,8 @@ public class TrafficTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string output = run.Play("frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create", "click Hans", "click Continue", "frames 100",
+			run.CreateProfileWithFixedClock();
+			string output = run.Play("frames 300", "click Start", "click Hans", "click Continue", "frames 100",
 				"click Depots", "click >", "click Free drive", "frames 600", "hold Space 5", "frames 15000");
 			Assert.Contains("TrafficManager.ActivateCar() segment 0 LaneRight", output);
 			Assert.Contains("AI_Car enters segment 0", output);

@@ -7,7 +7,8 @@ using Xunit;
 /// </summary>
 public class WorldTests
 {
-	static readonly string[] FreeDrive = { "frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create", "click Hans", "click Continue", "frames 100",
+	/// <summary>From the start of a profile made by GameRun.CreateProfileWithFixedClock to play in a free drive.</summary>
+	static readonly string[] FreeDrive = { "frames 300", "click Start", "click Hans", "click Continue", "frames 100",
 		"click Depots", "click >", "click Free drive", "frames 600", "screen", "hold Space 5", "frames 100" };
 
 	static string[] Then(params string[] commands)
@@ -23,6 +24,7 @@ public class WorldTests
 	{
 		using (GameRun run = new GameRun())
 		{
+			run.CreateProfileWithFixedClock();
 			string output = run.Play(Then("screen"));
 			Assert.Contains("LevelSystem.CreateArea() area loaded: area000", output);
 			Assert.Contains("VehicleSpawning.CreatePlayerInLevel() Area 000", output);
@@ -36,6 +38,7 @@ public class WorldTests
 	{
 		using (GameRun run = new GameRun())
 		{
+			run.CreateProfileWithFixedClock();
 			string output = run.Play(Then("screen", "key F4", "screen", "key F4", "key M", "frames 5", "screen", "key M", "key F12", "frames 5"));
 			string[] screens = output.Split("label: Press Space to start")[1].Split("label: No mission");
 			Assert.Contains("box: map_mini", screens[0]);
@@ -50,6 +53,7 @@ public class WorldTests
 	{
 		using (GameRun run = new GameRun())
 		{
+			run.CreateProfileWithFixedClock();
 			string output = run.Play(Then("key Escape", "screen", "click Controls", "screen", "click Done", "click Back to game",
 				"key Escape", "click Exit mission", "click Yes", "frames 300", "screen", "click Depots", "click >", "click Free drive", "frames 600",
 				"hold Space 5", "frames 100", "key Escape", "click Exit game", "screen", "click Yes", "frames 100", "screen"));
@@ -85,6 +89,7 @@ public class WorldTests
 	{
 		using (GameRun run = new GameRun())
 		{
+			run.CreateProfileWithFixedClock();
 			string output = run.Play(Then("frames 50000", "screen"));
 			Assert.Contains("Environment.Sky_DoUpdate() change baseSky to night", output);
 			Assert.Contains("ambient: RGBA(0.500, 0.500, 0.500, 1.000) to RGBA(0.100, 0.100, 0.200, 1.000)", output);
