@@ -354,6 +354,11 @@ namespace UnityEngine
             Sync();
             m_AutoPlayed = true;
             AnimationState state = GetState(animation, true);
+            if (state == null)
+            {
+                // No clip name: nothing plays, as Unity answers false.
+                return false;
+            }
             StopOthers(state, mode);
             state.StartAt(Time.time, 1f);
             return true;
