@@ -178,56 +178,6 @@ namespace UnityEngine
             return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
         }
 
-        /// <summary>
-        /// True when the ray meets the box; distance is how far along the ray it enters
-        /// (0 when the origin is inside).
-        /// </summary>
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            Vector3 o = ray.origin;
-            Vector3 d = ray.direction;
-            float near = float.NegativeInfinity;
-            float far = float.PositiveInfinity;
-            distance = 0f;
-            for (int axis = 0; axis < 3; axis++)
-            {
-                float oa = axis == 0 ? o.x : (axis == 1 ? o.y : o.z);
-                float da = axis == 0 ? d.x : (axis == 1 ? d.y : d.z);
-                float la = axis == 0 ? lo.x : (axis == 1 ? lo.y : lo.z);
-                float ha = axis == 0 ? hi.x : (axis == 1 ? hi.y : hi.z);
-                if (Math.Abs(da) < 1E-12f)
-                {
-                    if (oa < la || oa > ha)
-                    {
-                        return false;
-                    }
-                    continue;
-                }
-                float t1 = (la - oa) / da;
-                float t2 = (ha - oa) / da;
-                if (t1 > t2)
-                {
-                    float swap = t1;
-                    t1 = t2;
-                    t2 = swap;
-                }
-                near = Math.Max(near, t1);
-                far = Math.Min(far, t2);
-                if (near > far)
-                {
-                    return false;
-                }
-            }
-            if (far < 0f)
-            {
-                return false;
-            }
-            distance = Math.Max(near, 0f);
-            return true;
-        }
-
         /// <summary>True when the boxes are approximately equal.</summary>
         public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
         /// <summary>True when the boxes differ.</summary>
