@@ -169,9 +169,9 @@ public class ActionMark_GarbageDock : ActionMark {
   /// </summary>
   void Update() {
     
-    // The mark only shows on foot while no task runs and the player is not steering the collector;
-    // otherwise it is hidden.
-    TargetGameMode = !Mission.TaskRunning && !Actor.ControlCollector ? GameMode.Ego : GameMode.none;			// Set visibility flag
+    // The mark only shows in the truck while no task runs and the player is not steering the
+    // collector; otherwise it is hidden.
+    TargetGameMode = !Mission.TaskRunning && !Actor.ControlCollector ? GameMode.Truck : GameMode.none;			// Set visibility flag
 
   }
   

@@ -25,6 +25,16 @@ public class Mechanics_GarbageCompressor : VehicleMechanic
 	}
 
 	TrashCargoHold cargoHold;
+	float compressedVolume;
+
+	void Update()
+	{
+		// The bar shows how full the hold is; the compressor can run again once garbage came in
+		// after its last run or after the hold was emptied.
+		compressedVolume = Mathf.Min(compressedVolume, this.cargoHold.cargoVolume);
+		loading = this.cargoHold.cargoVolume / this.cargoHold.capacityVolume;
+		AllowActivation = !this.isWorking && this.cargoHold.cargoVolume > compressedVolume;
+	}
 
 	public void Compress()
 	{
@@ -50,6 +60,7 @@ public class Mechanics_GarbageCompressor : VehicleMechanic
 		// The loop can overshoot below the target, so the volume is set to the exact value
 		// afterwards.
 		this.cargoHold.cargoVolume = compressTo;
+		compressedVolume = compressTo;
 		Gameplay.LockGameplayByMechanic = false;
 		canDisplayMessage = true;
 		this.isWorking = false;

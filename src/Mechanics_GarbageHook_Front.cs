@@ -401,6 +401,7 @@ public class Mechanics_GarbageHook_Front : VehicleMechanic {
 		yield return StartCoroutine(AnimationUtil.TweenPosition(HookedItem.transform, t.position + t.right.normalized * 0.22f, 1f));
 
 		HookedItem.transform.parent = t;
+		HookedItem.Hooked = true;
 		CameraControl.SetCutscene(HookedItem.transform, 45f, 35f, 5f);
 		
 		Gameplay.LockGameplayByMechanic = false;

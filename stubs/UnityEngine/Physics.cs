@@ -71,7 +71,7 @@ namespace UnityEngine
 
         /// <summary>
         /// One fixed step (called by the engine loop after the FixedUpdate messages): moves every non-kinematic
-        /// rigidbody, then sends the trigger and collision messages of the overlapping colliders.
+        /// rigidbody, solves the hinges, then sends the trigger and collision messages of the overlapping colliders.
         /// </summary>
         internal static void Simulate(float dt)
         {
@@ -90,6 +90,11 @@ namespace UnityEngine
                 {
                     body.Step(dt, colliders, attached);
                 }
+            }
+            Object[] hinges = Object.FindObjectsOfType(typeof(HingeJoint));
+            for (int i = 0; i < hinges.Length; i++)
+            {
+                ((HingeJoint)hinges[i]).Solve(dt);
             }
 
             UpdateContacts(colliders, attached);

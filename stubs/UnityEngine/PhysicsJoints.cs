@@ -29,7 +29,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The base of the joints that tie a rigidbody to another. The stand-in keeps the settings; no joint solver runs.
+    /// The base of the joints that tie a rigidbody to another. The stand-in keeps the settings; only the hinge is solved.
     /// </summary>
     public class Joint : Component
     {
@@ -46,10 +46,14 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A joint that swings around one axis, with optional limits and spring (settings kept).
+    /// A joint that swings around one axis, with optional limits (the spring setting is kept).
     /// </summary>
     public class HingeJoint : Joint
     {
+        Rigidbody m_Solved;
+        Vector3 m_ConnectedAnchor;
+        Vector3 m_LastPosition;
+
         /// <summary>The swing limits, used when useLimits is on.</summary>
         public JointLimits limits;
         /// <summary>Whether the limits apply.</summary>
@@ -58,6 +62,41 @@ namespace UnityEngine
         public JointSpring spring;
         /// <summary>Whether the spring applies.</summary>
         public bool useSpring;
+
+        /// <summary>
+        /// After a physics step: the body turns about the vertical so that the line from its centre to the anchor
+        /// points at the connected body's anchor (a trailer following its truck), within the limits, then moves so
+        /// that both anchors meet. Its velocity is the distance moved since the last step.
+        /// </summary>
+        internal void Solve(float dt)
+        {
+            Rigidbody body = GetComponent<Rigidbody>();
+            if (connectedBody == null || body == null || body.isKinematic)
+            {
+                return;
+            }
+            Transform own = transform;
+            Transform other = connectedBody.transform;
+            if (!ReferenceEquals(m_Solved, connectedBody))
+            {
+                m_Solved = connectedBody;
+                m_ConnectedAnchor = other.InverseTransformPoint(own.TransformPoint(anchor));
+                m_LastPosition = own.position;
+            }
+            Vector3 target = other.TransformPoint(m_ConnectedAnchor);
+            Vector3 from = own.TransformPoint(anchor) - own.position;
+            Vector3 to = target - own.position;
+            float yaw = own.eulerAngles.y + Mathf.DeltaAngle(Mathf.Atan2(from.x, from.z) * Mathf.Rad2Deg, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
+            if (useLimits)
+            {
+                yaw = other.eulerAngles.y + Mathf.Clamp(Mathf.DeltaAngle(other.eulerAngles.y, yaw), limits.min, limits.max);
+            }
+            Vector3 euler = own.eulerAngles;
+            own.eulerAngles = new Vector3(euler.x, yaw, euler.z);
+            own.position += target - own.TransformPoint(anchor);
+            body.velocity = (own.position - m_LastPosition) / dt;
+            m_LastPosition = own.position;
+        }
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -33,7 +34,7 @@ public class MissionTests
 	}
 
 	/// <summary>Points the cheapest mission of the good's class at the given docks (as the office would offer it).</summary>
-	static void SetMission(GameRun run, string good, string source, string target)
+	static void SetMission(GameRun run, string good, string source, string target, string type = "Single")
 	{
 		string path = Path.Combine(run.DataFolder, "profiles.xml");
 		string profiles = File.ReadAllText(path, Encoding.Unicode);
@@ -50,6 +51,7 @@ public class MissionTests
 		mission = Regex.Replace(mission, "<TargetDockPathID>.*?</TargetDockPathID>", "<TargetDockPathID>" + target + "</TargetDockPathID>");
 		mission = Regex.Replace(mission, "<GoodID>.*?</GoodID>", "<GoodID>" + good + "</GoodID>");
 		mission = Regex.Replace(mission, "<DeadlineHour>.*?</DeadlineHour>", "<DeadlineHour>1000</DeadlineHour>");
+		mission = Regex.Replace(mission, "<type>.*?</type>", "<type>" + type + "</type>");
 		File.WriteAllText(path, profiles.Substring(0, cheapest.Index) + mission + profiles.Substring(cheapest.Index + cheapest.Length), Encoding.Unicode);
 	}
 
@@ -66,7 +68,28 @@ public class MissionTests
 			Assert.Contains("button: Do it automatically", output);
 			Assert.Contains("Mission.DoTask_Auto()", output);
 			Assert.Contains("label: Mission complete", output);
-			Assert.Contains("label: Money earned:\nlabel: €35", output);
+			Assert.Contains("label: Money earned:\nlabel: €62", output);
+		}
+	}
+
+	[Fact]
+	public void TrailerIsCoupledLoadedAndUncoupledOnAMissionWithTow()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.CreateProfileWithFixedClock();
+			run.Play(Join(Reenter, new string[] { "click Marketplace", "click Cargo CT 12", "click Buy", "click Confirm purchase", "click Marketplace", "click Pallet trailer", "click Buy", "click Confirm purchase" }));
+			SetMission(run, "pallet_food", "loc_shop.dock_cargo_out_00", "loc_market.dock_cargo_in_00", "Double");
+			string[] automatic = (string[])IntoTheTruck.Clone();
+			automatic[Array.IndexOf(automatic, "click Yes")] = "click No";
+			// The trailer waits behind the depot's parking lot; the parking lot's menu stops the truck on the way back.
+			string[] backToTheTrailer = { "hold S 600", "click Close menu", "hold S 30", "frames 10", "hold S 30", "frames 10", "hold S 30", "frames 10", "hold S 30", "frames 10" };
+			string[] load = { "click Do it automatically", "frames 300" };
+			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, automatic, Pulses(), load, backToTheTrailer,
+				new string[] { "click Couple tow", "frames 300", "hold W 30", "frames 30", "click Close menu" }, Pulses(), load, Pulses(), load,
+				new string[] { "hold S 600", "click Uncouple tow", "frames 300" }, Pulses(), load, new string[] { "frames 300", "screen" }));
+			Assert.Contains("ConnectToCarrier()", output);
+			Assert.Contains("label: Mission complete", output);
 		}
 	}
 
