@@ -6,7 +6,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Jobs G6 to G9: action marks, a mission run with pallets, gas and repair (parking: TruckTests).
+/// Jobs G6 to G9: action marks and a depot gate by hand, a mission run with pallets, a mission with a trailer, gas, repair and
+/// modification (parking: TruckTests).
 /// </summary>
 public class MissionTests
 {
@@ -94,6 +95,21 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void DepotDockGateIsOpenedAndClosedByHand()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Play(Office);
+			SetMission(run, "pallet_food", "depot_01.dock_depot_out_00", "loc_shop.dock_cargo_in_00");
+			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite", "frames 600", "key Space", "frames 60",
+				"hold W 443", "hold D 503", "frames 10", "click Open dock", "frames 300", "key Tab", "screen", "click Close dock", "frames 300" }));
+			Assert.Contains("CargoDock.SetOpenState() state=True", output);
+			Assert.Contains("button: Open dock (disabled)\nbutton: Close dock\n", output);
+			Assert.Contains("CargoDock.SetOpenState() state=False", output);
+		}
+	}
+
+	[Fact]
 	public void DangerousCargoFailsOnACrashAndAnAbandonedMissionKeepsItsFines()
 	{
 		using (GameRun run = new GameRun())
@@ -118,7 +134,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void TruckIsRefuelledAndRepairedAtTheDepot()
+	public void TruckIsRefuelledRepairedAndModifiedAtTheDepot()
 	{
 		using (GameRun run = new GameRun())
 		{
@@ -128,9 +144,12 @@ public class MissionTests
 			profiles = Regex.Replace(profiles, "<fuel>[^<]*</fuel>", "<fuel>50</fuel>");
 			File.WriteAllText(path, Regex.Replace(profiles, "<damage>[^<]*</damage>", "<damage>30</damage>"), Encoding.Unicode);
 			string output = run.Play(Join(Reenter, new string[] { "click Depots", "click >", "click Free drive" }, IntoTheTruck, Pulses(),
-				new string[] { "click Refuel", "click Fill up", "screen", "click Close" }, Pulses(), new string[] { "click Repair", "click Repair now", "frames 900" }));
+				new string[] { "click Refuel", "click Fill up", "screen", "click Close" }, Pulses(), new string[] { "click Repair", "click Repair now", "frames 900",
+				"key Tab", "click Modify", "click Diesel, automatic (€2,000)", "click Change engine", "frames 600", "screen" }));
 			Assert.Contains("label: The tank is full.", output);
 			Assert.Contains("<damage>0</damage>", File.ReadAllText(path, Encoding.Unicode));
+			// The new engine has the automatic gearbox, which the dashboard shows.
+			Assert.Contains("label: Auto", output);
 		}
 	}
 }
