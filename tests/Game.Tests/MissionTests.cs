@@ -6,8 +6,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Jobs G6 to G9: action marks and a depot gate by hand, a mission run with pallets, a mission with a trailer, gas, repair and
-/// modification (parking: TruckTests).
+/// Jobs G6 to G9: action marks and a depot gate by hand, a mission run with pallets, a mission with a trailer, fluid
+/// pumped by hand in the Tanker edition, gas, repair and modification (parking: TruckTests).
 /// </summary>
 public class MissionTests
 {
@@ -90,6 +90,23 @@ public class MissionTests
 				new string[] { "click Couple tow", "frames 300", "hold W 30", "frames 30", "click Close menu" }, Pulses(), load, Pulses(), load,
 				new string[] { "hold S 600", "click Uncouple tow", "frames 300" }, Pulses(), load, new string[] { "frames 300", "screen" }));
 			Assert.Contains("ConnectToCarrier()", output);
+			Assert.Contains("label: Mission complete", output);
+		}
+	}
+
+	[Fact]
+	public void FluidIsPumpedByHandAndDeliveredInTheTankerEdition()
+	{
+		using (GameRun run = new GameRun("-build", "Tanker"))
+		{
+			string[] office = (string[])Office.Clone();
+			office[Array.IndexOf(office, "click Cargo CT 12")] = "click Tanker TK 12";
+			run.Play(office);
+			SetMission(run, "fluid_heatingoil", "loc_tankfarm.dock_pump_out_00", "loc_farm.dock_pump_in_00");
+			// By hand at the tank farm: open the truck's pump box, take the hose to the dock's pump, pump, put the hose back.
+			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_fluid.txt")));
+			Assert.Contains("Mechanics_Pump.StartPump()", output);
+			Assert.Contains("TransferVolume() dock -> hold", output);
 			Assert.Contains("label: Mission complete", output);
 		}
 	}
