@@ -6,28 +6,62 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job G10: the garbage round with the collector, and the hold's fit check it rests on.
+/// Job G10: the garbage round with the collector, bags thrown in by hand, and the hold's fit check it rests on.
 /// </summary>
 public class GarbageTests
 {
+	/// <summary>
+	/// A profile with the rear loader whose rounds of the stop by the depot collect residual waste for the dump south of
+	/// it; the office commands run before the profile is left (e.g. a garbage rule).
+	/// </summary>
+	static void PrepareRound(GameRun run, params string[] office)
+	{
+		run.CreateProfileWithFixedClock();
+		string[] buy = { "frames 300", "click Start", "click Hans", "click Continue", "frames 100", "click Marketplace", "click Rear loader RL 20", "click Buy", "click Confirm purchase" };
+		string[] commands = new string[buy.Length + office.Length];
+		buy.CopyTo(commands, 0);
+		office.CopyTo(commands, buy.Length);
+		run.Play(commands);
+		string path = Path.Combine(run.DataFolder, "profiles.xml");
+		string profiles = Regex.Replace(File.ReadAllText(path, Encoding.Unicode), "<MissionListEntry>.*?</MissionListEntry>", delegate (Match entry)
+		{
+			if (!entry.Value.Contains("<SourceDockPathID>loc_newtown.dock_garbagecluster_out_00</SourceDockPathID>"))
+			{ return entry.Value; }
+			string mission = Regex.Replace(entry.Value, "<GoodID>.*?</GoodID>", "<GoodID>trash_residual</GoodID>");
+			mission = Regex.Replace(mission, "<TargetDockPathID>.*?</TargetDockPathID>", "<TargetDockPathID>loc_landfill.dock_garbagedump_in_00</TargetDockPathID>");
+			return Regex.Replace(mission, "<DeadlineHour>.*?</DeadlineHour>", "<DeadlineHour>1000</DeadlineHour>");
+		}, RegexOptions.Singleline);
+		File.WriteAllText(path, profiles, Encoding.Unicode);
+	}
+
 	[Fact]
-	public void CollectorEmptiesACanWithTheHookAndTheStopCountAdvances()
+	public void GarbageRoundIsCollectedDumpedAndPaid()
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Play("frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create", "click Hans", "click Continue", "frames 100",
-				"click Marketplace", "click Rear loader RL 20", "click Buy", "click Confirm purchase");
-			// The rounds of the stop by the depot collect residual waste, which comes in small cans.
-			string path = Path.Combine(run.DataFolder, "profiles.xml");
-			string profiles = Regex.Replace(File.ReadAllText(path, Encoding.Unicode), "<MissionListEntry>.*?</MissionListEntry>", delegate (Match entry)
-			{
-				return entry.Value.Contains("loc_newtown.dock_garbagecluster_out_00") ? Regex.Replace(entry.Value, "<GoodID>trash_[a-z]+</GoodID>", "<GoodID>trash_residual</GoodID>") : entry.Value;
-			}, RegexOptions.Singleline);
-			File.WriteAllText(path, profiles, Encoding.Unicode);
+			PrepareRound(run);
 			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "garbage_round.txt")));
-			Assert.Contains("Actor.Driver.SetCarryMode() Trashcan", output);
+			Assert.Contains("label: Residual waste, garbage round From New town to Landfill", output);
 			Assert.Contains("label: Can emptied", output);
-			Assert.Contains("Dock_Cluster.Next()", output);
+			Assert.Contains("Dock_Cluster.Complete()", output);
+			Assert.Contains("button: Compress", output);
+			Assert.Contains("Dock_Garbage.DisableForMission()", output);
+			Assert.Contains("label: Mission complete", output);
+			Assert.Contains("label: Payment\nlabel: €60", output);
+		}
+	}
+
+	[Fact]
+	public void BagsAreCarriedToTheTruckAndThrownIn()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// The garbage rule puts residual waste in large bags.
+			PrepareRound(run, "click Garbage rules", "click Large bag", "click Main menu", "click Yes", "frames 100");
+			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "garbage_bags.txt")));
+			Assert.Contains("button: Pick up bag", output);
+			Assert.Contains("button: Throw in bag", output);
+			Assert.Contains("Dock_Cluster.Complete()", output);
 		}
 	}
 
