@@ -6,8 +6,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Jobs G6 to G9: action marks and a depot gate by hand, a mission run with pallets, a mission with a trailer, fluid
-/// pumped by hand in the Tanker edition, gas, repair and modification (parking: TruckTests).
+/// Jobs G6 to G9: action marks and a depot gate by hand, a mission run with pallets, one ending at the vehicle dock, a
+/// mission with a trailer, fluid pumped by hand in the Tanker edition, gas, repair and modification (parking: TruckTests).
 /// </summary>
 public class MissionTests
 {
@@ -70,6 +70,20 @@ public class MissionTests
 			Assert.Contains("Mission.DoTask_Auto()", output);
 			Assert.Contains("label: Mission complete", output);
 			Assert.Contains("label: Money earned:\nlabel: €62", output);
+		}
+	}
+
+	[Fact]
+	public void MissionEndsWithTheTruckParkedAtTheVehicleDock()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Play(Office);
+			SetMission(run, "pallet_food", "loc_shop.dock_cargo_out_00", "depot_01.dock_vehicle_in_00");
+			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
+				new string[] { "click Do it automatically", "frames 300" }, Pulses(), new string[] { "click Park vehicle", "frames 600", "screen" }));
+			Assert.Contains("ActorPlayer.ExitTruck()", output);
+			Assert.Contains("label: Mission complete", output);
 		}
 	}
 
