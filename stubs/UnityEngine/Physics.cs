@@ -9,7 +9,8 @@ namespace UnityEngine
     /// Global physics, plain: ray casts test the world bounds of the enabled colliders of active objects; each fixed
     /// step moves the rigidbodies, keeps them on the ground and sends the trigger and collision messages.
     /// Ground fallback: a ray pointing down (within about 45 degrees of straight down) that meets no collider hits a
-    /// ground plane at y = 0 instead, whatever its layer mask; that hit has no collider. Bodies and character
+    /// ground plane at y = 0 instead, whatever its layer mask; that hit reports the plane's own collider, a box on the
+    /// default layer outside the scene. Bodies and character
     /// controllers rest on the same plane where nothing is below them.
     /// </summary>
     public static class Physics
@@ -23,6 +24,20 @@ namespace UnityEngine
         const float ContactSlop = 0.001f;
 
         static HashSet<Pair> ignoredPairs = new HashSet<Pair>();
+        static Collider groundPlane;
+
+        /// <summary>The collider that a hit on the ground plane reports (not part of the scene, so nothing else meets it).</summary>
+        static Collider GroundPlane
+        {
+            get
+            {
+                if (groundPlane == null)
+                {
+                    groundPlane = (Collider)new GameObject("Ground", false).AddComponent(typeof(BoxCollider));
+                }
+                return groundPlane;
+            }
+        }
         static Dictionary<Pair, Contact> contacts = new Dictionary<Pair, Contact>();
 
         /// <summary>
@@ -191,7 +206,7 @@ namespace UnityEngine
                 if (groundDistance <= distance)
                 {
                     found = true;
-                    hitInfo.collider = null;
+                    hitInfo.collider = GroundPlane;
                     hitInfo.distance = groundDistance;
                     hitInfo.point = new Vector3(origin.x + dir.x * groundDistance, 0f, origin.z + dir.z * groundDistance);
                     hitInfo.normal = Vector3.up;
@@ -548,7 +563,7 @@ namespace UnityEngine
         public Vector3 normal;
         /// <summary>The distance from the ray's origin to the hit point.</summary>
         public float distance;
-        /// <summary>The collider hit (null for the ground plane fallback).</summary>
+        /// <summary>The collider hit.</summary>
         public Collider collider;
     }
 
