@@ -6,8 +6,9 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Jobs G6 to G9: action marks and a depot gate by hand, a mission run with pallets, one ending at the vehicle dock, a
-/// mission with a trailer, fluid pumped by hand in the Tanker edition, gas, repair and modification (parking: TruckTests).
+/// Jobs G6 to G9: action marks and a depot gate by hand, a mission run with pallets, pallets loaded by hand, one ending
+/// at the vehicle dock, a mission with a trailer, fluid pumped by hand in the Tanker edition, gas, repair and
+/// modification (parking: TruckTests).
 /// </summary>
 public class MissionTests
 {
@@ -70,6 +71,29 @@ public class MissionTests
 			Assert.Contains("Mission.DoTask_Auto()", output);
 			Assert.Contains("label: Mission complete", output);
 			Assert.Contains("label: Money earned:\nlabel: €62", output);
+		}
+	}
+
+	[Fact]
+	public void PalletsAreLoadedByHandThroughTheHatch()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Play(Office);
+			SetMission(run, "pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
+			// The driver gets out by the cab and walks round the truck's right side to the hatch behind it: each key walks
+			// diagonally, two keys in turn walk straight.
+			List<string> toTheHatch = new List<string> { "click Do it by hand", "frames 300", "click Close menu", "hold S 30" };
+			for (int i = 0; i < 32; i++)
+			{ toTheHatch.Add("hold S 10"); toTheHatch.Add("hold D 10"); }
+			for (int i = 0; i < 9; i++)
+			{ toTheHatch.Add("hold W 10"); toTheHatch.Add("hold D 10"); }
+			for (int i = 0; i < 6; i++)
+			{ toTheHatch.Add("hold W 10"); toTheHatch.Add("hold A 10"); }
+			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(), toTheHatch.ToArray(),
+				new string[] { "click Open", "frames 300", "key Tab", "click Lower", "frames 600" }));
+			Assert.Contains("Mission.DoTask_Manual()", output);
+			Assert.Contains("setup part of mission loc_shop.dock_cargo_in_00", output);
 		}
 	}
 
