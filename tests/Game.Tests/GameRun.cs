@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -59,6 +61,28 @@ public sealed class GameRun : IDisposable
 		string profiles = File.ReadAllText(path, System.Text.Encoding.Unicode);
 		profiles = System.Text.RegularExpressions.Regex.Replace(profiles, "<timeFounded>[^<]*</timeFounded>", "<timeFounded>2026-01-01T20:00:00+00:00</timeFounded>");
 		File.WriteAllText(path, profiles, System.Text.Encoding.Unicode);
+	}
+
+	/// <summary>Points the cheapest mission of the good's class at the given docks (as the office would offer it).</summary>
+	public void SetMission(string good, string source, string target, string type = "Single")
+	{
+		string path = Path.Combine(DataFolder, "profiles.xml");
+		string profiles = File.ReadAllText(path, Encoding.Unicode);
+		Match cheapest = null;
+		float costs = float.MaxValue;
+		foreach (Match entry in Regex.Matches(profiles, "<MissionListEntry>(.*?)</MissionListEntry>", RegexOptions.Singleline))
+		{
+			string goodID = Regex.Match(entry.Value, "<GoodID>(.*?)</GoodID>").Groups[1].Value;
+			float entryCosts = float.Parse(Regex.Match(entry.Value, "<Costs>(.*?)</Costs>").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+			if (goodID.Split('_')[0] == good.Split('_')[0] && entryCosts < costs)
+			{ cheapest = entry; costs = entryCosts; }
+		}
+		string mission = Regex.Replace(cheapest.Value, "<SourceDockPathID>.*?</SourceDockPathID>", "<SourceDockPathID>" + source + "</SourceDockPathID>");
+		mission = Regex.Replace(mission, "<TargetDockPathID>.*?</TargetDockPathID>", "<TargetDockPathID>" + target + "</TargetDockPathID>");
+		mission = Regex.Replace(mission, "<GoodID>.*?</GoodID>", "<GoodID>" + good + "</GoodID>");
+		mission = Regex.Replace(mission, "<DeadlineHour>.*?</DeadlineHour>", "<DeadlineHour>1000</DeadlineHour>");
+		mission = Regex.Replace(mission, "<type>.*?</type>", "<type>" + type + "</type>");
+		File.WriteAllText(path, profiles.Substring(0, cheapest.Index) + mission + profiles.Substring(cheapest.Index + cheapest.Length), Encoding.Unicode);
 	}
 
 	public void Dispose()

@@ -77,20 +77,7 @@ public class GarbageTests
 			File.WriteAllText(path, successful.Replace(File.ReadAllText(path, Encoding.Unicode), "<missionsSuccessful>3</missionsSuccessful>", 1), Encoding.Unicode);
 			run.Play("frames 300", "click Start", "click Hans", "click Continue", "frames 100", "click Marketplace", "click Skip loader SL 30", "click Buy", "click Confirm purchase");
 			// The cheapest container mission (the first one offered) runs from the container by the depot to the landfill's.
-			string profiles = File.ReadAllText(path, Encoding.Unicode);
-			Match cheapest = null;
-			float costs = float.MaxValue;
-			foreach (Match entry in Regex.Matches(profiles, "<MissionListEntry>.*?</MissionListEntry>", RegexOptions.Singleline))
-			{
-				float entryCosts = float.Parse(Regex.Match(entry.Value, "<Costs>(.*?)</Costs>").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
-				if (entry.Value.Contains("<GoodID>container_") && entryCosts < costs)
-				{ cheapest = entry; costs = entryCosts; }
-			}
-			string mission = Regex.Replace(cheapest.Value, "<SourceDockPathID>.*?</SourceDockPathID>", "<SourceDockPathID>loc_newtown.dock_garbagecontainer_out_00</SourceDockPathID>");
-			mission = Regex.Replace(mission, "<TargetDockPathID>.*?</TargetDockPathID>", "<TargetDockPathID>loc_landfill.dock_garbagecontainer_in_00</TargetDockPathID>");
-			mission = Regex.Replace(mission, "<GoodID>.*?</GoodID>", "<GoodID>container_rubble</GoodID>");
-			mission = Regex.Replace(mission, "<DeadlineHour>.*?</DeadlineHour>", "<DeadlineHour>1000</DeadlineHour>");
-			File.WriteAllText(path, profiles.Substring(0, cheapest.Index) + mission + profiles.Substring(cheapest.Index + cheapest.Length), Encoding.Unicode);
+			run.SetMission("container_rubble", "loc_newtown.dock_garbagecontainer_out_00", "loc_landfill.dock_garbagecontainer_in_00");
 			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "garbage_container.txt")));
 			Assert.Contains("button: Pick up container", output);
 			Assert.Contains("button: Put down container", output);

@@ -35,35 +35,13 @@ public class MissionTests
 		return all.ToArray();
 	}
 
-	/// <summary>Points the cheapest mission of the good's class at the given docks (as the office would offer it).</summary>
-	static void SetMission(GameRun run, string good, string source, string target, string type = "Single")
-	{
-		string path = Path.Combine(run.DataFolder, "profiles.xml");
-		string profiles = File.ReadAllText(path, Encoding.Unicode);
-		Match cheapest = null;
-		float costs = float.MaxValue;
-		foreach (Match entry in Regex.Matches(profiles, "<MissionListEntry>(.*?)</MissionListEntry>", RegexOptions.Singleline))
-		{
-			string goodID = Regex.Match(entry.Value, "<GoodID>(.*?)</GoodID>").Groups[1].Value;
-			float entryCosts = float.Parse(Regex.Match(entry.Value, "<Costs>(.*?)</Costs>").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
-			if (goodID.Split('_')[0] == good.Split('_')[0] && entryCosts < costs)
-			{ cheapest = entry; costs = entryCosts; }
-		}
-		string mission = Regex.Replace(cheapest.Value, "<SourceDockPathID>.*?</SourceDockPathID>", "<SourceDockPathID>" + source + "</SourceDockPathID>");
-		mission = Regex.Replace(mission, "<TargetDockPathID>.*?</TargetDockPathID>", "<TargetDockPathID>" + target + "</TargetDockPathID>");
-		mission = Regex.Replace(mission, "<GoodID>.*?</GoodID>", "<GoodID>" + good + "</GoodID>");
-		mission = Regex.Replace(mission, "<DeadlineHour>.*?</DeadlineHour>", "<DeadlineHour>1000</DeadlineHour>");
-		mission = Regex.Replace(mission, "<type>.*?</type>", "<type>" + type + "</type>");
-		File.WriteAllText(path, profiles.Substring(0, cheapest.Index) + mission + profiles.Substring(cheapest.Index + cheapest.Length), Encoding.Unicode);
-	}
-
 	[Fact]
 	public void PalletMissionIsLoadedDeliveredAndPaid()
 	{
 		using (GameRun run = new GameRun())
 		{
 			run.Play(Office);
-			SetMission(run, "pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
+			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
 			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
 				new string[] { "screen", "click Do it automatically", "frames 300" }, Pulses(), new string[] { "click Do it automatically", "frames 300", "screen",
 				"click Back to office", "frames 300", "click Company", "screen" }));
@@ -80,7 +58,7 @@ public class MissionTests
 		using (GameRun run = new GameRun())
 		{
 			run.Play(Office);
-			SetMission(run, "pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
+			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
 			// The driver gets out by the cab and walks round the truck's right side to the hatch behind it: each key walks
 			// diagonally, two keys in turn walk straight.
 			List<string> toTheHatch = new List<string> { "click Do it by hand", "frames 300", "click Close menu", "hold S 30" };
@@ -103,7 +81,7 @@ public class MissionTests
 		using (GameRun run = new GameRun())
 		{
 			run.Play(Office);
-			SetMission(run, "pallet_food", "loc_shop.dock_cargo_out_00", "depot_01.dock_vehicle_in_00");
+			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "depot_01.dock_vehicle_in_00");
 			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
 				new string[] { "click Do it automatically", "frames 300" }, Pulses(), new string[] { "click Park vehicle", "frames 600", "screen" }));
 			Assert.Contains("ActorPlayer.ExitTruck()", output);
@@ -118,7 +96,7 @@ public class MissionTests
 		{
 			run.CreateProfileWithFixedClock();
 			run.Play(Join(Reenter, new string[] { "click Marketplace", "click Cargo CT 12", "click Buy", "click Confirm purchase", "click Marketplace", "click Pallet trailer", "click Buy", "click Confirm purchase" }));
-			SetMission(run, "pallet_food", "loc_shop.dock_cargo_out_00", "loc_market.dock_cargo_in_00", "Double");
+			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_market.dock_cargo_in_00", "Double");
 			string[] automatic = (string[])IntoTheTruck.Clone();
 			automatic[Array.IndexOf(automatic, "click Yes")] = "click No";
 			// The trailer waits behind the depot's parking lot; the parking lot's menu stops the truck on the way back.
@@ -140,7 +118,7 @@ public class MissionTests
 			string[] office = (string[])Office.Clone();
 			office[Array.IndexOf(office, "click Cargo CT 12")] = "click Tanker TK 12";
 			run.Play(office);
-			SetMission(run, "fluid_heatingoil", "loc_tankfarm.dock_pump_out_00", "loc_farm.dock_pump_in_00");
+			run.SetMission("fluid_heatingoil", "loc_tankfarm.dock_pump_out_00", "loc_farm.dock_pump_in_00");
 			// By hand at the tank farm: open the truck's pump box, take the hose to the dock's pump, pump, put the hose back.
 			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_fluid.txt")));
 			Assert.Contains("Mechanics_Pump.StartPump()", output);
@@ -155,7 +133,7 @@ public class MissionTests
 		using (GameRun run = new GameRun())
 		{
 			run.Play(Office);
-			SetMission(run, "pallet_food", "depot_01.dock_depot_out_00", "loc_shop.dock_cargo_in_00");
+			run.SetMission("pallet_food", "depot_01.dock_depot_out_00", "loc_shop.dock_cargo_in_00");
 			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite", "frames 600", "key Space", "frames 60",
 				"hold W 443", "hold D 503", "frames 10", "click Open dock", "frames 300", "key Tab", "screen", "click Close dock", "frames 300" }));
 			Assert.Contains("CargoDock.SetOpenState() state=True", output);
@@ -170,7 +148,7 @@ public class MissionTests
 		using (GameRun run = new GameRun())
 		{
 			run.Play(Office);
-			SetMission(run, "pallet_cleaners", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
+			run.SetMission("pallet_cleaners", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
 			string[] start = Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" });
 			string[] intoTheTruck = new string[IntoTheTruck.Length - 1];
 			System.Array.Copy(IntoTheTruck, intoTheTruck, intoTheTruck.Length);
