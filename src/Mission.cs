@@ -1354,8 +1354,7 @@ public static class Mission
 			{
 				Mechanics_Pump.LastActive.Reset();
 				
-				// current + 1 turns the zero-based stop index into a one-based count for display.
-				UIMessage.Display(string.Format(LocManager.loc["mission.msg.goto.next.cluster"], ufloat.current + 1, ufloat.count));
+				UIMessage.Display(string.Format(LocManager.loc["mission.msg.goto.next.cluster"], ufloat.current, ufloat.count));
 			}
 		}
 	}

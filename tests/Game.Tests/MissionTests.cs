@@ -7,8 +7,8 @@ using Xunit;
 
 /// <summary>
 /// Jobs G6 to G9: action marks and a depot gate by hand, a mission run with pallets, pallets loaded by hand, one ending
-/// at the vehicle dock, a mission with a trailer, fluid pumped by hand in the Tanker edition, gas, repair and
-/// modification (parking: TruckTests).
+/// at the vehicle dock, a mission with a trailer, in the Tanker edition fluid pumped by hand, grain through the silo and
+/// household tanks stop by stop, gas, repair and modification (parking: TruckTests).
 /// </summary>
 public class MissionTests
 {
@@ -123,6 +123,39 @@ public class MissionTests
 			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_fluid.txt")));
 			Assert.Contains("Mechanics_Pump.StartPump()", output);
 			Assert.Contains("TransferVolume() dock -> hold", output);
+			Assert.Contains("label: Mission complete", output);
+		}
+	}
+
+	[Fact]
+	public void GrainIsLoadedAndUnloadedThroughTheSiloInTheTankerEdition()
+	{
+		using (GameRun run = new GameRun("-build", "Tanker"))
+		{
+			string[] office = (string[])Office.Clone();
+			office[Array.IndexOf(office, "click Cargo CT 12")] = "click Silo SL 25";
+			run.Play(office);
+			run.SetMission("silo_grain", "loc_farm.dock_silo_out_00", "loc_mill.dock_silo_in_00");
+			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_silo.txt")));
+			Assert.Contains("TransferGrain() dock -> hold", output);
+			Assert.Contains("TransferGrain() hold -> dock", output);
+			Assert.Contains("label: Mission complete", output);
+		}
+	}
+
+	[Fact]
+	public void HouseholdTanksAreFilledStopByStopInTheTankerEdition()
+	{
+		using (GameRun run = new GameRun("-build", "Tanker"))
+		{
+			string[] office = (string[])Office.Clone();
+			office[Array.IndexOf(office, "click Cargo CT 12")] = "click Tanker TK 12";
+			run.Play(office);
+			run.SetMission("fluid_heatingoil", "loc_tankfarm.dock_pump_out_00", "loc_households.dock_tankcluster_in_00");
+			// The first of the three stops is done by hand with the hose, the others automatically.
+			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_households.txt")));
+			Assert.Contains("label: Stop 1 of 3 done. Drive to the next stop.", output);
+			Assert.Contains("Dock_Cluster.Complete()", output);
 			Assert.Contains("label: Mission complete", output);
 		}
 	}
