@@ -168,7 +168,7 @@ public class MissionItem
                     case MissionItemType.Service:
                     case MissionItemType.OptionalCargo:
                         {
-                            if (isPickup)
+                            if (isPickup && dockInfo.type != DockType.GarbageCluster)
                             {
                                 return dockInfo.type == DockType.Virtual ? LocManager.loc["mission.done.virtual.pickup"] : LocManager.loc["mission.done.pickup"];
                             }
@@ -200,7 +200,7 @@ public class MissionItem
                         case MissionItemType.Service:
                         case MissionItemType.OptionalCargo:
                             {
-                                if (isPickup)
+                                if (isPickup && dockInfo.type != DockType.GarbageCluster)
                                 {
                                     return dockInfo.type == DockType.Virtual ? LocManager.loc["mission.do.virtual.pickup"] : LocManager.loc["mission.do.pickup"];
                                 }
@@ -233,7 +233,7 @@ public class MissionItem
                         case MissionItemType.Service:
                         case MissionItemType.OptionalCargo:
                             {
-                                if (isPickup)
+                                if (isPickup && dockInfo.type != DockType.GarbageCluster)
                                 {
                                     return LocManager.loc["mission.goto.pickup"];
                                 }

@@ -43,6 +43,7 @@ public class GarbageTests
 			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "garbage_round.txt")));
 			Assert.Contains("label: Residual waste, garbage round From New town to Landfill", output);
 			Assert.Contains("label: Can emptied", output);
+			Assert.Contains("label: Collect garbage: stop 3 of 3", output);
 			Assert.Contains("Dock_Cluster.Complete()", output);
 			Assert.Contains("button: Compress", output);
 			Assert.Contains("Dock_Garbage.DisableForMission()", output);
