@@ -12,9 +12,17 @@ using Xunit;
 /// </summary>
 public class MissionTests
 {
-	static readonly string[] Office = { "frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create", "click Hans", "click Continue", "frames 100",
-		"click Marketplace", "click Cargo CT 12", "click Buy", "click Confirm purchase" };
 	static readonly string[] Reenter = { "frames 300", "click Start", "click Hans", "click Continue", "frames 100" };
+	/// <summary>
+	/// The profile "Hans" with a clock that does not follow the time of the test run (so its missions stay as they are
+	/// rewritten) and the truck bought in the marketplace; the office commands follow in the same run.
+	/// </summary>
+	static void OpenOffice(GameRun run, string truck, params string[] office)
+	{
+		run.CreateProfileWithFixedClock();
+		run.Play(Join(Reenter, new string[] { "click Marketplace", "click " + truck, "click Buy", "click Confirm purchase" }, office));
+	}
+
 	static readonly string[] IntoTheTruck = { "frames 600", "key Space", "frames 60", "hold W 260", "hold A 612", "click Get in", "frames 200", "click Yes", "frames 10",
 		"key F", "frames 200", "key Space", "frames 10", "hold W 60" };
 
@@ -40,7 +48,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Play(Office);
+			OpenOffice(run, "Cargo CT 12");
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
 			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
 				new string[] { "screen", "click Do it automatically", "frames 300" }, Pulses(), new string[] { "click Do it automatically", "frames 300", "screen",
@@ -57,7 +65,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Play(Office);
+			OpenOffice(run, "Cargo CT 12");
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
 			// The driver gets out by the cab and walks round the truck's right side to the hatch behind it: each key walks
 			// diagonally, two keys in turn walk straight.
@@ -80,7 +88,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Play(Office);
+			OpenOffice(run, "Cargo CT 12");
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "depot_01.dock_vehicle_in_00");
 			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
 				new string[] { "click Do it automatically", "frames 300" }, Pulses(), new string[] { "click Park vehicle", "frames 600", "screen" }));
@@ -94,8 +102,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.CreateProfileWithFixedClock();
-			run.Play(Join(Reenter, new string[] { "click Marketplace", "click Cargo CT 12", "click Buy", "click Confirm purchase", "click Marketplace", "click Pallet trailer", "click Buy", "click Confirm purchase" }));
+			OpenOffice(run, "Cargo CT 12", "click Marketplace", "click Pallet trailer", "click Buy", "click Confirm purchase");
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_market.dock_cargo_in_00", "Double");
 			string[] automatic = (string[])IntoTheTruck.Clone();
 			automatic[Array.IndexOf(automatic, "click Yes")] = "click No";
@@ -115,9 +122,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun("-build", "Tanker"))
 		{
-			string[] office = (string[])Office.Clone();
-			office[Array.IndexOf(office, "click Cargo CT 12")] = "click Tanker TK 12";
-			run.Play(office);
+			OpenOffice(run, "Tanker TK 12");
 			run.SetMission("fluid_heatingoil", "loc_tankfarm.dock_pump_out_00", "loc_farm.dock_pump_in_00");
 			// By hand at the tank farm: open the truck's pump box, take the hose to the dock's pump, pump, put the hose back.
 			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_fluid.txt")));
@@ -132,9 +137,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun("-build", "Tanker"))
 		{
-			string[] office = (string[])Office.Clone();
-			office[Array.IndexOf(office, "click Cargo CT 12")] = "click Silo SL 25";
-			run.Play(office);
+			OpenOffice(run, "Silo SL 25");
 			run.SetMission("silo_grain", "loc_farm.dock_silo_out_00", "loc_mill.dock_silo_in_00");
 			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_silo.txt")));
 			Assert.Contains("TransferGrain() dock -> hold", output);
@@ -148,9 +151,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun("-build", "Tanker"))
 		{
-			string[] office = (string[])Office.Clone();
-			office[Array.IndexOf(office, "click Cargo CT 12")] = "click Tanker TK 12";
-			run.Play(office);
+			OpenOffice(run, "Tanker TK 12");
 			run.SetMission("fluid_heatingoil", "loc_tankfarm.dock_pump_out_00", "loc_households.dock_tankcluster_in_00");
 			// The first of the three stops is done by hand with the hose, the others automatically.
 			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_households.txt")));
@@ -165,7 +166,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Play(Office);
+			OpenOffice(run, "Cargo CT 12");
 			run.SetMission("pallet_food", "depot_01.dock_depot_out_00", "loc_shop.dock_cargo_in_00");
 			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite", "frames 600", "key Space", "frames 60",
 				"hold W 443", "hold D 503", "frames 10", "click Open dock", "frames 300", "key Tab", "screen", "click Close dock", "frames 300" }));
@@ -180,7 +181,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Play(Office);
+			OpenOffice(run, "Cargo CT 12");
 			run.SetMission("pallet_cleaners", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
 			string[] start = Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" });
 			string[] intoTheTruck = new string[IntoTheTruck.Length - 1];
@@ -204,7 +205,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Play(Join(Office, new string[] { "click Depots", "click >", "click +#2", "click Yes", "click +#2", "click Yes" }));
+			OpenOffice(run, "Cargo CT 12", "click Depots", "click >", "click +#2", "click Yes", "click +#2", "click Yes");
 			string path = Path.Combine(run.DataFolder, "profiles.xml");
 			string profiles = File.ReadAllText(path, Encoding.Unicode);
 			profiles = Regex.Replace(profiles, "<fuel>[^<]*</fuel>", "<fuel>50</fuel>");
