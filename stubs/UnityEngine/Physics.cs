@@ -106,10 +106,16 @@ namespace UnityEngine
                     body.Step(dt, colliders, attached);
                 }
             }
-            Object[] hinges = Object.FindObjectsOfType(typeof(HingeJoint));
-            for (int i = 0; i < hinges.Length; i++)
+            for (int i = 0; i < bodies.Length; i++)
             {
-                ((HingeJoint)hinges[i]).Solve(dt);
+                Rigidbody body = (Rigidbody)bodies[i];
+                if (!body.isKinematic)
+                {
+                    foreach (HingeJoint hinge in body.GetComponents<HingeJoint>())
+                    {
+                        hinge.Solve(body, dt);
+                    }
+                }
             }
 
             UpdateContacts(colliders, attached);

@@ -64,14 +64,14 @@ namespace UnityEngine
         public bool useSpring;
 
         /// <summary>
-        /// After a physics step: the body turns about the vertical so that the line from its centre to the anchor
-        /// points at the connected body's anchor (a trailer following its truck), within the limits, then moves so
-        /// that both anchors meet. Its velocity is the distance moved since the last step.
+        /// After a physics step, for the joint's own (non-kinematic) body: the body turns about the vertical so that
+        /// the line from its centre to the anchor points at the connected body's anchor (a trailer following its
+        /// truck), within the limits, then moves so that both anchors meet. Its velocity is the distance moved since
+        /// the last step.
         /// </summary>
-        internal void Solve(float dt)
+        internal void Solve(Rigidbody body, float dt)
         {
-            Rigidbody body = GetComponent<Rigidbody>();
-            if (connectedBody == null || body == null || body.isKinematic)
+            if (connectedBody == null)
             {
                 return;
             }
