@@ -271,20 +271,10 @@ public class TrafficSerializer
         seg.allowOvertaking = reader.ReadBoolean();
         seg.center = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
 
-        seg.adjacentSegments = new StreetSegmentRuntime[reader.ReadInt32()];
-        for (int i = 0; i < seg.adjacentSegments.Length; i++)
-        {
-            int index = reader.ReadInt32();
-            seg.adjacentSegments[i] = index > -1 ? segmentBuffer[index] : null;
-        }
-        seg.wayPoints = ReadWaypointLinks(reader);
-        seg.entryPoints = ReadWaypointLinks(reader);
-        seg.waypointRules = new RuleRuntime[reader.ReadInt32()];
-        for (int i = 0; i < seg.waypointRules.Length; i++)
-        {
-            int index = reader.ReadInt32();
-            seg.waypointRules[i] = index > -1 ? ruleBuffer[index] : null;
-        }
+        seg.adjacentSegments = ReadLinks(reader, segmentBuffer);
+        seg.wayPoints = ReadLinks(reader, wpBuffer);
+        seg.entryPoints = ReadLinks(reader, wpBuffer);
+        seg.waypointRules = ReadLinks(reader, ruleBuffer);
     }
 
     /// <summary>
@@ -302,35 +292,38 @@ public class TrafficSerializer
         wp.position = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
         wp.direction = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
 
-        int index = reader.ReadInt32();
-        wp.previousWayPoint = index > -1 ? wpBuffer[index] : null;
-        index = reader.ReadInt32();
-        wp.overTakeCheck = index > -1 ? wpBuffer[index] : null;
-        wp.wayPoints = ReadWaypointLinks(reader);
+        wp.previousWayPoint = ReadLink(reader, wpBuffer);
+        wp.overTakeCheck = ReadLink(reader, wpBuffer);
+        wp.wayPoints = ReadLinks(reader, wpBuffer);
 
         wp.ruleReverse = reader.ReadBoolean();
         wp.ruleStopNode = reader.ReadInt32();
         wp.ruleTrafficLight = reader.ReadInt32();
         wp.ruleParkingSlot = reader.ReadInt32();
 
-        index = reader.ReadInt32();
-        wp.ruleBusStop = index > -1 ? (RuleRuntime_UtilityStop)ruleBuffer[index] : null;
-        index = reader.ReadInt32();
-        wp.ruleLeftTurning = index > -1 ? (RuleRuntime_LeftTurning)ruleBuffer[index] : null;
-        index = reader.ReadInt32();
-        wp.ruleYieldRightOfWay = index > -1 ? (RuleRuntime_YieldRightOfWay)ruleBuffer[index] : null;
+        wp.ruleBusStop = (RuleRuntime_UtilityStop)ReadLink(reader, ruleBuffer);
+        wp.ruleLeftTurning = (RuleRuntime_LeftTurning)ReadLink(reader, ruleBuffer);
+        wp.ruleYieldRightOfWay = (RuleRuntime_YieldRightOfWay)ReadLink(reader, ruleBuffer);
     }
 
     /// <summary>
-    /// Reads a count and as many waypoint indices; -1 gives a null entry.
+    /// Reads an index into the buffer; -1 gives null.
     /// </summary>
-    static WaypointRuntime[] ReadWaypointLinks(BinaryReader reader)
+    static T ReadLink<T>(BinaryReader reader, List<T> buffer) where T : class
     {
-        WaypointRuntime[] links = new WaypointRuntime[reader.ReadInt32()];
+        int index = reader.ReadInt32();
+        return index > -1 ? buffer[index] : null;
+    }
+
+    /// <summary>
+    /// Reads a count and as many indices into the buffer; -1 gives a null entry.
+    /// </summary>
+    static T[] ReadLinks<T>(BinaryReader reader, List<T> buffer) where T : class
+    {
+        T[] links = new T[reader.ReadInt32()];
         for (int i = 0; i < links.Length; i++)
         {
-            int index = reader.ReadInt32();
-            links[i] = index > -1 ? wpBuffer[index] : null;
+            links[i] = ReadLink(reader, buffer);
         }
         return links;
     }
@@ -553,17 +546,11 @@ public class TrafficSerializer
 			data.parkingLots[i].rotation = reader.ReadSingle();
 		}
 
-		data.spawningSegments = new StreetSegmentRuntime[reader.ReadInt32()];
-		for (int i = 0; i < data.spawningSegments.Length; i++)
-		{
-			int index = reader.ReadInt32();
-			data.spawningSegments[i] = index > -1 ? segmentBuffer[index] : null;
-		}
-
-		data.carEntrys = ReadWaypointLinks(reader);
-		data.carExits = ReadWaypointLinks(reader);
-		data.passantEntrys = ReadWaypointLinks(reader);
-		data.passantExits = ReadWaypointLinks(reader);
+		data.spawningSegments = ReadLinks(reader, segmentBuffer);
+		data.carEntrys = ReadLinks(reader, wpBuffer);
+		data.carExits = ReadLinks(reader, wpBuffer);
+		data.passantEntrys = ReadLinks(reader, wpBuffer);
+		data.passantExits = ReadLinks(reader, wpBuffer);
 
 		stream.Close();
 
