@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
@@ -58,9 +59,37 @@ public sealed class GameRun : IDisposable
 	{
 		Play("frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create");
 		string path = Path.Combine(DataFolder, "profiles.xml");
-		string profiles = File.ReadAllText(path, System.Text.Encoding.Unicode);
-		profiles = System.Text.RegularExpressions.Regex.Replace(profiles, "<timeFounded>[^<]*</timeFounded>", "<timeFounded>2026-01-01T20:00:00+00:00</timeFounded>");
-		File.WriteAllText(path, profiles, System.Text.Encoding.Unicode);
+		string profiles = File.ReadAllText(path, Encoding.Unicode);
+		profiles = Regex.Replace(profiles, "<timeFounded>[^<]*</timeFounded>", "<timeFounded>2026-01-01T20:00:00+00:00</timeFounded>");
+		File.WriteAllText(path, profiles, Encoding.Unicode);
+	}
+
+	/// <summary>From the start of the game into the office of the profile "Hans".</summary>
+	public static readonly string[] Continue = { "frames 300", "click Start", "click Hans", "click Continue", "frames 100" };
+
+	/// <summary>
+	/// The profile "Hans" with a clock that does not follow the time of the test run (so its missions stay as they are
+	/// rewritten) and the truck bought in the marketplace; the office commands follow in the same run.
+	/// </summary>
+	public void OpenOffice(string truck, params string[] office)
+	{
+		CreateProfileWithFixedClock();
+		Play(Join(Continue, new string[] { "click Marketplace", "click " + truck, "click Buy", "click Confirm purchase" }, office));
+	}
+
+	/// <summary>The commands of a script file shipped with the tests (Scripts/).</summary>
+	public static string[] Script(string name)
+	{
+		return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", name));
+	}
+
+	/// <summary>The parts' commands one after the other.</summary>
+	public static string[] Join(params string[][] parts)
+	{
+		List<string> all = new List<string>();
+		foreach (string[] part in parts)
+		{ all.AddRange(part); }
+		return all.ToArray();
 	}
 
 	/// <summary>Points the cheapest mission of the good's class at the given docks (as the office would offer it).</summary>

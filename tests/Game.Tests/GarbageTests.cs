@@ -1,9 +1,9 @@
-using System;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// Job G10: the garbage round with the collector, bags thrown in by hand, containers, and the hold's fit check it rests on.
@@ -16,12 +16,7 @@ public class GarbageTests
 	/// </summary>
 	static void PrepareRound(GameRun run, params string[] office)
 	{
-		run.CreateProfileWithFixedClock();
-		string[] buy = { "frames 300", "click Start", "click Hans", "click Continue", "frames 100", "click Marketplace", "click Rear loader RL 20", "click Buy", "click Confirm purchase" };
-		string[] commands = new string[buy.Length + office.Length];
-		buy.CopyTo(commands, 0);
-		office.CopyTo(commands, buy.Length);
-		run.Play(commands);
+		run.OpenOffice("Rear loader RL 20", office);
 		string path = Path.Combine(run.DataFolder, "profiles.xml");
 		string profiles = Regex.Replace(File.ReadAllText(path, Encoding.Unicode), "<MissionListEntry>.*?</MissionListEntry>", delegate (Match entry)
 		{
@@ -40,7 +35,7 @@ public class GarbageTests
 		using (GameRun run = new GameRun())
 		{
 			PrepareRound(run);
-			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "garbage_round.txt")));
+			string output = run.Play(Script("garbage_round.txt"));
 			Assert.Contains("label: Residual waste, garbage round From New town to Landfill", output);
 			Assert.Contains("label: Can emptied", output);
 			Assert.Contains("label: Collect garbage: stop 3 of 3", output);
@@ -59,7 +54,7 @@ public class GarbageTests
 		{
 			// The garbage rule puts residual waste in large bags.
 			PrepareRound(run, "click Garbage rules", "click Large bag", "click Main menu", "click Yes", "frames 100");
-			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "garbage_bags.txt")));
+			string output = run.Play(Script("garbage_bags.txt"));
 			Assert.Contains("button: Pick up bag", output);
 			Assert.Contains("button: Throw in bag", output);
 			Assert.Contains("Dock_Cluster.Complete()", output);
@@ -76,10 +71,10 @@ public class GarbageTests
 			string path = Path.Combine(run.DataFolder, "profiles.xml");
 			Regex successful = new Regex("<missionsSuccessful>0</missionsSuccessful>");
 			File.WriteAllText(path, successful.Replace(File.ReadAllText(path, Encoding.Unicode), "<missionsSuccessful>3</missionsSuccessful>", 1), Encoding.Unicode);
-			run.Play("frames 300", "click Start", "click Hans", "click Continue", "frames 100", "click Marketplace", "click Skip loader SL 30", "click Buy", "click Confirm purchase");
+			run.Play(Join(Continue, new string[] { "click Marketplace", "click Skip loader SL 30", "click Buy", "click Confirm purchase" }));
 			// The cheapest container mission (the first one offered) runs from the container by the depot to the landfill's.
 			run.SetMission("container_rubble", "loc_newtown.dock_garbagecontainer_out_00", "loc_landfill.dock_garbagecontainer_in_00");
-			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "garbage_container.txt")));
+			string output = run.Play(Script("garbage_container.txt"));
 			Assert.Contains("button: Pick up container", output);
 			Assert.Contains("button: Put down container", output);
 			Assert.Contains("label: Mission complete", output);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// Jobs G6 to G9: action marks and a depot gate by hand, a mission run with pallets, pallets loaded by hand, one ending
@@ -12,17 +13,6 @@ using Xunit;
 /// </summary>
 public class MissionTests
 {
-	static readonly string[] Reenter = { "frames 300", "click Start", "click Hans", "click Continue", "frames 100" };
-	/// <summary>
-	/// The profile "Hans" with a clock that does not follow the time of the test run (so its missions stay as they are
-	/// rewritten) and the truck bought in the marketplace; the office commands follow in the same run.
-	/// </summary>
-	static void OpenOffice(GameRun run, string truck, params string[] office)
-	{
-		run.CreateProfileWithFixedClock();
-		run.Play(Join(Reenter, new string[] { "click Marketplace", "click " + truck, "click Buy", "click Confirm purchase" }, office));
-	}
-
 	static readonly string[] IntoTheTruck = { "frames 600", "key Space", "frames 60", "hold W 260", "hold A 612", "click Get in", "frames 200", "click Yes", "frames 10",
 		"key F", "frames 200", "key Space", "frames 10", "hold W 60" };
 
@@ -35,22 +25,14 @@ public class MissionTests
 		return pulses.ToArray();
 	}
 
-	static string[] Join(params string[][] parts)
-	{
-		List<string> all = new List<string>();
-		foreach (string[] part in parts)
-		{ all.AddRange(part); }
-		return all.ToArray();
-	}
-
 	[Fact]
 	public void PalletMissionIsLoadedDeliveredAndPaid()
 	{
 		using (GameRun run = new GameRun())
 		{
-			OpenOffice(run, "Cargo CT 12");
+			run.OpenOffice("Cargo CT 12");
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
-			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
+			string output = run.Play(Join(Continue, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
 				new string[] { "screen", "click Do it automatically", "frames 300" }, Pulses(), new string[] { "click Do it automatically", "frames 300", "screen",
 				"click Back to office", "frames 300", "click Company", "screen" }));
 			Assert.Contains("button: Do it automatically", output);
@@ -65,7 +47,7 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			OpenOffice(run, "Cargo CT 12");
+			run.OpenOffice("Cargo CT 12");
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
 			// The driver gets out by the cab and walks round the truck's right side to the hatch behind it: each key walks
 			// diagonally, two keys in turn walk straight.
@@ -76,7 +58,7 @@ public class MissionTests
 			{ toTheHatch.Add("hold W 10"); toTheHatch.Add("hold D 10"); }
 			for (int i = 0; i < 6; i++)
 			{ toTheHatch.Add("hold W 10"); toTheHatch.Add("hold A 10"); }
-			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(), toTheHatch.ToArray(),
+			string output = run.Play(Join(Continue, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(), toTheHatch.ToArray(),
 				new string[] { "click Open", "frames 300", "key Tab", "click Lower", "frames 600" }));
 			Assert.Contains("Mission.DoTask_Manual()", output);
 			Assert.Contains("setup part of mission loc_shop.dock_cargo_in_00", output);
@@ -88,9 +70,9 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			OpenOffice(run, "Cargo CT 12");
+			run.OpenOffice("Cargo CT 12");
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "depot_01.dock_vehicle_in_00");
-			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
+			string output = run.Play(Join(Continue, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
 				new string[] { "click Do it automatically", "frames 300" }, Pulses(), new string[] { "click Park vehicle", "frames 600", "screen" }));
 			Assert.Contains("ActorPlayer.ExitTruck()", output);
 			Assert.Contains("label: Mission complete", output);
@@ -102,14 +84,14 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			OpenOffice(run, "Cargo CT 12", "click Marketplace", "click Pallet trailer", "click Buy", "click Confirm purchase");
+			run.OpenOffice("Cargo CT 12", "click Marketplace", "click Pallet trailer", "click Buy", "click Confirm purchase");
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_market.dock_cargo_in_00", "Double");
 			string[] automatic = (string[])IntoTheTruck.Clone();
 			automatic[Array.IndexOf(automatic, "click Yes")] = "click No";
 			// The trailer waits behind the depot's parking lot; the parking lot's menu stops the truck on the way back.
 			string[] backToTheTrailer = { "hold S 600", "click Close menu", "hold S 30", "frames 10", "hold S 30", "frames 10", "hold S 30", "frames 10", "hold S 30", "frames 10" };
 			string[] load = { "click Do it automatically", "frames 300" };
-			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" }, automatic, Pulses(), load, backToTheTrailer,
+			string output = run.Play(Join(Continue, new string[] { "click Missions", "click >", "click iconStartWhite" }, automatic, Pulses(), load, backToTheTrailer,
 				new string[] { "click Couple tow", "frames 300", "hold W 30", "frames 30", "click Close menu" }, Pulses(), load, Pulses(), load,
 				new string[] { "hold S 600", "click Uncouple tow", "frames 300" }, Pulses(), load, new string[] { "frames 300", "screen" }));
 			Assert.Contains("ConnectToCarrier()", output);
@@ -122,10 +104,10 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun("-build", "Tanker"))
 		{
-			OpenOffice(run, "Tanker TK 12");
+			run.OpenOffice("Tanker TK 12");
 			run.SetMission("fluid_heatingoil", "loc_tankfarm.dock_pump_out_00", "loc_farm.dock_pump_in_00");
 			// By hand at the tank farm: open the truck's pump box, take the hose to the dock's pump, pump, put the hose back.
-			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_fluid.txt")));
+			string output = run.Play(Script("tanker_fluid.txt"));
 			Assert.Contains("Mechanics_Pump.StartPump()", output);
 			Assert.Contains("TransferVolume() dock -> hold", output);
 			Assert.Contains("label: Mission complete", output);
@@ -137,9 +119,9 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun("-build", "Tanker"))
 		{
-			OpenOffice(run, "Silo SL 25");
+			run.OpenOffice("Silo SL 25");
 			run.SetMission("silo_grain", "loc_farm.dock_silo_out_00", "loc_mill.dock_silo_in_00");
-			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_silo.txt")));
+			string output = run.Play(Script("tanker_silo.txt"));
 			Assert.Contains("TransferGrain() dock -> hold", output);
 			Assert.Contains("TransferGrain() hold -> dock", output);
 			Assert.Contains("label: Mission complete", output);
@@ -151,10 +133,10 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun("-build", "Tanker"))
 		{
-			OpenOffice(run, "Tanker TK 12");
+			run.OpenOffice("Tanker TK 12");
 			run.SetMission("fluid_heatingoil", "loc_tankfarm.dock_pump_out_00", "loc_households.dock_tankcluster_in_00");
 			// The first of the three stops is done by hand with the hose, the others automatically.
-			string output = run.Play(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "tanker_households.txt")));
+			string output = run.Play(Script("tanker_households.txt"));
 			Assert.Contains("label: Stop 1 of 3 done. Drive to the next stop.", output);
 			Assert.Contains("Dock_Cluster.Complete()", output);
 			Assert.Contains("label: Mission complete", output);
@@ -166,9 +148,9 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			OpenOffice(run, "Cargo CT 12");
+			run.OpenOffice("Cargo CT 12");
 			run.SetMission("pallet_food", "depot_01.dock_depot_out_00", "loc_shop.dock_cargo_in_00");
-			string output = run.Play(Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite", "frames 600", "key Space", "frames 60",
+			string output = run.Play(Join(Continue, new string[] { "click Missions", "click >", "click iconStartWhite", "frames 600", "key Space", "frames 60",
 				"hold W 443", "hold D 503", "frames 10", "click Open dock", "frames 300", "key Tab", "screen", "click Close dock", "frames 300" }));
 			Assert.Contains("CargoDock.SetOpenState() state=True", output);
 			Assert.Contains("button: Open dock (disabled)\nbutton: Close dock\n", output);
@@ -181,9 +163,9 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			OpenOffice(run, "Cargo CT 12");
+			run.OpenOffice("Cargo CT 12");
 			run.SetMission("pallet_cleaners", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
-			string[] start = Join(Reenter, new string[] { "click Missions", "click >", "click iconStartWhite" });
+			string[] start = Join(Continue, new string[] { "click Missions", "click >", "click iconStartWhite" });
 			string[] intoTheTruck = new string[IntoTheTruck.Length - 1];
 			System.Array.Copy(IntoTheTruck, intoTheTruck, intoTheTruck.Length);
 			List<string> crash = new List<string> { "hold W 20", "hold A 10" };
@@ -205,12 +187,12 @@ public class MissionTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			OpenOffice(run, "Cargo CT 12", "click Depots", "click >", "click +#2", "click Yes", "click +#2", "click Yes");
+			run.OpenOffice("Cargo CT 12", "click Depots", "click >", "click +#2", "click Yes", "click +#2", "click Yes");
 			string path = Path.Combine(run.DataFolder, "profiles.xml");
 			string profiles = File.ReadAllText(path, Encoding.Unicode);
 			profiles = Regex.Replace(profiles, "<fuel>[^<]*</fuel>", "<fuel>50</fuel>");
 			File.WriteAllText(path, Regex.Replace(profiles, "<damage>[^<]*</damage>", "<damage>30</damage>"), Encoding.Unicode);
-			string output = run.Play(Join(Reenter, new string[] { "click Depots", "click >", "click Free drive" }, IntoTheTruck, Pulses(),
+			string output = run.Play(Join(Continue, new string[] { "click Depots", "click >", "click Free drive" }, IntoTheTruck, Pulses(),
 				new string[] { "click Refuel", "click Fill up", "screen", "click Close" }, Pulses(), new string[] { "click Repair", "click Repair now", "frames 900",
 				"key Tab", "click Modify", "click Diesel, automatic (€2,000)", "click Change engine", "frames 600", "screen" }));
 			Assert.Contains("label: The tank is full.", output);

@@ -11,10 +11,7 @@ public class OfficeTests
 
 	static string[] Then(params string[] commands)
 	{
-		string[] all = new string[Office.Length + commands.Length];
-		Office.CopyTo(all, 0);
-		commands.CopyTo(all, Office.Length);
-		return all;
+		return GameRun.Join(Office, commands);
 	}
 
 	static string Profiles(GameRun run)

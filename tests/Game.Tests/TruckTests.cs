@@ -1,9 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// Jobs G2 to G5: the truck's controls, driving, offences and failure, and the driver on foot.
@@ -16,14 +16,6 @@ public class TruckTests
 	static readonly string[] WalkToTruck = { "hold W 260", "hold A 612" };
 	/// <summary>Gets in with the automatic gearbox and closes the action menu.</summary>
 	static readonly string[] GetIn = { "click Get in", "frames 150", "click No", "frames 200", "click Close menu" };
-
-	static string[] Join(params string[][] parts)
-	{
-		List<string> all = new List<string>();
-		foreach (string[] part in parts)
-		{ all.AddRange(part); }
-		return all.ToArray();
-	}
 
 	[Fact]
 	public void TruckControlsSwitchEngineLightsWipersCruiseAndGears()
@@ -68,7 +60,7 @@ public class TruckTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			string[] script = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Scripts", "offences.txt"));
+			string[] script = Script("offences.txt");
 			string output = run.Play(script);
 			Assert.Contains("addMissionStats() Redlight: fines +50", output);
 			Assert.Contains("addMissionStats() Speeding: fines", output);
@@ -90,7 +82,7 @@ public class TruckTests
 		using (GameRun run = new GameRun())
 		{
 			run.Play(Join(Office, FreeDrive));
-			string[] driveDry = Join(new string[] { "frames 300", "click Start", "click Hans", "click Continue", "frames 100" }, FreeDrive, WalkToTruck, GetIn,
+			string[] driveDry = Join(Continue, FreeDrive, WalkToTruck, GetIn,
 				new string[] { "hold W 90", "frames 30", "screen" });
 			EmptyTank(run);
 			string output = run.Play(Join(driveDry, new string[] { "click >", "frames 200" }));

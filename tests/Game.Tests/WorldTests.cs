@@ -13,10 +13,7 @@ public class WorldTests
 
 	static string[] Then(params string[] commands)
 	{
-		string[] all = new string[FreeDrive.Length + commands.Length];
-		FreeDrive.CopyTo(all, 0);
-		commands.CopyTo(all, FreeDrive.Length);
-		return all;
+		return GameRun.Join(FreeDrive, commands);
 	}
 
 	[Fact]
