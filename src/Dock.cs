@@ -66,6 +66,22 @@ public class Dock : MonoBehaviour {
 	{
 	}
 	
+	/// <summary>
+	/// Sets up the docks below a location's level object for the running mission (or hides them).
+	/// </summary>
+	public static void InitializeAll (Component location)
+	{
+		foreach (Dock dock in location.GetComponentsInChildren<Dock>(true))
+		{
+			dock.Initialize();
+			// Initialize may remove the dock or its object.
+			if (dock)
+			{
+				dock.SetDetails(dock.isEnabledForMission);
+			}
+		}
+	}
+	
 	public virtual void Initialize ()
 	{
 		// A dock with no registered info has no role in any mission, so it removes itself; only

@@ -25,15 +25,7 @@ public class LocationDepot : MonoBehaviour
 			info.depot = this;
 		}
 
-		foreach (Dock dock in GetComponentsInChildren<Dock>(true))
-		{
-			dock.Initialize();
-			// Initialize may remove the dock or its object.
-			if (dock)
-			{
-				dock.SetDetails(dock.isEnabledForMission);
-			}
-		}
+		Dock.InitializeAll(this);
 
 		foreach (Prop_Gasstation gasstation in GetComponentsInChildren<Prop_Gasstation>(true))
 		{

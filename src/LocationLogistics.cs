@@ -25,14 +25,6 @@ public class LocationLogistics : MonoBehaviour
 			info.location = this;
 		}
 
-		foreach (Dock dock in GetComponentsInChildren<Dock>(true))
-		{
-			dock.Initialize();
-			// Initialize may remove the dock or its object.
-			if (dock)
-			{
-				dock.SetDetails(dock.isEnabledForMission);
-			}
-		}
+		Dock.InitializeAll(this);
 	}
 }
