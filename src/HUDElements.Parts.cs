@@ -20,7 +20,7 @@ public static partial class HUDElements
     public static void Drivetime()
     {
         GUILayout.BeginArea(Drivetime_Pos, UIStyles.Styles["hudWindow"]);
-        GUILayout.Label(string.Format(LocManager.loc["hud.drivetime"], LocManager.GetTime((float)Profile.Current.drivetime.TotalSeconds), Gameplay.GAME_MaxDriveTime), UIStyles.Styles["HUD_Mission_Time"]);
+        GUILayout.Label(string.Format(LocManager.loc["hud.drivetime"], Profile.Current.drivetime.ToString().Substring(0, 5), Gameplay.GAME_MaxDriveTime), UIStyles.Styles["HUD_Mission_Time"]);
         GUILayout.EndArea();
     }
 
