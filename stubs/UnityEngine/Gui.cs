@@ -378,7 +378,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            // "TEXT#N" clicks the N-th control drawn with that text.
+            // "TEXT#N" clicks the N-th control drawn with that text, "#N" the N-th with empty text.
             if (s_ClickSkip > 0)
             {
                 s_ClickSkip--;
@@ -552,7 +552,7 @@ namespace UnityEngine
             s_Click = s_Clicks.Count > 0 ? s_Clicks.Dequeue() : null;
             s_ClickSkip = 0;
             int hash = s_Click != null ? s_Click.LastIndexOf('#') : -1;
-            if (hash > 0 && int.TryParse(s_Click.Substring(hash + 1), out s_ClickSkip))
+            if (hash >= 0 && int.TryParse(s_Click.Substring(hash + 1), out s_ClickSkip))
             {
                 s_Click = s_Click.Substring(0, hash);
                 s_ClickSkip--;

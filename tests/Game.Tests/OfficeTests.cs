@@ -97,8 +97,10 @@ public class OfficeTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			run.Play(Then("click Garbage rules", "click Recycling", "click Large can", "click Main menu", "click Yes", "frames 100"));
+			// The colour buttons have no text: "#3" is the third colour.
+			run.Play(Then("click Garbage rules", "click Recycling", "click Large can", "click #3", "click Main menu", "click Yes", "frames 100"));
 			Assert.Contains("<CanType>LargeCan</CanType>", Profiles(run));
+			Assert.Contains("<ColorID>3</ColorID>", Profiles(run));
 		}
 	}
 
