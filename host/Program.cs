@@ -103,6 +103,8 @@ public static class Program
 		{ return; }
 		RegisterScenes();
 		EngineHost.LoadScene("boot");
+		// Unity runs the first frame (the game's start) before any input.
+		EngineHost.Frame();
 		string line;
 		while ((line = Console.ReadLine()) != null && Run(line, Console.Out))
 		{ }

@@ -86,6 +86,13 @@ public class MenuTests
 			Assert.True(File.Exists(Path.Combine(run.DataFolder, "settings.xml")));
 			Assert.False(File.Exists(Path.Combine(run.DataFolder, "bugreport.txt")));
 		}
+		// Quit before any other command: the game has had its first frame and saves as it ends.
+		using (GameRun run = new GameRun())
+		{
+			string output = run.Play();
+			Assert.DoesNotContain("Exception", output);
+			Assert.EndsWith("ProfileManager.SaveProfiles()\n", output.Replace("\r", ""));
+		}
 	}
 
 	[Fact]
