@@ -34,7 +34,13 @@ public static class Tools
 			GoogleAnalyticsHelper.Settings(args[at + 1], args[at + 2]);
 			if (at + 7 < args.Length)
 			{
-				GoogleAnalyticsHelper.LogEvent(args[at + 3], args[at + 4], args[at + 5], args[at + 6], int.Parse(args[at + 7]));
+				int value;
+				if (!int.TryParse(args[at + 7], out value))
+				{
+					Console.WriteLine("analytics: the value " + args[at + 7] + " is not a number");
+					return true;
+				}
+				GoogleAnalyticsHelper.LogEvent(args[at + 3], args[at + 4], args[at + 5], args[at + 6], value);
 			}
 			else
 			{
@@ -49,7 +55,7 @@ public static class Tools
 		at = Array.IndexOf(args, "-traffic");
 		if (at >= 0 && at + 1 < args.Length)
 		{
-			Traffic(int.Parse(args[at + 1]));
+			Traffic(args[at + 1]);
 			return true;
 		}
 		return false;
@@ -341,19 +347,22 @@ public static class Tools
 	/// The traffic tools: the areas as the game reads them from the shipped level (with the
 	/// neighbours their prefabs name), the area's traffic file and the matches written by the
 	/// editor's writer into the data folder's Level/ (compared with the shipped files), then read
-	/// back by the game's readers and printed.
+	/// back by the game's readers and printed. An area that is not a number of the level has no
+	/// traffic file.
 	/// </summary>
-	static void Traffic(int id)
+	static void Traffic(string areaNumber)
 	{
 		BuildManager.Initialize(null);
 		string shipped = BuildManager.LevelPath;
-		string file = "traffic/area" + id.ToString("d3") + ".trf";
+		int id;
+		bool number = int.TryParse(areaNumber, NumberStyles.None, CultureInfo.InvariantCulture, out id);
+		string file = "traffic/area" + (number ? id.ToString("d3") : areaNumber) + ".trf";
 		LevelManager.LevelAreas = new LevelArea[LevelManager.areaCount];
 		for (int a = 0; a < LevelManager.areaCount; a++)
 		{
 			LevelManager.LevelAreas[a] = LoadArea(a);
 		}
-		if (!LevelManager.LevelAreas[id].hasTrafficData)
+		if (!number || id >= LevelManager.areaCount || !LevelManager.LevelAreas[id].hasTrafficData)
 		{
 			Console.WriteLine("traffic: no traffic file " + shipped + file);
 			return;

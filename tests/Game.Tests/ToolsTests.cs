@@ -21,6 +21,26 @@ public class ToolsTests
 	}
 
 	[Fact]
+	public void ToolArgumentsThatNameNoAreaOrNumberAreAnswered()
+	{
+		foreach (string area in new string[] { "foo", "area000", "5" })
+		{
+			using (GameRun run = new GameRun("-traffic", area))
+			{
+				string output = run.Play();
+				Assert.Contains("traffic: no traffic file ", output);
+				Assert.DoesNotContain("Exception", output);
+			}
+		}
+		using (GameRun run = new GameRun("-analytics", "UA-123-4", "example.org", "/office", "ui", "click", "ok", "many"))
+		{
+			string output = run.Play();
+			Assert.Contains("analytics: the value many is not a number", output);
+			Assert.DoesNotContain("Exception", output);
+		}
+	}
+
+	[Fact]
 	public void EditTimeHelpersPlaceVaryAndMapObjects()
 	{
 		using (GameRun run = new GameRun("-editor", "placing"))
