@@ -64,8 +64,11 @@ public sealed class GameRun : IDisposable
 		File.WriteAllText(path, profiles, Encoding.Unicode);
 	}
 
-	/// <summary>From the start of the game into the office of the profile "Hans".</summary>
-	public static readonly string[] Continue = { "frames 300", "click Start", "click Hans", "click Continue", "frames 100" };
+	/// <summary>
+	/// From the start of the game into the office of the profile "Hans" (the host has run the first frame, so 299 more
+	/// keep the drives that follow on the frames they were written for).
+	/// </summary>
+	public static readonly string[] Continue = { "frames 299", "click Start", "click Hans", "click Continue", "frames 100" };
 
 	/// <summary>
 	/// The profile "Hans" with a clock that does not follow the time of the test run (so its missions stay as they are
