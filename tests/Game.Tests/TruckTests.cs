@@ -67,6 +67,9 @@ public class TruckTests
 			Assert.Contains("addMissionStats() Damage: damages +", output);
 			Assert.Contains("label: Damage: 12%", output);
 			Assert.Contains("label: Value: €16,038", output);
+			// The drive runs into a pedestrian, who screams with one of its hit sounds.
+			Assert.Contains("addMissionStats() PassantHit: fines +100", output);
+			Assert.DoesNotContain("Exception", output);
 		}
 	}
 
