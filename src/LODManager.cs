@@ -47,6 +47,13 @@ public class LODManager : MonoBehaviour
 
         while (true)
         {
+            // The main camera is off while the large map is open and when the level is left; the
+            // stage then stays as it is.
+            if (Camera.main == null)
+            {
+                yield return new WaitForSeconds(LODManager.updateInterval);
+                continue;
+            }
             this.refDistance = Vector3.Distance(this.t.position, Camera.main.transform.position);
             Debug.DrawLine(this.t.position, Camera.main.transform.position);
             // Distance is normalised by ClipRangeMax, e.g. 50 units gives 0.5 to compare with the
@@ -77,6 +84,7 @@ public class LODManager : MonoBehaviour
                     renderer.enabled = false;
                 }
                 this._activeStage = this.activeStage;
+                Debug.Log("LODManager.UpdateStages() " + name + " stage " + this.activeStage);
             }
 
             yield return new WaitForSeconds(LODManager.updateInterval);

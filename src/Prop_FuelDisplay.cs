@@ -62,6 +62,7 @@ public class Prop_FuelDisplay : MonoBehaviour
 			prices[i].text = LocManager.loc["fueltype." + (i % 3 + 1)];
 			titles[i].text = LocManager.GetCurrencyDetail(GameplayLibrary.fuelPrice[i % 3]);
 		}
+		Debug.Log("Prop_FuelDisplay.Start() " + prices[0].text + " " + titles[0].text + ", " + prices[1].text + " " + titles[1].text + ", " + prices[2].text + " " + titles[2].text);
 		_gameObject = base.gameObject;
 		Details = false;
 		position = base.transform.position;

@@ -122,6 +122,7 @@ public class Prop_Gate : MonoBehaviour
 		}
 		action = false;
 		isOpen = true;
+		Debug.Log("Prop_Gate.Open() " + name + " is open");
 		audio.Stop();
 		audio.enabled = false;
 	}

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Jobs G1, G11, G12 and G14: a free drive from the office, its HUD, pause menu and the day turning to night.
+/// Jobs G1, G11, G12 and G14: a free drive from the office, its HUD, pause menu, the day turning to night, level props and LOD.
 /// </summary>
 public class WorldTests
 {
@@ -42,6 +42,8 @@ public class WorldTests
 			Assert.DoesNotContain("box: map_mini", screens[1]);
 			Assert.Contains("box: map_large", screens[2]);
 			Assert.Single(Directory.GetFiles(run.DataFolder, "*.png"));
+			// The large map turns the main camera off, which the level's LOD object outlives.
+			Assert.DoesNotContain("Exception", output);
 		}
 	}
 
@@ -78,6 +80,22 @@ public class WorldTests
 			int next = output.IndexOf("SoundManager.Radio_Next() track: Radio/");
 			int stop = output.IndexOf("SoundManager.Radio_Stop()");
 			Assert.True(start > 0 && next > start && stop > next, "radio on, next, off");
+		}
+	}
+
+	[Fact]
+	public void FuelDisplayShowsThePricesGateOpensForTheTruckAndLodStageFollowsTheCamera()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// The gas station, with its price display, is bought; the truck backs from its parking lot into the depot's
+			// back gate, towards the house by the pond.
+			run.OpenOffice("Rear loader RL 20", "click Depots", "click >", "click +#2", "click Yes");
+			string output = run.Play(Then(GameRun.Join(TruckTests.WalkToTruck, TruckTests.GetIn, new string[] { "hold S 200", "frames 450" })));
+			Assert.Matches(@"Prop_FuelDisplay.Start\(\) Petrol €1\.\d\d9, Diesel €1\.\d\d9, Gas €[01]\.\d\d9", output);
+			Assert.Contains("Prop_Gate.Open() gate_back is open", output);
+			int far = output.IndexOf("LODManager.UpdateStages() house_pond stage 1");
+			Assert.True(far > 0 && output.IndexOf("LODManager.UpdateStages() house_pond stage 0") > far, "LOD stages far, then near");
 		}
 	}
 
