@@ -100,6 +100,21 @@ public class TruckTests
 	}
 
 	[Fact]
+	public void DrivingIntoThePondFailsWithWaterAndResetBringsThePlayerBack()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// Backwards from the parking lot through the depot's back gate into the pond behind it.
+			string output = run.Play(Join(Office, FreeDrive, WalkToTruck, GetIn, new string[] { "hold S 300", "frames 150", "screen", "click >", "frames 200", "screen" }));
+			Assert.Contains("Fail() mode=Water", output);
+			Assert.Contains("label: In the water\nlabel: Your vehicle has driven into the water.\nlabel: Continue (disabled)", output);
+			int reset = output.IndexOf("GamePlay.ResetFail() stuff has been moved");
+			Assert.True(reset > 0, "no reset");
+			Assert.DoesNotContain("label: In the water", output.Substring(reset));
+		}
+	}
+
+	[Fact]
 	public void DriverWalksGetsInParksOutAndSwitchesCameras()
 	{
 		using (GameRun run = new GameRun())
