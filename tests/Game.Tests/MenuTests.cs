@@ -54,10 +54,15 @@ public class MenuTests
 		using (GameRun run = new GameRun())
 		{
 			run.Play(Start, "click OK", "click Settings", "slide Effects 80", "click Windowed", "click Save");
-			string output = run.Play(Start, "click Settings", "screen");
+			// Windowed, the minimize button (it has no text) shows; a click on it switches to full screen.
+			string output = run.Play(Start, "click Settings", "screen", "click ", "screen");
 			Assert.DoesNotContain("Settings adjusted", output);
 			Assert.Contains("slider: Effects:        80% = 80.00", output);
 			Assert.Contains("toggle: [x] Windowed", output);
+			Assert.Contains("button: \n", output);
+			string fullScreen = output.Substring(output.LastIndexOf("label: Settings\n"));
+			Assert.Contains("toggle: [ ] Windowed", fullScreen);
+			Assert.DoesNotContain("button: \n", fullScreen);
 		}
 	}
 
