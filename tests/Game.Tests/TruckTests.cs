@@ -13,9 +13,9 @@ public class TruckTests
 	static readonly string[] Office = { "frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create", "click Hans", "click Continue", "frames 100",
 		"click Marketplace", "click Rear loader RL 20", "click Buy", "click Confirm purchase" };
 	static readonly string[] FreeDrive = { "click Depots", "click >", "click Free drive", "frames 600", "key Space", "frames 60" };
-	static readonly string[] WalkToTruck = { "hold W 260", "hold A 612" };
+	internal static readonly string[] WalkToTruck = { "hold W 260", "hold A 612" };
 	/// <summary>Gets in with the automatic gearbox and closes the action menu.</summary>
-	static readonly string[] GetIn = { "click Get in", "frames 150", "click No", "frames 200", "click Close menu" };
+	internal static readonly string[] GetIn = { "click Get in", "frames 150", "click No", "frames 200", "click Close menu" };
 
 	[Fact]
 	public void TruckControlsSwitchEngineLightsWipersCruiseAndGears()
@@ -67,6 +67,9 @@ public class TruckTests
 			Assert.Contains("addMissionStats() Damage: damages +", output);
 			Assert.Contains("label: Damage: 12%", output);
 			Assert.Contains("label: Value: €16,038", output);
+			// The drive runs into a pedestrian, who screams with one of its hit sounds.
+			Assert.Contains("addMissionStats() PassantHit: fines +100", output);
+			Assert.DoesNotContain("Exception", output);
 		}
 	}
 
@@ -93,6 +96,21 @@ public class TruckTests
 			EmptyTank(run);
 			output = run.Play(Join(driveDry, new string[] { "click >#2", "frames 200" }));
 			Assert.Contains("GamePlay.ResetFail()", output);
+		}
+	}
+
+	[Fact]
+	public void DrivingIntoThePondFailsWithWaterAndResetBringsThePlayerBack()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// Backwards from the parking lot through the depot's back gate into the pond behind it.
+			string output = run.Play(Join(Office, FreeDrive, WalkToTruck, GetIn, new string[] { "hold S 300", "frames 150", "screen", "click >", "frames 200", "screen" }));
+			Assert.Contains("Fail() mode=Water", output);
+			Assert.Contains("label: In the water\nlabel: Your vehicle has driven into the water.\nlabel: Continue (disabled)", output);
+			int reset = output.IndexOf("GamePlay.ResetFail() stuff has been moved");
+			Assert.True(reset > 0, "no reset");
+			Assert.DoesNotContain("label: In the water", output.Substring(reset));
 		}
 	}
 
