@@ -57,7 +57,8 @@ public class DockInfo {
 	public static CargoGoodClass[] GetCompatibleGoodClasses(DockInfo cdi) {
 		if (cdi.type == DockType.Cargo) { return new CargoGoodClass[4]{CargoGoodClass.Bulk, CargoGoodClass.Pallet, CargoGoodClass.Trash, CargoGoodClass.SemiTow}; }
 		if (cdi.type == DockType.Simple) { return new CargoGoodClass[4]{CargoGoodClass.Bulk, CargoGoodClass.Pallet, CargoGoodClass.Trash, CargoGoodClass.SemiTow}; }
-		if (cdi.type == DockType.Depot) { return new CargoGoodClass[4]{CargoGoodClass.Bulk, CargoGoodClass.Pallet, CargoGoodClass.Trash, CargoGoodClass.SemiTow}; }
+		// Garbage reaches a depot through the depot's GarbageDump dock: a Depot dock (Dock_Cargo) moves pallets only.
+		if (cdi.type == DockType.Depot) { return new CargoGoodClass[3]{CargoGoodClass.Bulk, CargoGoodClass.Pallet, CargoGoodClass.SemiTow}; }
 		if (cdi.type == DockType.Tow) { return new CargoGoodClass[0]; }
 		// Holds one default-valued element, so Discount docks are indexed under that class.
 		if (cdi.type == DockType.Discount) { return new CargoGoodClass[1]; }
