@@ -11,8 +11,9 @@ using static GameRun;
 public class GarbageTests
 {
 	/// <summary>
-	/// A profile with the rear loader whose rounds of the stop by the depot collect residual waste for the dump south of
-	/// it; the office commands run before the profile is left (e.g. a garbage rule).
+	/// A profile with the rear loader whose rounds of the stop south of the depot collect residual waste for the depot's
+	/// own garbage dump, as the office offers rounds to the depot; the office commands run before the profile is left
+	/// (e.g. a garbage rule).
 	/// </summary>
 	static void PrepareRound(GameRun run, params string[] office)
 	{
@@ -23,7 +24,7 @@ public class GarbageTests
 			if (!entry.Value.Contains("<SourceDockPathID>loc_newtown.dock_garbagecluster_out_00</SourceDockPathID>"))
 			{ return entry.Value; }
 			string mission = Regex.Replace(entry.Value, "<GoodID>.*?</GoodID>", "<GoodID>trash_residual</GoodID>");
-			mission = Regex.Replace(mission, "<TargetDockPathID>.*?</TargetDockPathID>", "<TargetDockPathID>loc_landfill.dock_garbagedump_in_00</TargetDockPathID>");
+			mission = Regex.Replace(mission, "<TargetDockPathID>.*?</TargetDockPathID>", "<TargetDockPathID>depot_01.dock_garbagedump_in_00</TargetDockPathID>");
 			return Regex.Replace(mission, "<DeadlineHour>.*?</DeadlineHour>", "<DeadlineHour>1000</DeadlineHour>");
 		}, RegexOptions.Singleline);
 		File.WriteAllText(path, profiles, Encoding.Unicode);
@@ -36,7 +37,7 @@ public class GarbageTests
 		{
 			PrepareRound(run);
 			string output = run.Play(Script("garbage_round.txt"));
-			Assert.Contains("label: Residual waste, garbage round From New town to Landfill", output);
+			Assert.Contains("label: Residual waste, garbage round From New town to Depot 1", output);
 			Assert.Contains("label: Can emptied", output);
 			Assert.Contains("label: Collect garbage: stop 3 of 3", output);
 			Assert.Contains("Dock_Cluster.Complete()", output);
