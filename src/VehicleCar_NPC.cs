@@ -143,6 +143,9 @@ public class VehicleCar_NPC : MonoBehaviour
 		stateBrake 	= false;
 		stateReverse = false;
 		blinkerActiveSide = Side.None;
+		// Light meshes are drawn at the Chassis transform when there is one, and at the car root
+		// otherwise.
+		lightsCarrier		= Chassis == null ? transform : Chassis;
 	}
 
 	public void SwitchRenderers( Component[] array, bool state )
@@ -284,9 +287,6 @@ public class VehicleCar_NPC : MonoBehaviour
 		SetAtlasTexture();
 
 		IniLights();
-		// Light meshes are drawn at the Chassis transform when there is one, and at the car root
-		// otherwise.
-		lightsCarrier		= Chassis == null ? transform : Chassis;
 		// A random value in 0..0.5 per car, so as the need for lights rises, cars switch their
 		// lights on at different moments instead of all at once.
 		myLightStep	= Random.value * 0.5f;
