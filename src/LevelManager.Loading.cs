@@ -58,8 +58,9 @@ public partial class LevelManager
 	/// Finishes the level start once the areas are loaded: the map (the player's map markers go
 	/// into it), the game camera and the environment of the scene, the player on foot at the
 	/// start mark of his area with the camera on him, the profile's vehicles in the parking lots
-	/// of the loaded areas and the tow of the start info, the plants, the traffic and the area
-	/// updates (LevelSystem.Update, which waits for the game to run). Then the level is ready.
+	/// of the loaded areas and the tow of the start info, the plants, the traffic, the bus stops with
+	/// their waiting people and the area updates (LevelSystem.Update, which waits for the game to
+	/// run). Then the level is ready.
 	/// </summary>
 	IEnumerator create_Gameplay()
 	{
@@ -81,6 +82,16 @@ public partial class LevelManager
 		trafficManager = new GameObject("TrafficManager");
 		trafficManager.transform.parent = transform;
 		TrafficManager.Initialize(trafficManager.transform);
+		// The bus stops, kept inactive in the areas' waiting point containers, open with their
+		// waiting people, who are made from the traffic's pedestrian prefabs.
+		foreach (int id in processList_Areas)
+		{
+			if (TrafficManager.isInitialized && LevelAreas[id].waitingpointContainer)
+			{
+				foreach (WaitingPoint stop in LevelAreas[id].waitingpointContainer.GetComponentsInChildren<WaitingPoint>(true))
+					stop.SetActive(true);
+			}
+		}
 
 		StartCoroutine(LevelSystem.Update(false));
 

@@ -208,6 +208,7 @@ public class WaitingPoint
 				return;
 			}
 		}
+		Debug.Log("WaitingPoint.SetPeople() " + count + " people wait at " + name);
 	}
 
 
@@ -247,6 +248,7 @@ public class WaitingPoint
 			text.gameObject.layer = 26;
 
 			text.text = LocManager.loc["busstop_" + currentLocID.ToString() ];
+			Debug.Log("WaitingPoint.Start() the sign of " + name + " reads " + text.text);
 			currentLocID++;
 			// The counter is static and shared by all stops, so each stop that starts takes the
 			// next label key: after "busstop_170" the next is "busstop_1".
