@@ -280,19 +280,22 @@ public partial class VehiclePhysics
     {
         Vector3 front = vehicle != null && vehicle.markerFront != null ? vehicle.markerFront.position : myTransform.position;
         LevelArea area = ActorPlayer.Area;
+        StreetSegmentRuntime street = null;
 
         if (area != null && area.streetSegmentObjectList != null && Physics.Raycast(myTransform.position + Vector3.up * 2f, Vector3.down, out streetHit, 10f, 1 << (int)Layers.SrfStreets) && streetHit.collider != null)
         {
             int index = area.streetSegmentObjectList.IndexOf(streetHit.collider.transform);
             if (index >= 0)
             {
-                curStreetSegment = area.streetSegments[index];
+                street = area.streetSegments[index];
+                curStreetSegment = street;
                 TrafficManager.curStreetSegment = curStreetSegment;
             }
         }
 
-        // The segments keep their limit in m/s.
-        currentSpeedLimit = curStreetSegment != null && curStreetSegment.speedLimit > 0f ? Mathf.Round(curStreetSegment.speedLimit * 3.6f) : 50f;
+        // The segments keep their limit in tens of km/h (TrafficManager.k_CitySpeed 5 is 50 km/h,
+        // k_MotorwaySpeed 13 is 130 km/h); off the streets no limit applies.
+        currentSpeedLimit = street == null ? Mathf.Infinity : street.speedLimit > 0f ? Mathf.Round(street.speedLimit * 10f) : 50f;
         if (!isActive)
         {
             lastFrontPosition = front;

@@ -175,7 +175,8 @@ public class MissionTests
 			Assert.Contains("Fail() mode=MissionCargoCondition", output);
 			Assert.Contains("label: Mission failed", output);
 			Assert.Contains("label: The cargo was damaged too much.", output);
-			output = run.Play(Join(start, IntoTheTruck, new string[] { "hold W 150", "frames 60", "key Escape", "frames 10", "click Exit mission", "frames 10",
+			// Part throttle down from the depot and across the town street, just over its limit there.
+			output = run.Play(Join(start, IntoTheTruck, new string[] { "axis joy_ax_2 0.38", "frames 520", "axis joy_ax_2 0", "key Escape", "frames 10", "click Exit mission", "frames 10",
 				"click Yes", "frames 300", "click Company", "screen" }));
 			Assert.Contains("addMissionStats() Speeding: fines +25", output);
 			Assert.Contains("label: Missions failed:\nlabel: 1", output);

@@ -13,10 +13,12 @@ public class ToolsTests
 		using (GameRun run = new GameRun("-traffic", "0"))
 		{
 			string output = run.Play();
-			Assert.Contains("traffic/area000.trf (3404 bytes), same as shipped: True", output);
+			Assert.Contains("traffic/area000.trf (6089 bytes), same as shipped: True", output);
 			Assert.Contains("traffic/matches.trf (28 bytes), same as shipped: True", output);
-			Assert.Contains("read back area 0: 6 segments, 33 waypoints, 3 rules, 1 lights, 3 parking slots", output);
+			Assert.Contains("read back area 0: 7 segments, 65 waypoints, 4 rules, 1 lights, 3 parking slots", output);
 			Assert.Contains("rule 1: YieldRightOfWay (RuleRuntime_YieldRightOfWay)", output);
+			Assert.Contains("segment 6: area 0, speed 13, one way True, motorway True, spawning True", output);
+			Assert.Contains("rule 3: BusStop (RuleRuntime_UtilityStop) at waypoint 33", output);
 		}
 	}
 

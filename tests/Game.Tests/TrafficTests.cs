@@ -24,6 +24,13 @@ public class TrafficTests
 			Assert.Contains("TrafficManager.ActivateParkingCar() slot at", output);
 			Assert.Contains("TrafficManager.ActivatePedestrian() segment 0 LanePedestrian", output);
 			Assert.Contains("Pedestrian.FixedUpdate() AI_Passant waits at", output);
+			// Trucks drive the motorway to its end; the bus stops and waits at its stop, where people wait.
+			Assert.Contains("TrafficManager.ActivateTruck() segment 6 LaneForward", output);
+			Assert.Contains("AI_Car_Control.Deactivate() AI_Car at (60", output);
+			Assert.Contains("WaitingPoint.Start() the sign of busstop_01 reads Stop 1", output);
+			Assert.Contains("people wait at busstop_01", output);
+			Assert.Matches("bus_01 stops at .*: bus stop", output);
+			Assert.Contains("bus_01 drives on after", output);
 		}
 	}
 

@@ -70,6 +70,22 @@ public class TruckTests
 		}
 	}
 
+	[Fact]
+	public void SpeedLimitHoldsOnTheStreetsOnly()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// From the depot straight down the grass, then across the town street in front of it.
+			string output = run.Play(Join(Office, FreeDrive, WalkToTruck, GetIn, new string[] { "axis joy_ax_2 1", "frames 340", "screen", "frames 100", "screen" }));
+			int grass = output.IndexOf("label: km/h");
+			Assert.True(grass > 0, "no speed shown");
+			int speed = int.Parse(Regex.Match(output.Substring(0, grass), @"label: (\d+)\n$").Groups[1].Value);
+			Assert.True(speed > 55, "speed " + speed);
+			Assert.DoesNotContain("Speeding", output.Substring(0, grass));
+			Assert.Contains("km/h over the 50 km/h limit", output.Substring(grass));
+		}
+	}
+
 	static void EmptyTank(GameRun run)
 	{
 		string path = Path.Combine(run.DataFolder, "profiles.xml");
