@@ -55,12 +55,6 @@ namespace UnityEngine
             get { return RuntimePlatform.LinuxPlayer; }
         }
 
-        /// <summary>The engine version this stand-in copies.</summary>
-        public static string unityVersion
-        {
-            get { return "4.6.0f3"; }
-        }
-
         /// <summary>The game's shipped data (read only): EngineHost.ResourcesFolder.</summary>
         public static string dataPath
         {
@@ -73,30 +67,10 @@ namespace UnityEngine
             get { return EngineHost.DataFolder; }
         }
 
-        /// <summary>Whether the game runs while in the background (kept as a flag).</summary>
-        public static bool runInBackground
-        {
-            get { return s_RunInBackground; }
-            set { s_RunInBackground = value; }
-        }
-
-        /// <summary>The frame rate asked for (kept as a value; frames are run by the host).</summary>
-        public static int targetFrameRate
-        {
-            get { return s_TargetFrameRate; }
-            set { s_TargetFrameRate = value; }
-        }
-
         /// <summary>The name of the last level loaded.</summary>
         public static string loadedLevelName
         {
             get { return s_LoadedLevelName; }
-        }
-
-        /// <summary>The index of the last level loaded (the order the host registered them in).</summary>
-        public static int loadedLevel
-        {
-            get { return s_LoadedLevel; }
         }
 
         /// <summary>

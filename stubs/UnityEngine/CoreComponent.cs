@@ -290,9 +290,6 @@ namespace UnityEngine
         internal bool m_Running;
         internal bool m_Started;
 
-        /// <summary>Whether the GUI layout pass runs for this script (kept as a flag).</summary>
-        public bool useGUILayout = true;
-
         /// <summary>
         /// Awake the first time, then OnEnable if enabled: the object became active.
         /// </summary>
@@ -458,13 +455,6 @@ namespace UnityEngine
             return Invokes.IsPending(this, null);
         }
 
-        /// <summary>
-        /// Logs a message (as Debug.Log).
-        /// </summary>
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     /// <summary>

@@ -28,12 +28,6 @@ namespace UnityEngine
     {
         static bool s_InCallback;
 
-        /// <summary>True: this stand-in acts as a development build.</summary>
-        public static bool isDebugBuild
-        {
-            get { return true; }
-        }
-
         /// <summary>
         /// Logs a message.
         /// </summary>

@@ -131,12 +131,6 @@ namespace UnityEngine
             set { SetActive(value); }
         }
 
-        /// <summary>The object's own active flag.</summary>
-        public bool activeSelf
-        {
-            get { return m_ActiveSelf; }
-        }
-
         /// <summary>
         /// Whether the object takes part in the scene (messages, coroutines, physics, sound): as in
         /// Unity 3, which the game is written for, its own active flag alone decides; a parent's flag
@@ -714,14 +708,6 @@ namespace UnityEngine
         {
             GameObject[] found = FindGameObjectsWithTag(tag);
             return found.Length > 0 ? found[0] : null;
-        }
-
-        /// <summary>
-        /// The first active scene object with the tag, or null.
-        /// </summary>
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
         }
 
         /// <summary>

@@ -46,12 +46,6 @@ namespace UnityEngine
             set { s_TimeScale = Math.Max(value, 0f); }
         }
 
-        /// <summary>Unscaled simulated seconds since the start.</summary>
-        public static float realtimeSinceStartup
-        {
-            get { return (float)s_Realtime; }
-        }
-
         /// <summary>The number of frames run so far.</summary>
         public static int frameCount
         {

@@ -175,18 +175,6 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Unparents every child (they keep their world pose).
-        /// </summary>
-        public void DetachChildren()
-        {
-            Transform[] children = m_Children.ToArray();
-            for (int i = 0; i < children.Length; i++)
-            {
-                children[i].parent = null;
-            }
-        }
-
-        /// <summary>
         /// The children, as a copy taken when the loop starts.
         /// </summary>
         public IEnumerator GetEnumerator()

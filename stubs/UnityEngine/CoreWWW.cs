@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW (no connection is made; the addresses are recorded), AssetBundle and SystemInfo.
+// Stand-in for the Unity engine: WWW (no connection is made; the addresses are recorded) and SystemInfo.
 using System;
 using System.Collections.Generic;
 using System.Web;
@@ -64,12 +64,6 @@ namespace UnityEngine
             get { return new byte[0]; }
         }
 
-        /// <summary>Always null: nothing is loaded.</summary>
-        public AssetBundle assetBundle
-        {
-            get { return null; }
-        }
-
         /// <summary>
         /// Escapes a text for use in an address (space as '+', others as %xx).
         /// </summary>
@@ -78,56 +72,6 @@ namespace UnityEngine
             return HttpUtility.UrlEncode(s);
         }
 
-        /// <summary>
-        /// Undoes EscapeURL.
-        /// </summary>
-        public static string UnEscapeURL(string s)
-        {
-            return HttpUtility.UrlDecode(s);
-        }
-    }
-
-    /// <summary>
-    /// A file of assets loaded at run time. No bundle files are read here.
-    /// </summary>
-    public sealed class AssetBundle : Object
-    {
-        internal Object[] m_Contents = new Object[0];
-
-        internal AssetBundle()
-        {
-        }
-
-        /// <summary>
-        /// Always null: bundle files are not read here.
-        /// </summary>
-        public static AssetBundle LoadFromFile(string path)
-        {
-            return null;
-        }
-
-        /// <summary>
-        /// Every asset in the bundle.
-        /// </summary>
-        public Object[] LoadAll()
-        {
-            return (Object[])m_Contents.Clone();
-        }
-
-        /// <summary>
-        /// Releases the bundle; with true, the assets loaded from it are destroyed too.
-        /// </summary>
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects)
-            {
-                for (int i = 0; i < m_Contents.Length; i++)
-                {
-                    Object.DestroyNow(m_Contents[i]);
-                }
-            }
-            m_Contents = new Object[0];
-        }
     }
 
     /// <summary>
@@ -153,22 +97,5 @@ namespace UnityEngine
             get { return Environment.ProcessorCount; }
         }
 
-        /// <summary>The name of the device.</summary>
-        public static string deviceName
-        {
-            get { return "stand-in"; }
-        }
-
-        /// <summary>The operating system.</summary>
-        public static string operatingSystem
-        {
-            get { return "Linux"; }
-        }
-
-        /// <summary>The name of the graphics device.</summary>
-        public static string graphicsDeviceName
-        {
-            get { return "stand-in graphics"; }
-        }
     }
 }

@@ -637,22 +637,6 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A smallest width.
-        /// </summary>
-        public static GUILayoutOption MinWidth(float minWidth)
-        {
-            return new GUILayoutOption(GUILayoutOption.Type.minWidth, minWidth);
-        }
-
-        /// <summary>
-        /// A largest width.
-        /// </summary>
-        public static GUILayoutOption MaxWidth(float maxWidth)
-        {
-            return new GUILayoutOption(GUILayoutOption.Type.maxWidth, maxWidth);
-        }
-
-        /// <summary>
         /// A smallest height.
         /// </summary>
         public static GUILayoutOption MinHeight(float minHeight)
@@ -661,27 +645,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A largest height.
-        /// </summary>
-        public static GUILayoutOption MaxHeight(float maxHeight)
-        {
-            return new GUILayoutOption(GUILayoutOption.Type.maxHeight, maxHeight);
-        }
-
-        /// <summary>
         /// Stretches to the width of the group, or not.
         /// </summary>
         public static GUILayoutOption ExpandWidth(bool expand)
         {
             return new GUILayoutOption(GUILayoutOption.Type.stretchWidth, expand ? 1 : 0);
-        }
-
-        /// <summary>
-        /// Stretches to the height of the group, or not.
-        /// </summary>
-        public static GUILayoutOption ExpandHeight(bool expand)
-        {
-            return new GUILayoutOption(GUILayoutOption.Type.stretchHeight, expand ? 1 : 0);
         }
 
         static GUIContent[] Contents(string[] texts)

@@ -228,30 +228,5 @@ namespace UnityEngine
             return size;
         }
 
-        /// <summary>
-        /// The height the content needs at the given width, wrapping if wordWrap is set (an estimate).
-        /// </summary>
-        public float CalcHeight(GUIContent content, float width)
-        {
-            if (fixedHeight > 0f)
-            {
-                return fixedHeight;
-            }
-            Vector2 size = CalcSize(content);
-            if (!wordWrap || content == null || string.IsNullOrEmpty(content.text))
-            {
-                return size.y;
-            }
-            float inner = Mathf.Max(CharWidth, width - padding.horizontal);
-            int perLine = Mathf.Max(1, (int)(inner / CharWidth));
-            int count = 0;
-            string[] lines = content.text.Split('\n');
-            for (int i = 0; i < lines.Length; i++)
-            {
-                count += Mathf.Max(1, (lines[i].Length + perLine - 1) / perLine);
-            }
-            float height = count * LineHeight + padding.vertical;
-            return Mathf.Max(height, content.image != null ? 32f + padding.vertical : 0f);
-        }
     }
 }

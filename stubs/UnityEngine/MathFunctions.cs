@@ -131,16 +131,6 @@ namespace UnityEngine
             return a + delta * Clamp01(t);
         }
 
-        /// <summary>Where value lies between a and b, as a fraction in [0, 1].</summary>
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a != b)
-            {
-                return Clamp01((value - a) / (b - a));
-            }
-            return 0f;
-        }
-
         /// <summary>Moves current towards target by at most maxDelta.</summary>
         public static float MoveTowards(float current, float target, float maxDelta)
         {
@@ -149,14 +139,6 @@ namespace UnityEngine
                 return target;
             }
             return current + Sign(target - current) * maxDelta;
-        }
-
-        /// <summary>Eases from one value to another (smooth at both ends), t clamped to [0, 1].</summary>
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
         }
 
         /// <summary>Spring-damper that moves current towards target over about smoothTime seconds, using Time.deltaTime.</summary>
@@ -207,16 +189,10 @@ namespace UnityEngine
 
         /// <summary>Largest whole number not above f.</summary>
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        /// <summary>Largest whole number not above f, as an int.</summary>
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        /// <summary>Smallest whole number not below f.</summary>
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         /// <summary>Smallest whole number not below f, as an int.</summary>
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         /// <summary>Nearest whole number (halves go to the even one).</summary>
         public static float Round(float f) { return (float)Math.Round(f); }
-        /// <summary>Nearest whole number as an int (halves go to the even one).</summary>
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
 
         /// <summary>1 when f is positive or zero, -1 when negative.</summary>
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
@@ -259,10 +235,5 @@ namespace UnityEngine
         /// <summary>Logarithm of f in base p.</summary>
         public static float Log(float f, float p) { return (float)Math.Log(f, p); }
 
-        /// <summary>True when two floats are equal within a small relative tolerance.</summary>
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Max(1E-06f * Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-        }
     }
 }

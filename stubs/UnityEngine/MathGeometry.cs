@@ -166,18 +166,6 @@ namespace UnityEngine
             extents += amount * 0.5f;
         }
 
-        /// <summary>
-        /// True when the two boxes overlap or touch.
-        /// </summary>
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            Vector3 otherLo = bounds.min;
-            Vector3 otherHi = bounds.max;
-            return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
-        }
-
         /// <summary>True when the boxes are approximately equal.</summary>
         public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
         /// <summary>True when the boxes differ.</summary>
@@ -236,14 +224,6 @@ namespace UnityEngine
         {
             get { return m_Direction; }
             set { m_Direction = value.normalized; }
-        }
-
-        /// <summary>
-        /// The point distance units along the ray.
-        /// </summary>
-        public Vector3 GetPoint(float distance)
-        {
-            return m_Origin + m_Direction * distance;
         }
 
         /// <summary>Formats the ray as "Origin: (..), Dir: (..)".</summary>

@@ -108,31 +108,6 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The matrix that scales by s, then rotates by q, then moves by pos.
-        /// </summary>
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            Vector3 right = q * new Vector3(s.x, 0f, 0f);
-            Vector3 up = q * new Vector3(0f, s.y, 0f);
-            Vector3 forward = q * new Vector3(0f, 0f, s.z);
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = right.x;
-            m.m10 = right.y;
-            m.m20 = right.z;
-            m.m01 = up.x;
-            m.m11 = up.y;
-            m.m21 = up.z;
-            m.m02 = forward.x;
-            m.m12 = forward.y;
-            m.m22 = forward.z;
-            m.m03 = pos.x;
-            m.m13 = pos.y;
-            m.m23 = pos.z;
-            m.m33 = 1f;
-            return m;
-        }
-
-        /// <summary>
         /// The inverse of this matrix (all zero when it has none).
         /// </summary>
         public Matrix4x4 inverse
@@ -187,42 +162,6 @@ namespace UnityEngine
                 }
                 return r;
             }
-        }
-
-        /// <summary>
-        /// Transforms a point, dividing by the projected w.
-        /// </summary>
-        public Vector3 MultiplyPoint(Vector3 v)
-        {
-            Vector3 r = MultiplyPoint3x4(v);
-            float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-            if (w == 0f)
-            {
-                return r;
-            }
-            return r / w;
-        }
-
-        /// <summary>
-        /// Transforms a point by the rotation, scale and translation part only.
-        /// </summary>
-        public Vector3 MultiplyPoint3x4(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z + m03,
-                m10 * v.x + m11 * v.y + m12 * v.z + m13,
-                m20 * v.x + m21 * v.y + m22 * v.z + m23);
-        }
-
-        /// <summary>
-        /// Transforms a direction (no translation).
-        /// </summary>
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
         }
 
         /// <summary>Matrix product: rhs is applied first, then lhs.</summary>

@@ -86,28 +86,6 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Gives the angle in degrees and the axis of this rotation.
-        /// </summary>
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            if (q.w < 0f)
-            {
-                q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-            }
-            angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-            float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-            if (s < 1E-04f)
-            {
-                axis = Vector3.right;
-            }
-            else
-            {
-                axis = new Vector3(q.x / s, q.y / s, q.z / s);
-            }
-        }
-
-        /// <summary>
         /// Rotation that looks along forward with the up direction Vector3.up.
         /// </summary>
         public static Quaternion LookRotation(Vector3 forward)

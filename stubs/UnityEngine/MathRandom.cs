@@ -69,37 +69,5 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A random point on the sphere of radius 1.</summary>
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    float sqr = v.sqrMagnitude;
-                    if (sqr <= 1f && sqr > 1E-06f)
-                    {
-                        return v / (float)Math.Sqrt(sqr);
-                    }
-                }
-            }
-        }
-
-        /// <summary>A random point inside the circle of radius 1.</summary>
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f)
-                    {
-                        return v;
-                    }
-                }
-            }
-        }
     }
 }
