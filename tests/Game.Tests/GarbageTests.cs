@@ -83,6 +83,16 @@ public class GarbageTests
 	}
 
 	[Fact]
+	public void GarbageGoesToDumpsAndVehicleDocksButNotToTheDepotsCargoDocks()
+	{
+		// A Depot dock moves pallets only (Dock_Cargo); a round to the depot ends at its garbage dump or vehicle dock.
+		Assert.DoesNotContain(CargoGoodClass.Trash, DockInfo.GetCompatibleGoodClasses(new DockInfo { type = DockType.Depot }));
+		Assert.Contains(CargoGoodClass.Pallet, DockInfo.GetCompatibleGoodClasses(new DockInfo { type = DockType.Depot }));
+		Assert.Contains(CargoGoodClass.Trash, DockInfo.GetCompatibleGoodClasses(new DockInfo { type = DockType.GarbageDump }));
+		Assert.Contains(CargoGoodClass.Trash, DockInfo.GetCompatibleGoodClasses(new DockInfo { type = DockType.Vehicle }));
+	}
+
+	[Fact]
 	public void HoldRefusesWhatDoesNotFit()
 	{
 		TrashCargoHold hold = new GameObject("hold").AddComponent<TrashCargoHold>();
