@@ -353,7 +353,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (IsIgnored(a, b) || SameHierarchy(bodyA, bodyB))
+                    if (IsIgnored(a, b) || SameHierarchy(bodyA, bodyB) || Jointed(bodyA, bodyB) || Jointed(bodyB, bodyA))
                     {
                         continue;
                     }
@@ -470,6 +470,25 @@ namespace UnityEngine
                 return false;
             }
             return ReferenceEquals(a, b) || a.transform.IsChildOf(b.transform) || b.transform.IsChildOf(a.transform);
+        }
+
+        /// <summary>
+        /// True when a joint of body a holds body b: bodies coupled by a joint do not collide with each other.
+        /// </summary>
+        static bool Jointed(Rigidbody a, Rigidbody b)
+        {
+            if (a == null || b == null)
+            {
+                return false;
+            }
+            foreach (HingeJoint joint in a.GetComponents<HingeJoint>())
+            {
+                if (ReferenceEquals(joint.connectedBody, b))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         static Vector3 VelocityOf(Collider collider, Rigidbody body)
