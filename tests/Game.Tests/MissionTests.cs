@@ -33,9 +33,9 @@ public class MissionTests
 			run.OpenOffice("Cargo CT 12");
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
 			string output = run.Play(Join(Continue, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
-				new string[] { "screen", "click Do it automatically", "frames 300" }, Pulses(), new string[] { "click Do it automatically", "frames 300", "screen",
+				new string[] { "screen", "click Load automatically", "frames 300" }, Pulses(), new string[] { "click Unload automatically", "frames 300", "screen",
 				"click Back to office", "frames 300", "click Company", "screen" }));
-			Assert.Contains("button: Do it automatically", output);
+			Assert.Contains("button: Load automatically", output);
 			Assert.Contains("Mission.DoTask_Auto()", output);
 			Assert.Contains("label: Mission complete", output);
 			Assert.Contains("label: Money earned:\nlabel: €62", output);
@@ -51,7 +51,7 @@ public class MissionTests
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "loc_shop.dock_cargo_in_00");
 			// The driver gets out by the cab and walks round the truck's right side to the hatch behind it: each key walks
 			// diagonally, two keys in turn walk straight.
-			List<string> toTheHatch = new List<string> { "click Do it by hand", "frames 300", "click Close menu", "hold S 30" };
+			List<string> toTheHatch = new List<string> { "click Load by hand", "frames 300", "click Close menu", "hold S 30" };
 			for (int i = 0; i < 32; i++)
 			{ toTheHatch.Add("hold S 10"); toTheHatch.Add("hold D 10"); }
 			for (int i = 0; i < 9; i++)
@@ -59,7 +59,7 @@ public class MissionTests
 			for (int i = 0; i < 6; i++)
 			{ toTheHatch.Add("hold W 10"); toTheHatch.Add("hold A 10"); }
 			string output = run.Play(Join(Continue, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(), toTheHatch.ToArray(),
-				new string[] { "click Open", "frames 300", "key Tab", "click Lower", "frames 600" }));
+				new string[] { "click Open", "frames 300", "key Tab", "click Lower", "frames 600", "key Tab", "click Close", "frames 600" }));
 			Assert.Contains("Mission.DoTask_Manual()", output);
 			Assert.Contains("setup part of mission loc_shop.dock_cargo_in_00", output);
 		}
@@ -73,7 +73,7 @@ public class MissionTests
 			run.OpenOffice("Cargo CT 12");
 			run.SetMission("pallet_food", "loc_shop.dock_cargo_out_00", "depot_01.dock_vehicle_in_00");
 			string output = run.Play(Join(Continue, new string[] { "click Missions", "click >", "click iconStartWhite" }, IntoTheTruck, Pulses(),
-				new string[] { "click Do it automatically", "frames 300" }, Pulses(), new string[] { "click Park vehicle", "frames 600", "screen" }));
+				new string[] { "click Load automatically", "frames 300" }, Pulses(), new string[] { "click Park vehicle", "frames 600", "screen" }));
 			Assert.Contains("ActorPlayer.ExitTruck()", output);
 			Assert.Contains("label: Mission complete", output);
 		}
@@ -90,13 +90,26 @@ public class MissionTests
 			automatic[Array.IndexOf(automatic, "click Yes")] = "click No";
 			// The trailer waits behind the depot's parking lot; the parking lot's menu stops the truck on the way back.
 			string[] backToTheTrailer = { "hold S 600", "click Close menu", "hold S 30", "frames 10", "hold S 30", "frames 10", "hold S 30", "frames 10", "hold S 30", "frames 10" };
-			string[] load = { "click Do it automatically", "frames 300" };
+			string[] load = { "click Load automatically", "frames 300" };
+			string[] unload = { "click Unload automatically", "frames 300" };
 			string output = run.Play(Join(Continue, new string[] { "click Missions", "click >", "click iconStartWhite" }, automatic, Pulses(), load, backToTheTrailer,
-				new string[] { "click Couple tow", "frames 300", "hold W 30", "frames 30", "click Close menu" }, Pulses(), load, Pulses(), load,
-				new string[] { "hold S 600", "click Uncouple tow", "frames 300" }, Pulses(), load, new string[] { "frames 300", "screen" }));
+				new string[] { "click Couple tow", "frames 300", "hold W 30", "frames 30", "click Close menu" }, Pulses(), load, Pulses(), unload,
+				new string[] { "hold S 600", "click Uncouple tow", "frames 300" }, Pulses(), unload, new string[] { "frames 300", "screen" }));
 			Assert.Contains("ConnectToCarrier()", output);
 			Assert.Contains("label: Mission complete", output);
+			Assert.DoesNotContain("Exception", output);
 		}
+	}
+
+	[Theory]
+	[InlineData("depot_01")]
+	[InlineData("depot_02")]
+	public void DepotsHaveTheTowDockThatMissionsWithTowUse(string depot)
+	{
+		// The office may start or end a mission with tow at a depot (MissionEntry.Create does not ask hasTowDock there);
+		// the trailer is picked up and dropped at the location's tow dock.
+		LocationDepotInfo info = ((UnityEngine.GameObject)UnityEngine.Resources.Load("Mission/Depots/" + depot)).GetComponent<LocationDepotInfo>();
+		Assert.Equal(depot + ".dock_tow_in_00", info.TowDock.PathID);
 	}
 
 	[Fact]
