@@ -93,6 +93,16 @@ public class GarbageTests
 	}
 
 	[Fact]
+	public void EveryGarbageRoundBringsTheCollector()
+	{
+		// Cans and bags answer the collector only (ActionMark_GarbageItem), and a mission brings him only for the goods
+		// GameplaySettings_Garbage lists as needing him: a round of any other garbage could not be collected.
+		GameplaySettings_Garbage settings = ((GameObject)Resources.Load("GameplaySettings/Muell")).GetComponent<GameplaySettings_Garbage>();
+		foreach (UnityEngine.Object good in Resources.LoadAll("Mission/Goods/Trash"))
+		{ Assert.Contains(settings.NeedCollectorGoods, needed => needed.name == good.name); }
+	}
+
+	[Fact]
 	public void HoldRefusesWhatDoesNotFit()
 	{
 		TrashCargoHold hold = new GameObject("hold").AddComponent<TrashCargoHold>();
