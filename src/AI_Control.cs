@@ -934,13 +934,21 @@ public class AI_Control : MonoBehaviour
 				// Picks are redrawn until the lane is not pedestrian, bus or public place. A
 				// parking-lot lane is taken only when the current waypoint's slot is free and
 				// matches the vehicle length. A null entry is accepted as drawn, and a single
-				// entry is returned unfiltered. A null array gives null, and an empty array throws
-				// on index 0.
-				while(result != null && (result.lane == laneType.LanePedestrian || result.lane == laneType.LaneBus || result.lane == laneType.LanePublicPlace || (result.lane == laneType.LaneParkingLot && (curWaypoint.ruleParkingSlot > -1 && (curWaypoint.parkingSlot.isOccupied || curWaypoint.parkingSlot.forLongVehicle != vehicleCar.isLongVehicle)))))
+				// entry is returned unfiltered. After as many redraws as entries, the first
+				// acceptable entry is taken, or null when there is none. A null array gives null,
+				// and an empty array throws on index 0.
+				while(result != null && IsRejectedWP(result))
 				{
+					if(tryouts >= pWayPoints.Length)
+					{
+						result = null;
+						for(int i = 0; i < pWayPoints.Length && result == null; i++)
+							if(pWayPoints[i] != null && !IsRejectedWP(pWayPoints[i]))
+								result = pWayPoints[i];
+						break;
+					}
 					result = pWayPoints[UnityEngine.Random.Range(0, pWayPoints.Length)];
-					if(result.lane == laneType.LaneLeft)
-						tryouts++;
+					tryouts++;
 				}
 			}
 			else
@@ -950,6 +958,11 @@ public class AI_Control : MonoBehaviour
 		}
 		else
 			return null;
+	}
+	
+	private bool IsRejectedWP(WaypointRuntime wp)
+	{
+		return wp.lane == laneType.LanePedestrian || wp.lane == laneType.LaneBus || wp.lane == laneType.LanePublicPlace || (wp.lane == laneType.LaneParkingLot && (curWaypoint.ruleParkingSlot > -1 && (curWaypoint.parkingSlot.isOccupied || curWaypoint.parkingSlot.forLongVehicle != vehicleCar.isLongVehicle)));
 	}
 	
 	private static void CopyWaypoint(WayPoint source, WaypointRuntime target)
