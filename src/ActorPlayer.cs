@@ -1359,9 +1359,10 @@ public class ActorPlayer : Actor
 		
 		Quaternion lookTarget = Quaternion.LookRotation(targetPos-myPos);
 		
-		while (Mathf.Abs(myTransform.eulerAngles.y - lookTarget.eulerAngles.y) > 1.0f)
+		while (Mathf.Abs(Mathf.DeltaAngle(myTransform.eulerAngles.y, lookTarget.eulerAngles.y)) > 1.0f)
 		{
 			myTransform.rotation = Quaternion.Lerp(myTransform.rotation, lookTarget, Time.deltaTime * 0.25f);
+			yield return null;
 		};
 		
 		StateMachine.GameMode = GameMode.Forklift;
