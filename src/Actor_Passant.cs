@@ -747,9 +747,9 @@ public class ActorPassant : MonoBehaviour {
                         return;
                     }
 
-                    // Unlike the standing path, this path assumes Animation_InIdleState is not
-                    // null. A null value here throws.
-                    if (myAnimation.IsPlaying(Animation_InIdleState.name))
+                    // As in the standing path, this returns while the previous one-shot clip
+                    // still plays.
+                    if (Animation_InIdleState != null && myAnimation.IsPlaying(Animation_InIdleState.name))
                     {
                         return;
                     }
@@ -914,7 +914,7 @@ public class ActorPassant : MonoBehaviour {
                         Animation_SetIdle();
                         return;
                     }
-                    if (myAnimation.IsPlaying(Animation_InIdleState.name))
+                    if (Animation_InIdleState != null && myAnimation.IsPlaying(Animation_InIdleState.name))
                     {
                         return;
                     }
