@@ -17,9 +17,9 @@ namespace AdminWindows
 		public static List<MissionEntry> List_Display = new List<MissionEntry>();
 		static int List_DetailsID = 0;
 		/// <summary>
-		/// This is never assigned here, so it holds the default Color until set elsewhere.
+		/// Colour used for the dangerous warning and critical deadline text.
 		/// </summary>
-		static Color List_Critical;
+		static Color List_Critical = Color.red;
 		
 		static int Details_MarketplaceVehicleID = 0;
 		static Vector2 Details_Scrolling;
@@ -104,7 +104,7 @@ namespace AdminWindows
 			{
 				// The index order of this array has to match the branches in ApplyFilter, where 2
 				// means tow and 3 means semi. When only one trailer kind is enabled its label sits
-				// at index 2, so selecting semi in that setup runs the tow filter.
+				// at index 2, and ApplyFilter maps index 2 to the enabled kind.
 				List_Options_Filter = new string[] {LocManager.loc["admin.mission.filter.hangar"],
 															LocManager.loc["admin.mission.filter.all"], 
 															LocManager.loc["admin.mission.filter.tow"], 
@@ -178,6 +178,7 @@ namespace AdminWindows
 			// ApplySorting must follow so the current sort order applies to the new list.
 			if ( List_Options_FilterID == 0 )  		List_Display = Profile.Current.missions.FindAll(Profile.FilterMissionByVehicles);
 			else if ( List_Options_FilterID == 1 ) 	List_Display = Profile.Current.GetMissions();
+			else if ( List_Options_FilterID == 2 && !GameplaySettings.Current.UseTows ) 	List_Display = Profile.Current.missions.FindAll(Profile.FilterMissionBySemi);
 			else if ( List_Options_FilterID == 2 ) 	List_Display = Profile.Current.missions.FindAll(Profile.FilterMissionByTow);
 			else if ( List_Options_FilterID == 3 ) 	List_Display = Profile.Current.missions.FindAll(Profile.FilterMissionBySemi);
 			// Filtering rebuilds the list in source order, so the sort has to be applied again
