@@ -56,7 +56,7 @@ public class AreaCluster : MonoBehaviour {
 	
 	public void UpdateChilds() {
 		if(children != null) {
-			for(var i = 0; i < count; i++) {
+			for(var i = 0; i < count && i < children.Length; i++) {
 				if(children[i] == null) continue;
 				children[i].position = box.TransformPoint(positions[i]);
 				
