@@ -1047,6 +1047,7 @@ public class CameraControl : MonoBehaviour
         ambient.loop = true;
         // Zero rolloff keeps the ambient loop at full volume regardless of distance.
         ambient.rolloffFactor = 0.0F;
+        ambient.Play();
 
         SoundManager.AmbientSource = ambient;
 
@@ -1214,6 +1215,7 @@ public class CameraControl : MonoBehaviour
         }
 
         ambient.clip            = newClip;
+        ambient.Play();
 
         while (ambient.volume < ambientVolume)
         {
