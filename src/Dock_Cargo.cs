@@ -335,6 +335,7 @@ public partial class Dock_Cargo : Dock {
 	{
 		// Each child of the area marker is one slot; the children and the marker are destroyed
 		// once their local positions are read.
+		if (areaMarker == null) return;
 		GameObject[] items 		= RuntimeUtil.GetChilds(areaMarker.gameObject);
 		areaMarker.enabled		= false;
 		
