@@ -149,7 +149,7 @@ public class Dock_Fluid : Dock {
 		// Clearing the backing field first makes the setter see a change and call
 		// SetActiveRecursively on detailsContainer.
 		_showDetails = false;
-		// Shown here, then _DetailUpdate keeps it true only while the actor is more than 100 units
+		// Shown here, then _DetailUpdate keeps it true only while the actor is less than 100 units
 		// away.
 		showDetails = true;
 		StartCoroutine(_DetailUpdate());
@@ -185,7 +185,7 @@ public class Dock_Fluid : Dock {
 				yield return null;
 			}
 			_distance = Vector3.Distance(Actor.Position_2D, _position);
-			showDetails = _distance > 100;
+			showDetails = _distance < 100;
 			
 			yield return null;
 		}
