@@ -156,7 +156,8 @@ public class Dock_Silo : Dock
 			{return;}
 		
 		// read fallpipe.localPosition here instead of at initialization
-		fallpipeOrigin = fallpipe.localPosition;
+		if(_marker == null)
+			{fallpipeOrigin = fallpipe.localPosition;}
 		
 		Debug.LogWarning("Dock_Silo.EnableForMission() setup part of mission " + PathID);
 		
