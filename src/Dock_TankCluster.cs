@@ -150,7 +150,7 @@ public class Dock_TankCluster : Dock
 			Complete();
 			return;
 			}
-		volume						= 0;
+		volume						= Mission.PrimaryEntry.GoodContent / count;
 		SetInstance();
 		}
 	
