@@ -144,13 +144,15 @@ public class GameplaySettings : MonoBehaviour
 				preferGoods = (u.preferGoods.Length > 0) ? u.preferGoods : null;
 				preferGoodsProbability = u.preferGoodsProbability;
 				
-				// A stage with no vehicle list unlocks every included vehicle and semi-tow but
-				// leaves the storage maxima at zero.
+				// A stage with no vehicle list unlocks every included vehicle and semi-tow and
+				// raises the storage maxima from the included vehicles.
 				if(u.unlockVehicles == null || u.unlockVehicles.Length < 1)
 				{
 					foreach(VehicleDefinition v in Current.IncludedVehicles)
 					{
 						profile.availableVehicles.Add(v.name);
+						VehicleDefinition.MaximumStorageItems = Mathf.Max(VehicleDefinition.MaximumStorageItems, v.storageItems);
+						VehicleDefinition.MaximumStorageItems_includingTow = Mathf.Max(VehicleDefinition.MaximumStorageItems_includingTow, v.MaxStorageItems);
 					}
 					foreach(TowDefinition st in Current.IncludedSemiTows)
 					{
