@@ -100,6 +100,8 @@ public class Instance : MonoBehaviour {
 	}
 	
 	public void ActivateEffects() {
+		if(effects == null)
+			return;
 		for(var i = 0; i < effects.Length; i++) {
 			if(i < Prefab.effects.Length) {
 				effects[i].transform.localPosition = Prefab.effects[i].transform.localPosition;
