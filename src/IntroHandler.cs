@@ -114,6 +114,7 @@ public class IntroHandler : MonoBehaviour
 		GUI.depth = -255;
 		GUI.color = alpha;
 
+		position = new Rect(0f, 0f, Screen.width, Screen.height);
 		GUI.DrawTexture(position, splashs[introID], scaling);
 	}
 
