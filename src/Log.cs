@@ -98,12 +98,14 @@ public static class Log
     }
 
     /// <summary>
-    /// Removes writers from the table without closing them.
+    /// Closes all writers and removes them from the table.
     /// </summary>
     public static void Clear()
     {
         if (writers != null)
         {          
+            foreach (StreamWriter w in writers.Values)
+                w.Dispose();
             writers.Clear();
         }
     }
