@@ -122,7 +122,10 @@ public class Mechanics_GarbageHook : VehicleMechanic
 		mechForkSource.z = mechForkMed;
 		mechFork.localPosition = mechForkSource;
 		mechForkTarget = mechForkSource;
-		cargoHold = (_vehicle as Truck).hold as TrashCargoHold;
+		if (_vehicle != null)
+		{
+			cargoHold = (_vehicle as Truck).hold as TrashCargoHold;
+		}
 	}
 
 	void Update()
@@ -635,6 +638,14 @@ public class Mechanics_GarbageHook : VehicleMechanic
 	private IEnumerator _ActivatAndHook()
 	{
 		yield return base.StartCoroutine(_Activate());
+		if (!cargoHold.CheckFit(HookedItem.Filled))
+		{
+			UIMessage.Display(LocManager.loc["hud.garbage.storage.full"]);
+			HookedItem = null;
+			yield break;
+		}
+		Gameplay.LockGameplayByMechanic = true;
+		CameraControl.SetCutscene(this.t, 45f, 35f, 5f);
 		yield return base.StartCoroutine(_Hook());
 	}
 }
