@@ -1047,7 +1047,9 @@ public static class MenuWindows
 						}
 						else if (Input.GetKeyDown("escape"))
 						{
-							Controls_RemappingAxis = "None";
+							Controls_RemappingAxis = "";
+							Controls_RemappingTarget = null;
+							Controls_MappingActive = false;
 							Controls_Message = "";
 						}
 					}
