@@ -1037,6 +1037,7 @@ public static class Mission
 						CurrentItem.Completed = true;
 						dock.isOpened = false;
 						dock.DisableForMission();
+						LockVehicleEntry = false;
 						NextItem();
 						break;
 					}
@@ -1120,23 +1121,25 @@ public static class Mission
 	
 	private static bool DoTask_Manual_Truck_GetHoldState()
 	{
-		if (ActiveTruck.loadingMechanic.type == MechanicType.Door)
+		VehicleMechanic mechanic = (!TowIsTarget) ? ActiveTruck.loadingMechanic : ActiveTruck.attachedTow.loadingMechanic;
+		
+		if (mechanic.type == MechanicType.Door)
 		{
-			return ActiveTruck.loadingMechanic.activated;
+			return mechanic.activated;
 		}
-		else if (ActiveTruck.loadingMechanic.type == MechanicType.Hatch)
+		else if (mechanic.type == MechanicType.Hatch)
 		{
 			if (!CurrentItem.dockInfo.dockCargo.isAboveGround)
 			{
 				// At a below-ground dock only hatchOpenState 2 counts as open. Any other state
 				// while activated triggers the one-time hint to lower the hatch to the ground.
-				if (((Mechanics_Hatch)ActiveTruck.loadingMechanic).hatchOpenState == 2)
+				if (((Mechanics_Hatch)mechanic).hatchOpenState == 2)
 				{
 					return true;
 				}
 				else
 				{
-					if (ActiveTruck.loadingMechanic.activated && !Msg_HatchToGround)
+					if (mechanic.activated && !Msg_HatchToGround)
 					{
 						UIMessage.Display(LocManager.loc["msg.hatch.to.ground"]);
 						Msg_HatchToGround = true;
@@ -1147,7 +1150,7 @@ public static class Mission
 			}
 			else
 			{
-				return ActiveTruck.loadingMechanic.activated;
+				return mechanic.activated;
 			}
 		}
 		
