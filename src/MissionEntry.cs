@@ -626,19 +626,24 @@ public class MissionEntry {
 		newEntry.GoodID = original.GoodID;
 
 		newEntry.GoodItems = original.GoodItems;
+
+		newEntry.type = original.type;
+		newEntry.GoodVolume = original.GoodVolume;
 		
 		newEntry.CompatibleHangarVehicle_Closest = original.CompatibleHangarVehicle_Closest;
 		newEntry.CompatibleHangarVehicles = original.CompatibleHangarVehicles;
 		newEntry.CompatibleMarketplaceVehiclesUI = original.CompatibleMarketplaceVehiclesUI;
 
-		// Duplicate re-rolls the deadline from the current time and does not copy type or
-		// GoodVolume, so a duplicated volume mission falls back to the default type and zero
-		// volume.
+		// Duplicate re-rolls the deadline from the current time and copies type and
+		// GoodVolume from the original.
 		newEntry.RouteLength = (float) Math.Round(UnityEngine.Vector3.Distance(original.SourceDock.markerPosition, original.TargetDock.markerPosition) / 750f, 2);
 
 		newEntry.DeadlineHour = Profile.Current.timePassed.TotalHours + newEntry.Good.GetDeadline();
 
-		newEntry.Costs		= newEntry.Good.GetCosts(original.GoodItems, Mathf.Max(original.RouteLength, 1f));
+		if(newEntry.Good.takesVolume)
+			newEntry.Costs		= original.Costs;
+		else
+			newEntry.Costs		= newEntry.Good.GetCosts(original.GoodItems, Mathf.Max(original.RouteLength, 1f));
 
 		return newEntry;
 	}
