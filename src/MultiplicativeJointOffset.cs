@@ -29,6 +29,9 @@ public class MultiplicativeJointOffset : MonoBehaviour
 			Transform target = o.target;
 			
 			v = target.localEulerAngles;
+			v.x = Mathf.DeltaAngle(0f, v.x);
+			v.y = Mathf.DeltaAngle(0f, v.y);
+			v.z = Mathf.DeltaAngle(0f, v.z);
 			
 			// Each Euler component is multiplied by 1 + offset × angle; e.g. x = 10, horizontal.x
 			// = 0.1, angleHorizontal = 2 gives 12.
