@@ -231,8 +231,11 @@ public class Pedestrian : MonoBehaviour
 						num++;
 					}
 				}
-				this.curWaypoint = waypointRuntime;
-				this.nextWaypoint = this.ChooseRandomWP(this.curWaypoint.wayPoints);
+				if (waypointRuntime != null)
+				{
+					this.curWaypoint = waypointRuntime;
+					this.nextWaypoint = this.ChooseRandomWP(this.curWaypoint.wayPoints);
+				}
 			}
 			else
 			{
@@ -243,8 +246,8 @@ public class Pedestrian : MonoBehaviour
 	}
 
 	/// <summary>
-	/// With several choices it redraws until the lane is a sidewalk or public place, so a list with
-	/// none of those never returns.
+	/// With several choices it redraws until the lane is a sidewalk or public place; a list with
+	/// none of those keeps the first draw.
 	/// </summary>
 	public WaypointRuntime ChooseRandomWP(WaypointRuntime[] pWayPoints)
 	{
@@ -260,7 +263,15 @@ public class Pedestrian : MonoBehaviour
 		else
 		{
 			this.result = pWayPoints[UnityEngine.Random.Range(0, (int)pWayPoints.Length)];
-			while (this.result.lane != laneType.LanePedestrian && this.result.lane != laneType.LanePublicPlace)
+			int suitable = 0;
+			for (int i = 0; i < (int)pWayPoints.Length; i++)
+			{
+				if (pWayPoints[i] != null && (pWayPoints[i].lane == laneType.LanePedestrian || pWayPoints[i].lane == laneType.LanePublicPlace))
+				{
+					suitable++;
+				}
+			}
+			while (suitable > 0 && (this.result == null || (this.result.lane != laneType.LanePedestrian && this.result.lane != laneType.LanePublicPlace)))
 			{
 				this.result = pWayPoints[UnityEngine.Random.Range(0, (int)pWayPoints.Length)];
 			}
