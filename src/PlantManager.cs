@@ -56,7 +56,7 @@ public class PlantManager : MonoBehaviour {
 				position.y = hit.point.y;
 				particle.position = position;
 				if (normal_adjustment) {
-			        particle.rotation = Quaternion.Euler(hit.normal);
+			        particle.rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
 				}
 				return true;
 			} else {
