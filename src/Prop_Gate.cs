@@ -57,6 +57,10 @@ public class Prop_Gate : MonoBehaviour
 
 	private void OnEnable()
 	{
+		if (audio == null)
+		{
+			return;
+		}
 		StopAllCoroutines();
 		StartCoroutine(UpdateMe());
 	}
@@ -133,7 +137,7 @@ public class Prop_Gate : MonoBehaviour
 		audio.volume = SoundManager.VolumeSound;
 		audio.PlayOneShot(SoundManager.Sounds["gate_close"]);
 		action = true;
-		while (current.x < original.x)
+		while (current.x < original.x && !needsToOpen)
 		{
 			current.x = Mathf.Min(current.x + Time.deltaTime * Prop_Gate.speed, original.x);
 			gate.localPosition = current;
@@ -143,6 +147,10 @@ public class Prop_Gate : MonoBehaviour
 		isOpen = false;
 		audio.Stop();
 		audio.enabled = false;
+		if (needsToOpen)
+		{
+			StartCoroutine(Open());
+		}
 	}
 
 	private void OnTriggerEnter(Collider other)

@@ -91,9 +91,10 @@ public class WorldTests
 			// The gas station, with its price display, is bought; the truck backs from its parking lot into the depot's
 			// back gate, towards the house by the pond.
 			run.OpenOffice("Rear loader RL 20", "click Depots", "click >", "click +#2", "click Yes");
-			string output = run.Play(Then(GameRun.Join(TruckTests.WalkToTruck, TruckTests.GetIn, new string[] { "hold S 200", "frames 450" })));
+			string output = run.Play(Then(GameRun.Join(TruckTests.WalkToTruck, TruckTests.GetIn, new string[] { "hold S 200", "frames 450", "hold W 60", "frames 20", "hold S 150", "frames 450" })));
 			Assert.Matches(@"Prop_FuelDisplay.Start\(\) Petrol €1\.\d\d9, Diesel €1\.\d\d9, Gas €[01]\.\d\d9", output);
-			Assert.Contains("Prop_Gate.Open() gate_back is open", output);
+			// Driven out and back in while it closes, the gate opens again.
+			Assert.Equal(2, Regex.Matches(output, "Prop_Gate.Open\\(\\) gate_back is open").Count);
 			int far = output.IndexOf("LODManager.UpdateStages() house_pond stage 1");
 			Assert.True(far > 0 && output.IndexOf("LODManager.UpdateStages() house_pond stage 0") > far, "LOD stages far, then near");
 		}
