@@ -223,6 +223,8 @@ public class Settings
         useFirstPersonGlas = true;
         useVehicleBackMirrors = true;
 
+        useAIBusses = true;
+        useAIPassants = true;
         useAIRigidbodies = false;
         useLesserVehicles = false;
         useHighVehicleVariation = true;

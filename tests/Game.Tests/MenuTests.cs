@@ -63,6 +63,9 @@ public class MenuTests
 			string fullScreen = output.Substring(output.LastIndexOf("label: Settings\n"));
 			Assert.Contains("toggle: [ ] Windowed", fullScreen);
 			Assert.DoesNotContain("button: \n", fullScreen);
+			// Down to the lowest quality and back to Good brings the pedestrians back.
+			output = run.Play(Start, "click Settings", "click Fastest", "click Good", "click Advanced", "screen");
+			Assert.Contains("toggle: [x] Pedestrians", output);
 		}
 	}
 
