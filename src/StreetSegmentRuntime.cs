@@ -45,13 +45,18 @@ public class StreetSegmentRuntime
 			while(Vector3.Distance(Actor.Position_2D,this.center)>clipDistance || StateMachine.GamePaused){
 				yield return 0;
 			}
+			bool updated = false;
 			for(int i=0; i<this.waypointRules.Length; i++){
 				if(this.waypointRules[i]!=null){
+					updated = true;
 					this.waypointRules[i].DoUpdate();
 					// Yields after each rule, so a full pass takes as many frames as there are
 					// non-null rules.
 					yield return 0;
 				}
+			}
+			if(!updated){
+				yield return 0;
 			}
 		}
 
