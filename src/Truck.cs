@@ -346,7 +346,7 @@ public class Truck : Vehicle
 
         // Remove cockpit
         this.cockpit = null;
-        DestroyImmediate(cockpitPosition);
+        DestroyImmediate(cockpitPosition.gameObject);
 
         this.gameObject.tag = "Car";
         // Disabling the component stops Update and FixedUpdate; isInitialized is still set so that
@@ -1654,11 +1654,10 @@ public class Truck : Vehicle
         {
             return;
         }
-        // The lock is taken even when the engine is already running. In that case no coroutine
-        // clears it, so further engine and exit actions are blocked until KillEngine resets it.
-        lockEngineAction = true;
+        // The lock is taken only when a start coroutine runs, which clears it when it finishes.
         if (!this.Engine_IsRunning)
         {
+            lockEngineAction = true;
             StartCoroutine(_StartEngine());
         }
         else
