@@ -85,7 +85,7 @@ public class UIBrick : MonoBehaviour
     
     // Check for fade out event
     void OnDisable() {
-        if (alpha > 0.0f && fade && isReady && !keepOnLevelChange) 
+        if (alpha > alphaSource && fade && isReady && !keepOnLevelChange) 
         {
             // The object is switched back on because a coroutine cannot run on an inactive object;
             // FadeOut deactivates it again when done.
