@@ -29,9 +29,9 @@ public class UISector : UIBrick {
             if (height == 0) height = 1;
 
             int x = (int)Mathf.Floor((Screen.width - fixedWidth*2) * 0.5f);
-            // This subtracts only half the height, so the lower half of the rect lies below the
+            // This subtracts the full height, so the rect sits on the bottom
             // screen edge.
-            int y = (int)Mathf.Floor(Screen.height - height * 0.5f);
+            int y = (int)Mathf.Floor(Screen.height - height);
             _position = new Rect(x, y, fixedWidth*2, height);
             Debug.Log("UISector:"+this+" position updated to:" + _position);
           }else{      
