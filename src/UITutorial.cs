@@ -75,7 +75,7 @@ public class UITutorial : UIBrick {
     }
     
     // currentScreen is 1-based; values below 1 mean nothing is selected.
-    if (currentScreen < 1){
+    if (currentScreen < 1 || currentScreen > tutorials.Count + 1){
       currentScreen = 1;
     }
     tutorials.Add(LocManager.loc[tx]);
