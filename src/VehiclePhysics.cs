@@ -778,20 +778,24 @@ public partial class VehiclePhysics : MonoBehaviour
             // rotation and height.
             if (engine.middleAxisIsDummy)
             {
-                wheels[2].secondaryGraphic = wheelML;
-                wheels[3].secondaryGraphic = wheelMR;
+                if (wheelBL && wheelBR)
+                {
+                    wheels[2].secondaryGraphic = wheelML;
+                    wheels[3].secondaryGraphic = wheelMR;
+                }
             }
             else
             {
-                wheels[4].graphic = wheelML;
-                wheels[5].graphic = wheelMR;
-                wheels[4].powered = false;
-                wheels[5].powered = false;
-                wheels[4].handbraked = false;
-                wheels[5].handbraked = false;
+                int middleIndex = (wheelBL && wheelBR) ? 4 : 2;
+                wheels[middleIndex].graphic = wheelML;
+                wheels[middleIndex + 1].graphic = wheelMR;
+                wheels[middleIndex].powered = false;
+                wheels[middleIndex + 1].powered = false;
+                wheels[middleIndex].handbraked = false;
+                wheels[middleIndex + 1].handbraked = false;
 
-                wheels[4].axle = middleAxle;
-                wheels[5].axle = middleAxle;
+                wheels[middleIndex].axle = middleAxle;
+                wheels[middleIndex + 1].axle = middleAxle;
             }
         }
 
