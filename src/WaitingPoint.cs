@@ -66,7 +66,7 @@ public class WaitingPoint
 	// Returns the closest free node.
 	public WaitingPointNode FindFreeNodeToGetOut(Transform pos) 
 	{
-		WaitingPointNode returnvalue = passantNodes[0];
+		WaitingPointNode returnvalue = null;
 
 		for(int i = 0; i < passantNodes.Length; i++)
 		{
