@@ -6,7 +6,7 @@ using Xunit;
 using static GameRun;
 
 /// <summary>
-/// Job G10: the garbage round with the collector, bags thrown in by hand, containers, and the hold's fit check it rests on.
+/// The garbage round with the collector, bags thrown in by hand, containers, and the hold's fit check it rests on.
 /// </summary>
 public class GarbageTests
 {

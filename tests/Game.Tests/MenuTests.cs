@@ -2,7 +2,7 @@ using System.IO;
 using Xunit;
 
 /// <summary>
-/// Jobs M1 to M6: start, profiles, settings, controls, quit and the demo edition, driven through the host.
+/// Start, profiles, settings, controls, quit and the demo edition, driven through the host.
 /// </summary>
 public class MenuTests
 {

@@ -7,7 +7,7 @@ using Xunit;
 using static GameRun;
 
 /// <summary>
-/// Jobs G6 to G9: action marks and a depot gate by hand, a mission run with pallets, pallets loaded by hand, one ending
+/// Action marks and a depot gate by hand, a mission run with pallets, pallets loaded by hand, one ending
 /// at the vehicle dock, a mission with a trailer, in the Tanker edition fluid pumped by hand, grain through the silo and
 /// household tanks stop by stop, gas, repair and modification (parking: TruckTests).
 /// </summary>

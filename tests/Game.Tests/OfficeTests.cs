@@ -3,7 +3,7 @@ using System.Text;
 using Xunit;
 
 /// <summary>
-/// Jobs A1 to A8: the office screens, entered from a new profile through the host.
+/// The office screens, entered from a new profile through the host.
 /// </summary>
 public class OfficeTests
 {

@@ -3,7 +3,7 @@ using System.IO;
 using Xunit;
 
 /// <summary>
-/// Jobs reached by a caller or the editor (E1 to E3), the cheats console and the debug overlay (G15).
+/// Jobs reached by a caller or the editor, the cheats console and the debug overlay.
 /// </summary>
 public class ToolsTests
 {

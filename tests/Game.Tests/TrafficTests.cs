@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job G13: traffic and pedestrians in a free drive, and the rules they rest on.
+/// Traffic and pedestrians in a free drive, and the rules they rest on.
 /// </summary>
 public class TrafficTests
 {

@@ -6,7 +6,7 @@ using Xunit;
 using static GameRun;
 
 /// <summary>
-/// Jobs G2 to G5: the truck's controls, driving, offences and failure, and the driver on foot.
+/// The truck's controls, driving, offences and failure, and the driver on foot.
 /// </summary>
 public class TruckTests
 {

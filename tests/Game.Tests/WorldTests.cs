@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Jobs G1, G11, G12 and G14: a free drive from the office, its HUD, pause menu, the day turning to night, level props and LOD.
+/// A free drive from the office, its HUD, pause menu, the day turning to night, level props and LOD.
 /// </summary>
 public class WorldTests
 {
