@@ -107,7 +107,7 @@ public class Pedestrian : MonoBehaviour
 				this.nextWaypoint = this.ChooseRandomWP(this.curWaypoint.wayPoints);
 				// An exit point is skipped at once when the waypoint after it still has
 				// successors.
-				if (this.nextWaypoint != null && this.curWaypoint.isExitPoint && (int)this.nextWaypoint.wayPoints.Length > 0)
+				if (this.nextWaypoint != null && this.curWaypoint.isExitPoint && this.nextWaypoint.wayPoints.Length > 0)
 				{
 					this.curWaypoint = this.nextWaypoint;
 					this.nextWaypoint = this.ChooseRandomWP(this.curWaypoint.wayPoints);
@@ -191,7 +191,7 @@ public class Pedestrian : MonoBehaviour
 			this.curWaypoint.lastDriveByTime = Time.timeSinceLevelLoad;
 			return;
 		}
-		else if (this.curWaypoint.ruleYieldRightOfWay != null && (int)this.curWaypoint.ruleYieldRightOfWay.watchPoints.Length > 0 && this.curWaypoint.ruleYieldRightOfWay.watchPoints[0] != null)
+		else if (this.curWaypoint.ruleYieldRightOfWay != null && this.curWaypoint.ruleYieldRightOfWay.watchPoints.Length > 0 && this.curWaypoint.ruleYieldRightOfWay.watchPoints[0] != null)
 		{
 			this.curWaypoint.lastDriveByTime = Time.timeSinceLevelLoad;
 			Debug.DrawLine(this.myTransform.position, this.curWaypoint.ruleYieldRightOfWay.watchPoints[0].position, Color.green);
@@ -209,31 +209,31 @@ public class Pedestrian : MonoBehaviour
 		{
 			// With one exit or none, the nearest other sidewalk or public-place waypoint of the
 			// segment is chosen, leaving out any that lead back here.
-			if ((int)this.lastWaypoint.wayPoints.Length <= 1)
+			if (this.lastWaypoint.wayPoints.Length <= 1)
 			{
-				WaypointRuntime waypointRuntime = null;
+				WaypointRuntime nearest = null;
 				WaypointRuntime[] wayPoints = this.lastWaypoint.StreetSegment.wayPoints;
-				int num = 0;
-				while (num < (int)wayPoints.Length)
+				int index = 0;
+				while (index < wayPoints.Length)
 				{
-					WaypointRuntime waypointRuntime1 = wayPoints[num];
-					if (waypointRuntime != null || waypointRuntime1 == this.lastWaypoint || (waypointRuntime1.lane != laneType.LanePedestrian && waypointRuntime1.lane != laneType.LanePublicPlace) || (waypointRuntime1.wayPoints[0] == null || waypointRuntime1.wayPoints[0] == this.lastWaypoint || !(waypointRuntime1.previousWayPoint != this.lastWaypoint)))
+					WaypointRuntime candidate = wayPoints[index];
+					if (nearest != null || candidate == this.lastWaypoint || (candidate.lane != laneType.LanePedestrian && candidate.lane != laneType.LanePublicPlace) || (candidate.wayPoints[0] == null || candidate.wayPoints[0] == this.lastWaypoint || !(candidate.previousWayPoint != this.lastWaypoint)))
 					{
-						if (waypointRuntime != null && waypointRuntime1 != this.lastWaypoint && (waypointRuntime1.lane == laneType.LanePedestrian || waypointRuntime1.lane == laneType.LanePublicPlace) && Vector3.Distance(this.lastWaypoint.position, waypointRuntime1.position) < Vector3.Distance(this.lastWaypoint.position, waypointRuntime.position) && waypointRuntime1.wayPoints[0] != null && waypointRuntime1.wayPoints[0] != this.lastWaypoint && waypointRuntime1.previousWayPoint != this.lastWaypoint)
+						if (nearest != null && candidate != this.lastWaypoint && (candidate.lane == laneType.LanePedestrian || candidate.lane == laneType.LanePublicPlace) && Vector3.Distance(this.lastWaypoint.position, candidate.position) < Vector3.Distance(this.lastWaypoint.position, nearest.position) && candidate.wayPoints[0] != null && candidate.wayPoints[0] != this.lastWaypoint && candidate.previousWayPoint != this.lastWaypoint)
 						{
-							waypointRuntime = waypointRuntime1;
+							nearest = candidate;
 						}
-						num++;
+						index++;
 					}
 					else
 					{
-						waypointRuntime = waypointRuntime1;
-						num++;
+						nearest = candidate;
+						index++;
 					}
 				}
-				if (waypointRuntime != null)
+				if (nearest != null)
 				{
-					this.curWaypoint = waypointRuntime;
+					this.curWaypoint = nearest;
 					this.nextWaypoint = this.ChooseRandomWP(this.curWaypoint.wayPoints);
 				}
 			}
@@ -252,19 +252,19 @@ public class Pedestrian : MonoBehaviour
 	public WaypointRuntime ChooseRandomWP(WaypointRuntime[] pWayPoints)
 	{
 		this.result = null;
-		if (pWayPoints == null || (int)pWayPoints.Length <= 0)
+		if (pWayPoints == null || pWayPoints.Length <= 0)
 		{
 			return null;
 		}
-		if ((int)pWayPoints.Length <= 1)
+		if (pWayPoints.Length <= 1)
 		{
 			this.result = pWayPoints[0];
 		}
 		else
 		{
-			this.result = pWayPoints[UnityEngine.Random.Range(0, (int)pWayPoints.Length)];
+			this.result = pWayPoints[UnityEngine.Random.Range(0, pWayPoints.Length)];
 			int suitable = 0;
-			for (int i = 0; i < (int)pWayPoints.Length; i++)
+			for (int i = 0; i < pWayPoints.Length; i++)
 			{
 				if (pWayPoints[i] != null && (pWayPoints[i].lane == laneType.LanePedestrian || pWayPoints[i].lane == laneType.LanePublicPlace))
 				{
@@ -273,7 +273,7 @@ public class Pedestrian : MonoBehaviour
 			}
 			while (suitable > 0 && (this.result == null || (this.result.lane != laneType.LanePedestrian && this.result.lane != laneType.LanePublicPlace)))
 			{
-				this.result = pWayPoints[UnityEngine.Random.Range(0, (int)pWayPoints.Length)];
+				this.result = pWayPoints[UnityEngine.Random.Range(0, pWayPoints.Length)];
 			}
 		}
 		return this.result;
