@@ -1273,7 +1273,7 @@ public static class Mission
 	{
 		bool hasPumped = false;
 		
-		Dock_TankCluster ufloat = CurrentItem.dockInfo.dockCluster;
+		Dock_TankCluster cluster = CurrentItem.dockInfo.dockCluster;
 		
 		while (StateMachine.GameMode != GameMode.Ego)
 			yield return null;
@@ -1290,15 +1290,15 @@ public static class Mission
 				}
 				else
 				{
-					Mechanics_Pump.Active.hoseConnected = ufloat.isHoseConnected;
+					Mechanics_Pump.Active.hoseConnected = cluster.isHoseConnected;
 					
-					if (ufloat.isHoseConnected)
+					if (cluster.isHoseConnected)
 					{
 						if (Mechanics_Pump.Active.switchedOn)
 						{
 							Debug.DrawLine(
 								Mechanics_Pump.Active.transform.position,
-								ufloat.transform.position,
+								cluster.transform.position,
 								Color.green
 							);
 							
@@ -1324,7 +1324,7 @@ public static class Mission
 						{
 							Debug.DrawLine(
 								Mechanics_Pump.Active.transform.position,
-								ufloat.pumpMarker.position,
+								cluster.pumpMarker.position,
 								Color.red
 							);
 						}
@@ -1337,18 +1337,18 @@ public static class Mission
 		
 		// The loop above ends when the player leaves on-foot mode. The stop then advances only if
 		// pumping actually happened.
-		while (StateMachine.GameMode == GameMode.Ego && !ufloat.completed)
+		while (StateMachine.GameMode == GameMode.Ego && !cluster.completed)
 			yield return null;
 		
 		if (hasPumped)
 		{
-			ufloat.Next();
+			cluster.Next();
 			CurrentItem.CurrentStop++;
 			
-			if (ufloat.completed)
+			if (cluster.completed)
 			{
 				CurrentItem.Completed = true;
-				ufloat.DisableForMission();
+				cluster.DisableForMission();
 				NextItem();
 				
 				Actor.Driver.StartCoroutine(DoTask_Manual_ResetPump());
@@ -1357,7 +1357,7 @@ public static class Mission
 			{
 				Mechanics_Pump.LastActive.Reset();
 				
-				UIMessage.Display(string.Format(LocManager.loc["mission.msg.goto.next.cluster"], ufloat.current, ufloat.count));
+				UIMessage.Display(string.Format(LocManager.loc["mission.msg.goto.next.cluster"], cluster.current, cluster.count));
 			}
 		}
 	}
