@@ -50,9 +50,9 @@ public class PlantManager : MonoBehaviour {
 		// Casts down from height 50 over 100 units, so only ground between y 50 and -50 is found.
 		position.y = 50;
 		if (Physics.Raycast(position,Vector3.down,out hit, 100, ground)) {
-			// Only a hit on layer 24 counts; any other first hit hides the copy instead of placing
-			// it.
-			if (hit.collider.gameObject.layer == 24) {
+			// Only a hit on the grass layer counts; any other first hit hides the copy instead of
+			// placing it.
+			if (hit.collider.gameObject.layer == (int)Layers.SrfGras) {
 				position.y = hit.point.y;
 				particle.position = position;
 				if (normal_adjustment) {

@@ -1313,7 +1313,7 @@ public partial class VehiclePhysics : MonoBehaviour
 
         // Layers 22 and 9 are terrain and props. Resting on them counts up TimeNotOnGround, which
         // also ends a recover grace period.
-        if (collObject.layer == 22 || collObject.layer == 9) // terrain/prop
+        if (collObject.layer == (int)Layers.LvlTraffic || collObject.layer == (int)Layers.LvlProps) // terrain/prop
         {
             TimeNotOnGround += Time.fixedDeltaTime * 0.5f;
         }
@@ -1327,7 +1327,7 @@ public partial class VehiclePhysics : MonoBehaviour
         }
 
         collObject = other.gameObject;
-        if (collObject.layer == 22 || collObject.layer == 9) // terrain/prop
+        if (collObject.layer == (int)Layers.LvlTraffic || collObject.layer == (int)Layers.LvlProps) // terrain/prop
         {
             TimeNotOnGround = 0;
         }
@@ -1345,7 +1345,7 @@ public partial class VehiclePhysics : MonoBehaviour
         // cause Recover instead.
         if (TimeNotOnGround >= 0f)
         {
-            if (collObject.layer == 10 /* street:10 */)
+            if (collObject.layer == (int)Layers.SrfStreets)
             {
                 // register street segment
                 if (ActorPlayer.Area.streetSegmentObjectList.Contains(other.transform))
@@ -1359,7 +1359,7 @@ public partial class VehiclePhysics : MonoBehaviour
             }
             else
             {
-                if (collObject.layer == 22 /* terrain:22 */ || collObject.layer == 9 /* props:09 */)
+                if (collObject.layer == (int)Layers.LvlTraffic /* terrain */ || collObject.layer == (int)Layers.LvlProps)
                 {
                     // Each collision field keeps the highest speed seen, and a new high also cuts
                     // the throttle.
@@ -1370,7 +1370,7 @@ public partial class VehiclePhysics : MonoBehaviour
                         this.motor = 0;
                     }
                 }
-                else if (collObject.layer == 8 /* buildings:08 */)
+                else if (collObject.layer == (int)Layers.LvlBuildings)
                 {
                     if (collisionBuildings < CurrentSpeed)
                     {
