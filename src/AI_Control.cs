@@ -399,7 +399,7 @@ public class AI_Control : MonoBehaviour
 		
 		if(!TrafficManager.useRigidBodies)
 		{
-			if(otherGameObject.layer != 15)
+			if(otherGameObject.layer != (int)Layers.PlayerAll)
 			{
 				// The other car is pushed horizontally away from this one, at magnitude 2.
 				collisionDirection = Vector3.Normalize(otherTransform.position - myTransform.position) * 2;

@@ -1062,7 +1062,7 @@ public class ActorPassant : MonoBehaviour {
 
         if (ParentBus == null)
         {
-            gameObject.layer = 13;
+            gameObject.layer = (int)Layers.AIPeople;
         }
 
         // add floorOffset

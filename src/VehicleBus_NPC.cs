@@ -31,7 +31,7 @@ public class VehicleBus_NPC : VehicleCar_NPC
 	void Start ()
 
 	{
-		gameObject.layer = 12; // Layer NPC для этого юнита
+		gameObject.layer = (int)Layers.AIVehicles; // Layer NPC для этого юнита
 
 
 		floor_offset = markerFloor.transform.localPosition.y;

@@ -196,7 +196,7 @@ public class VehicleCar_NPC : MonoBehaviour
 				atlasMeshes.Add(modMeshes[i].name, modMeshes[i] );
 			}
 			lod0_renderers[i].material	= sourceTexture.material;
-			lod0_renderers[i].gameObject.layer = 12; // Chassis
+			lod0_renderers[i].gameObject.layer = (int)Layers.AIVehicles; // Chassis
 		}
 
 		// The lod1 mesh uses the suffix "_lod" and the last slot of modMeshes, which has one more
@@ -215,7 +215,7 @@ public class VehicleCar_NPC : MonoBehaviour
 		}
 		
 		lod1_renderer.material	= sourceTexture.material;
-		lod1_renderer.gameObject.layer = 12; // Chassis
+		lod1_renderer.gameObject.layer = (int)Layers.AIVehicles; // Chassis
 	}
 	
 	public void SetParkedAtlas()
@@ -237,7 +237,7 @@ public class VehicleCar_NPC : MonoBehaviour
 			atlasMeshes.Add(newMesh.name, newMesh );
 		}
 		renderer.material = sourceTexture.material;
-		gameObject.layer = 12; // Chassis
+		gameObject.layer = (int)Layers.AIVehicles; // Chassis
 	}
 	
 	string objectName, meshName;
@@ -255,7 +255,7 @@ public class VehicleCar_NPC : MonoBehaviour
 
 	void Start()
 	{
-		gameObject.layer = 12;
+		gameObject.layer = (int)Layers.AIVehicles;
 		
 		// Check if vehicle is supposed to be spawned as a parked car. In that case there's no need to execute the rest of the Start() script.
 		if( parked )
