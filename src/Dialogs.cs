@@ -80,8 +80,8 @@ public static class Dialogs
 	static int Dialog_DrivetimeRest_TargetTime = 10*60*60;
 
 	//Text colors (mission statistics)
-	static Color DarkGray;
-	static Color DarkRed;
+	static Color DarkGray = new Color(0.25f,0.25f,0.25f);
+	static Color DarkRed = new Color(0.5f,0,0);
 
 
 
@@ -1328,10 +1328,10 @@ public static class Dialogs
 		//Reset truck drivetime
 		Dialog_DrivetimeRest_TargetTime = 10*60*60;
 		Profile.Current.drivetime = TimeSpan.Zero;
-		Profile.Current.timePassed = Profile.Current.timePassed.Add(TimeSpan.FromHours(10.0));
 		
 		//Set to 08:00 in morning in 3 seconds in gameplay to keep safed 10h required in jungle, reset game time at ones in admin mode
 		if (StateMachine.EngineState != EngineState.Game) {
+				Profile.Current.timePassed = Profile.Current.timePassed.Add(TimeSpan.FromHours(10.0));
 				Gameplay.time_secondsOfDay += Dialog_DrivetimeRest_TargetTime;
 				UIMessage.Display( string.Format (LocManager.loc["admin.rest.msg"], 8) );
 		} else {

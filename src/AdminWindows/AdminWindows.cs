@@ -385,9 +385,6 @@ namespace AdminWindows
             if ( GUILayout.Button( "Mission in die Liste speichern", UIStyles.Styles [ "Menu_Button" ] ) )
             {
                 UIManager.PlaySoundClick();
-                // Saving replaces the whole mission list with this one mission instead of
-                // appending to it.
-                Profile.Current.missions.Clear();
                 // A duplicate is stored so later edits to Entry in this editor do not change the
                 // saved mission.
                 Profile.Current.missions.Add( MissionEntry.Duplicate( Entry ) );

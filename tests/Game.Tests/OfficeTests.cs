@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Xml;
 using Xunit;
 
 /// <summary>
@@ -120,12 +123,36 @@ public class OfficeTests
 	}
 
 	[Fact]
+	public void RestInADriveAddsItsHoursOnce()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.OpenOffice("Rear loader RL 20", "click Main menu", "click Yes", "frames 100");
+			File.WriteAllText(Path.Combine(run.DataFolder, "profiles.xml"), Profiles(run).Replace("<drivetime>PT0S</drivetime>", "<drivetime>PT7H30M</drivetime>"), Encoding.Unicode);
+			string output = run.Play(GameRun.Join(GameRun.Continue, new string[] { "click Depots", "click >", "click Free drive", "frames 600", "key Space", "frames 60" }, TruckTests.WalkToTruck,
+				new string[] { "click Get in", "frames 150", "click No", "frames 200", "click Rest", "click Rest now", "frames 400", "screen", "key Escape", "click Exit mission", "click Yes", "frames 300" }));
+			Assert.Contains("label: You have rested for 8 hours.", output);
+			// The profile was founded at 20:00, so its time of day is 20:00 plus the time passed: the drive's clock.
+			MatchCollection clocks = Regex.Matches(output, @"label: (\d\d:\d\d:\d\d)\n");
+			TimeSpan clock = TimeSpan.Parse(clocks[clocks.Count - 1].Groups[1].Value);
+			TimeSpan passed = XmlConvert.ToTimeSpan(Regex.Match(Profiles(run), "<timePassed>(.*?)</timePassed>").Groups[1].Value);
+			double apart = Math.Abs((TimeSpan.FromHours(20) + passed - clock).TotalHours % 24);
+			Assert.True(apart < 1 || apart > 23, "clock " + clock + ", time passed " + passed);
+		}
+	}
+
+	[Fact]
 	public void MissionEditorOpensInTheBetaEdition()
 	{
 		using (GameRun run = new GameRun("-build", "Beta"))
 		{
-			string output = run.Play(Then("click Missions", "click [BETA] Editor", "screen"));
+			string output = run.Play(Then("click Missions", "click [BETA] Editor", "screen", "click kein", "click depot_01 - depot_01", "click kein", "click Simple",
+				"click loc_shop - loc_shop", "click kein", "click pallet_food", "click Mission in die Liste speichern", "frames 5", "screen"));
 			Assert.Contains("label: [BETA] Mission Editor", output);
+			// The new mission joins the offered ones.
+			string list = output.Substring(output.LastIndexOf("label: Missions\n"));
+			Assert.Contains("label: Delivery\nlabel: Pallets pallet_food 1 pallets", list);
+			Assert.Contains("label: Garbage collection", list);
 		}
 	}
 }
