@@ -133,6 +133,7 @@ public static class TrafficManager
 	public static void GetPrefabs()
 	{
 		useVariation = SettingsManager.Settings.useHighVehicleVariation;
+		lastPrefab_Passant = lastPrefab_Car = lastPrefab_Truck = lastPrefab_Car_parked = lastPrefab_Truck_parked = 0;
 		List<GameObject> prefabs = new List<GameObject>();
 
 		Object[] objects = Resources.LoadAll("Cars_Base", typeof(GameObject));
@@ -383,9 +384,9 @@ public static class TrafficManager
 		
 		AddTrafficForZone(ActorPlayer.AreaID);
 	
-		// Waits until at least one spawning segment has been registered before spawn points are
-		// built.
-		while (activeSpawningSegments == null || activeSpawningSegments.Count < 1) { yield return null; }
+		// A start area without spawning segments builds no spawn points; DoUpdate adds the next
+		// area's segments once the player drives there.
+		while (activeSpawningSegments == null) { yield return null; }
 		
 		LevelManager.Current.StartCoroutine(SetGameSpawnRange());
 		yield return null;
@@ -645,6 +646,7 @@ public static class TrafficManager
 			tmpCar = null;
 			for (int c =0; c< curStreetSegment.wayPoints.Length ;c++)
 			{
+				if (curStreetSegment.wayPoints[c] == null) { continue; }
 				tmpDistance = Vector3.Distance(Actor.Position_2D, curStreetSegment.wayPoints[c].position);
 				if (curStreetSegment.wayPoints[c] != null && curStreetSegment.wayPoints[c].wayPoints.Length > 0 && curStreetSegment.wayPoints[c].lane == 0 
 				&& tmpDistance > spawnRange && tmpDistance < activeRange)
@@ -684,6 +686,7 @@ public static class TrafficManager
 				{
 					for (int c =0; c< activeSpawningSegments[i].wayPoints.Length ;c++)
 					{
+						if (activeSpawningSegments[i].wayPoints[c] == null) { continue; }
 						tmpDistance_B = Vector3.Distance(Actor.Position_2D, activeSpawningSegments[i].wayPoints[c].position);
 						if (activeSpawningSegments[i].wayPoints[c] != null && activeSpawningSegments[i].wayPoints[c].wayPoints.Length > 0 && activeSpawningSegments[i].wayPoints[c].lane == 0 
 						&& tmpDistance_B > spawnRange && tmpDistance_B < activeRange)
@@ -745,6 +748,7 @@ public static class TrafficManager
 		currentFreeParkinglots_Truck.Clear();
 		for (int i = 0; i < activeParkinglots.Count; i++)
 		{
+			if (activeParkinglots[i] == null) { continue; }
 			tmpDistance = Vector3.Distance(Actor.Position_2D, activeParkinglots[i].position);
 			// Only free, non-dynamic slots between spawnRange and activeRange are offered;
 			// forLongVehicle decides between the truck list and the car list.
@@ -1002,6 +1006,7 @@ public static class TrafficManager
 		curTrucks++;
 		
 		trucksOnRetainer[retainingID].myGameObject.SetActiveRecursively(true);
+		AddDrivingCar(trucksOnRetainer[retainingID]);
 		Debug.Log("TrafficManager.ActivateTruck() segment " + pWayPoint.streetSegmentID + " " + pWayPoint.lane + " at " + pWayPoint.position);
 		// move as last entry in the retainer
 		AI_Car_Control truck = trucksOnRetainer[retainingID];
