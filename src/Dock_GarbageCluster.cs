@@ -52,6 +52,7 @@ public class Dock_GarbageCluster : Dock {
 		// One pickup per instance; Next completes the dock once current reaches count.
 		count = instances.Length;
 		current = 0;
+		completed = false;
 		// The items carry map markers, and docks start before the level's map exists.
 		StartCoroutine(CreateGarbageItemsWhenMapReady());
 	}

@@ -47,6 +47,14 @@ public class StreetSegment : MonoBehaviour
 			);
 		}
 
+		if (objectName.IndexOf("#", 0) > -1)
+		{
+			// Runs before the "str_" prefix is added, so "a#b" becomes "str_b".
+			objectName = objectName.Remove(
+				0, objectName.IndexOf("#", 0) + 1
+			);
+		}
+
 		if(
 			objectName.IndexOf("str_",0)==-1
 			&& objectName.IndexOf("spec_",0)==-1
@@ -55,13 +63,6 @@ public class StreetSegment : MonoBehaviour
 			objectName = "str_" + objectName;
 		}
 		
-		if (objectName.IndexOf("#", 0) > -1)
-		{
-			// Runs after the "str_" prefix is added, so "a#b" becomes "b" with no prefix.
-			objectName = objectName.Remove(
-				0, objectName.IndexOf("#", 0) + 1
-			);
-		}
 		if (objectName.LastIndexOf("__") > -1)
 		{
 			objectName = objectName.Remove(

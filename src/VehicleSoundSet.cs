@@ -35,10 +35,12 @@ public class VehicleSoundSet : MonoBehaviour
 		Clips = new Dictionary<string, AudioClip>(SoundManager.VehicleDefault);
 		vehicle = v;
 
+		foreach(var clip in v.definition.sounds) { Clips[clip.name] = clip; }
+
 		// add sound sources to attached object
 		enginePosition = this.gameObject;
-		// Every clip name passed here must already be in Clips; a missing key throws at this
-		// point, before the definition's own sounds are merged in.
+		// Every clip name passed here must be in Clips, the default table or the definition's own
+		// sounds; a missing key throws at this point.
 		engine_base = SetupSource(engine_base, "engine_base", true);
 		engine_drive = SetupSource(engine_drive, "engine_drive", true);
 		wipers = SetupSource(wipers, "wipers", false);
@@ -48,8 +50,6 @@ public class VehicleSoundSet : MonoBehaviour
 		brakes = SetupSource(brakes, "brake", false);
 
 		physics = this.GetComponent<VehiclePhysics>();
-
-		foreach(var clip in v.definition.sounds) { Clips[clip.name] = clip; }
 
 		// Starts disabled so Update does no work until EngineStart; isReady stays true afterwards.
 		this.enabled = false;
