@@ -648,7 +648,7 @@ public static class TrafficManager
 			{
 				if (curStreetSegment.wayPoints[c] == null) { continue; }
 				tmpDistance = Vector3.Distance(Actor.Position_2D, curStreetSegment.wayPoints[c].position);
-				if (curStreetSegment.wayPoints[c] != null && curStreetSegment.wayPoints[c].wayPoints.Length > 0 && curStreetSegment.wayPoints[c].lane == 0 
+				if (curStreetSegment.wayPoints[c].wayPoints.Length > 0 && curStreetSegment.wayPoints[c].lane == 0 
 				&& tmpDistance > spawnRange && tmpDistance < activeRange)
 				{
 					tmpCar = curStreetSegment.wayPoints[c];
@@ -688,7 +688,7 @@ public static class TrafficManager
 					{
 						if (activeSpawningSegments[i].wayPoints[c] == null) { continue; }
 						tmpDistance_B = Vector3.Distance(Actor.Position_2D, activeSpawningSegments[i].wayPoints[c].position);
-						if (activeSpawningSegments[i].wayPoints[c] != null && activeSpawningSegments[i].wayPoints[c].wayPoints.Length > 0 && activeSpawningSegments[i].wayPoints[c].lane == 0 
+						if (activeSpawningSegments[i].wayPoints[c].wayPoints.Length > 0 && activeSpawningSegments[i].wayPoints[c].lane == 0 
 						&& tmpDistance_B > spawnRange && tmpDistance_B < activeRange)
 						{
 							tmpCar = activeSpawningSegments[i].wayPoints[c];
@@ -752,7 +752,7 @@ public static class TrafficManager
 			tmpDistance = Vector3.Distance(Actor.Position_2D, activeParkinglots[i].position);
 			// Only free, non-dynamic slots between spawnRange and activeRange are offered;
 			// forLongVehicle decides between the truck list and the car list.
-			if (activeParkinglots[i] != null && !activeParkinglots[i].isOccupied  && !activeParkinglots[i].dynamicOnly
+			if (!activeParkinglots[i].isOccupied  && !activeParkinglots[i].dynamicOnly
 			&& tmpDistance > spawnRange && tmpDistance < activeRange)
 			{
 				if (activeParkinglots[i].forLongVehicle) { currentFreeParkinglots_Truck.Add(activeParkinglots[i]); }

@@ -129,7 +129,7 @@ public class OfficeTests
 		{
 			run.OpenOffice("Rear loader RL 20", "click Main menu", "click Yes", "frames 100");
 			File.WriteAllText(Path.Combine(run.DataFolder, "profiles.xml"), Profiles(run).Replace("<drivetime>PT0S</drivetime>", "<drivetime>PT7H30M</drivetime>"), Encoding.Unicode);
-			string output = run.Play(GameRun.Join(GameRun.Continue, new string[] { "click Depots", "click >", "click Free drive", "frames 600", "key Space", "frames 60" }, TruckTests.WalkToTruck,
+			string output = run.Play(GameRun.Join(GameRun.Continue, TruckTests.FreeDrive, TruckTests.WalkToTruck,
 				new string[] { "click Get in", "frames 150", "click No", "frames 200", "click Rest", "click Rest now", "frames 400", "screen", "key Escape", "click Exit mission", "click Yes", "frames 300" }));
 			Assert.Contains("label: You have rested for 8 hours.", output);
 			// The profile was founded at 20:00, so its time of day is 20:00 plus the time passed: the drive's clock.

@@ -12,7 +12,7 @@ public class TruckTests
 {
 	static readonly string[] Office = { "frames 300", "click OK", "click Start", "click Empty slot", "type Hans", "click Create", "click Hans", "click Continue", "frames 100",
 		"click Marketplace", "click Rear loader RL 20", "click Buy", "click Confirm purchase" };
-	static readonly string[] FreeDrive = { "click Depots", "click >", "click Free drive", "frames 600", "key Space", "frames 60" };
+	internal static readonly string[] FreeDrive = { "click Depots", "click >", "click Free drive", "frames 600", "key Space", "frames 60" };
 	internal static readonly string[] WalkToTruck = { "hold W 260", "hold A 612" };
 	/// <summary>Gets in with the automatic gearbox and closes the action menu.</summary>
 	internal static readonly string[] GetIn = { "click Get in", "frames 150", "click No", "frames 200", "click Close menu" };
